@@ -1,0 +1,151 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web.UI;
+
+namespace NORDEVIK.sklad
+{
+    public class FullReportRequests : System.Web.UI.Page
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm form1;
+        protected System.Web.UI.WebControls.Literal ContentData;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!User.Identity.IsAuthenticated)
+            {
+                Response.Redirect("../login.aspx");
+                return;
+            }
+            if (!User.IsInRole("sklad"))
+            {
+                Response.Redirect("../login.aspx");
+                return;
+            }
+            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            {
+                if (Request["RpTp"] == null)
+                {
+                    String CurrentTemplate = File.ReadAllText(Server.MapPath("") + "\\Templates\\fullreportpage.html");
+                    var Requests = db.Requests.Include("DepotValueinRequest").Include("DWValuesinRequest").OrderBy(x => x.RequestSendDate).ToList();
+
+                    String Buffer = "";
+                    String EncriptData = "";
+
+                    var Refregirators = db.RefregeratorDepots.ToArray();
+                    var DryWarehouses = db.DryWarehouse.ToArray();
+
+                    String SkaldContent = "";
+                    String FinalSkald = "";
+                    String FinalRow = "";
+                    String DryWarehouseName = "";
+                    Guid[] SkladIdents;
+
+                    String SkaldTemplate = File.ReadAllText(Server.MapPath("") + "\\Templates\\RaznoeTemplate.html");
+
+                    foreach (var Request in Requests)
+                    {
+                        Buffer = CurrentTemplate;
+                        Buffer = Buffer.Replace("{Sender}", Request.RequestSender);
+                        Buffer = Buffer.Replace("{SendDate}", Request.RequestSendDate.ToString());
+                        Buffer = Buffer.Replace("{SenderUserName}", Request.SenderUserName);
+                        Buffer = Buffer.Replace("{RequestStatus}", EncriptRequestStatus(Request.RequestStatus));
+                        Buffer = Buffer.Replace("{SkladStatus}", EncriptRequestStatus(Request.SkladStatus));
+                        Buffer = Buffer.Replace("{Text}", Request.Comment);
+                        EncriptData = "";
+                        foreach (var dv in Request.DepotValueinRequest)
+                        {
+                            EncriptData += "<tr><td>" + dv.FlavorName + "</td><td>" + dv.Count + "</td><td>" + GetRequestItemStatus(dv.Status) + "</td><td>" + Refregirators.Where(x => x.ID == dv.refDepot).First().DepotName + "</td></tr>";
+                        }
+                        Buffer = Buffer.Replace("{MorojnoeContent}", EncriptData);
+
+                        SkaldContent = "";
+                        SkladIdents = Request.DWValuesinRequest.Select(x => x.refDryWarehouse).Distinct().ToArray();
+                        foreach (Guid DWID in SkladIdents)
+                        {
+                            FinalRow = SkaldTemplate;
+                            DryWarehouseName = DryWarehouses.Where(x => x.ID == DWID).First().Name;
+                            FinalRow = FinalRow.Replace("{SkladName}", DryWarehouseName);
+                            foreach (var x in Request.DWValuesinRequest.Where(x => x.refDryWarehouse == DWID).ToArray())
+                            {
+                                if (x.Barcode == null)
+                                {
+                                    SkaldContent += "<tr><td>" + x.Value + "</td><td>" + x.Count.ToString() + "</td><td>" + x.edIzm + "</td><td></td><td>" + DryWarehouseName + "</td></tr>";
+                                }
+                                else
+                                {
+                                    SkaldContent += "<tr><td>" + x.Value + "</td><td>" + x.Count.ToString() + "</td><td>" + x.edIzm + "</td><td><img src=\"/sklad/DWCodesImages/" + x.Barcode + ".jpg\"</td><td>" + DryWarehouseName + "</td></tr>";
+                                }
+                            }
+                            FinalRow = FinalRow.Replace("{RaznoeContent}", SkaldContent);
+                            SkaldContent = "";
+                            FinalSkald += FinalRow;
+                        }
+                        Buffer = Buffer.Replace("{Raznoe}", FinalSkald);
+                        FinalSkald = "";
+                        ContentData.Text = ContentData.Text + Buffer;
+                    }
+                }
+                else
+                {
+                    String CurrentTemplate = File.ReadAllText(Server.MapPath("") + "\\Templates\\TPRep.html");
+                    String TableRow = "";
+                    var TradePoints = db.TradePoints.ToArray();
+                    var Requests = db.Requests.OrderBy(x => x.RequestSendDate).ToList();
+                    foreach (var Rp in TradePoints)
+                    {
+                        TableRow += "<tr><td>" + Rp.TradePointName + "</td><td>" + Requests.Where(x => (x.RequestSendDate.Date == DateTime.Now.Date) && x.TPID == Rp.ID).Count().ToString() + "</td><td>" + Requests.Where(x => x.TPID == Rp.ID).Count().ToString() + "</td></tr>";
+                    }
+                    CurrentTemplate = CurrentTemplate.Replace("{Content}", TableRow);
+                    ContentData.Text = CurrentTemplate;
+                }
+                db.Dispose();
+            }
+
+        }
+
+        private string GetRequestItemStatus(string Status)
+        {
+            switch(Status)
+            {
+                case "-":
+                    {
+                        return "Не выдано";
+                    }
+                case "+":
+                    {
+                        return "Выдано";
+                    }
+            }
+            return "";
+        }
+
+        private string EncriptRequestStatus(string Status)
+        {
+            switch (Status.ToLower())
+            {
+                case "new":
+                    {
+                        return "Новая";
+                    }
+                case "close_-":
+                    {
+                        return "Принудительно закрыта";
+                    }
+                case "close_+":
+                    {
+                        return "Выдано";
+                    }
+                case "opened":
+                    {
+                        return "Просмотрено на складе";
+                    }
+                case "delivery":
+                    {
+                        return "Идет выдача";
+                    }
+            }
+            return Status.ToLower();
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.IO;
+namespace NORDEVIK.sklad
+{
+    public partial class showr : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (User.Identity.IsAuthenticated == false) Response.Redirect("../login.aspx");
+            if (User.IsInRole("sklad") == false) Response.Redirect("../login.aspx");
+            if (IsPostBack == true) return;
+            Guid rqid;
+            if (Guid.TryParse(Request.QueryString["rid"], out rqid) == false)
+            {
+                Response.Redirect("default.aspx");
+                return;
+            }
+            using (var entitys = new NORDEVIKEntities())
+            {
+                var m = entitys.RequestsHistory.Where(x => x.ID == rqid).ToList();
+                if (m.Count == 0) { entitys.Dispose(); ; Response.Redirect("default.aspx"); return; }
+                m[0].SkladStatus = "opened";
+                entitys.SaveChanges();
+                ParamContainer.Text = "<p style=\"display:none\" id=\"ParamContainer\">" + rqid.ToString() + "</p>";
+                MorojoneRequestsHistory[] fd= entitys.MorojoneRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
+                foreach (var item in fd)
+                {
+                    FlavorShowData.Text += "<tr><td>"+item.FlavorName+"</td><td>"+item.Count+"</td></tr>";
+                }
+                RaznoeRequestsHistory[] fdw = entitys.RaznoeRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
+                foreach (var item in fdw)
+                {
+                    ZTableContent.Text += "<tr><td>"+item.Value+"</td><td> "+item.Count+"</td><td>"+item.edIzm+"</td></tr>";
+                }
+
+                RequestsHistoryComments[] msg = entitys.RequestsHistoryComments.Where(x => x.refRequest == rqid).OrderBy(x=>x.SendDate).ToArray();
+                string PatternDisCmt = File.ReadAllText(HttpContext.Current.Server.MapPath("") + "\\Templates\\DiscusControl.html");
+                foreach (var item in msg)
+                {
+                    string html = PatternDisCmt;
+                    html = html.Replace("{Sender}", item.Sender);
+                    html = html.Replace("{Header}", "");
+                    html = html.Replace("{SendDate}",item.SendDate.ToShortDateString()+"<br/>"+item.SendDate.ToShortTimeString());
+                    html = html.Replace("{Content}", item.CommentText);
+                    DiscusControl.Text += html;
+                }
+                entitys.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDEVIK.TradePointsPages
+{
+    public partial class SendedRequests
+    {
+        protected global::System.Web.UI.WebControls.Literal ZTableContent;
+    }
+}

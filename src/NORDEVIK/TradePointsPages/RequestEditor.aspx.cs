@@ -1,0 +1,257 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using AppDataSrc;
+using System.IO;
+using DevData;
+
+namespace NORDEVIK.TradePointsPages
+{
+    public partial class RequestEditor : System.Web.UI.Page
+    {
+        protected Literal FlavorShowData;
+        protected Literal ZTableContent;
+        protected Literal ParamContainer;
+        protected Literal DiscusControl;
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!User.Identity.IsAuthenticated)
+            {
+                Response.Redirect("../login.aspx");
+                return;
+            }
+
+            if (!User.IsInRole("SalesManager"))
+            {
+                Response.Redirect("../login.aspx");
+                return;
+            }
+
+            if (IsPostBack)
+                return;
+
+            Guid requestID;
+
+            if (!Guid.TryParse(Request.QueryString["rid"], out requestID))
+            {
+                Response.Redirect("SendedRequests.aspx");
+                return;
+            }
+
+            using (NORDEVIKEntities DB = new NORDEVIKEntities())
+            {
+                Guid RefTadePoint = DB.Requests.Where(x => x.ID == requestID).First().TPID.Value;
+
+                string UserName = User.Identity.Name;
+
+                var us = DB.aspnet_Users.Where(x => x.UserName == UserName).First();
+
+                ParamContainer.Text = "<p style=\"display:none\" id=\"ParamContainer\">" + requestID.ToString() + "</p>";
+
+                var cells = DB.TradePointsInCell.Include("RefregeratorDepoSectionsInfo").Where(x => x.RefTrafePoint == RefTadePoint
+                                        && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0
+                                        && x.RefregeratorDepoSectionsInfo.Count > 0).OrderBy(x => x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
+
+                var dataval = DB.DepotValueinRequest.Where(x => x.refRequest == requestID).ToArray();
+
+                foreach (var rw in cells)
+                {
+                    var cellid = rw.RefregeratorDepoSectionsInfo.ID;
+                    if (dataval.Where(x => x.refCellValue == cellid).Count() > 0)
+                    {
+                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + rw.RefregeratorDepoSectionsInfo.FlavorName + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\" value=\"" + dataval.Where(x => x.refCellValue == cellid).First().Count.ToString() + "\" />   </div>";
+                    }
+                    else
+                    {
+                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + rw.RefregeratorDepoSectionsInfo.FlavorName + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\"  />   </div>";
+                    }
+                }
+
+                var valin = DB.DWValuesinRequest.Where(x => x.refRequest == requestID).ToArray();
+                var craidry = DB.TradepointsinDrywarehouse.Where(x => x.TradePointID == RefTadePoint).ToList();
+
+                DryWarehouseCellsDetails[] craayry = new DryWarehouseCellsDetails[0];
+
+                foreach (var st in craidry)
+                {
+                    var SkladID = st.refDryWarehouse;
+                    craayry = DB.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == SkladID).ToArray();
+                    foreach (var c in craayry)
+                    {
+                        var cellid = c.ID;
+                        if (valin.Where(x => x.refCell == cellid).Count() > 0)
+                        {
+                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + c.Value + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\" value=\"" + valin.Where(x => x.refCell == cellid).First().Count.ToString() + "\" /></td><td>" + c.EdIzm + "</td></tr>";
+                        }
+                        else
+                        {
+                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + c.Value + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\"  /></td><td>" + c.EdIzm + "</td></tr>";
+                        }
+                    }
+                }
+
+                var discus = DB.RequestsComments.Where(x => x.refRequest == requestID).OrderBy(x => x.SendDate).ToArray();
+
+                string mam = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("") + "\\Templates\\DiscusControl.html");
+                foreach (var re in discus)
+                {
+                    var nittao = mam;
+                    nittao = nittao.Replace("{Sender}", re.Sender);
+                    nittao = nittao.Replace("{Header}", "");
+                    nittao = nittao.Replace("{SendDate}", re.SendDate.ToShortDateString() + "<br/>" + re.SendDate.ToShortTimeString());
+                    nittao = nittao.Replace("{Content}", re.CommentText);
+                    DiscusControl.Text += nittao;
+                }
+            }
+        }
+
+        [System.Web.Services.WebMethod]
+        public static RespData AddComment(string CommentText, Guid RequestID)
+        {
+            if (CommentText.Length > 500)
+            {
+                return new RespData() { IsDone = false, Message = "Слишком длинное сообщение" };
+            }
+
+            if (CommentText.Length == 0)
+            {
+                return new RespData() { IsDone = false, Message = "Коментарий не может быть пустым" };
+            }
+
+            using (NORDEVIKEntities DB = new NORDEVIKEntities())
+            {
+                string userName = HttpContext.Current.User.Identity.Name;
+
+                var user = DB.aspnet_Users.Where(x => x.UserName == userName).First();
+
+                var id = user.DTypeID.Value;
+                var owner = DB.TradePoints.Where(x => x.ID == id).First();
+
+                RequestsComments RQCm = new RequestsComments();
+                RQCm.CommentText = CommentText;
+                RQCm.ID = Guid.NewGuid();
+                RQCm.refRequest = RequestID;
+                RQCm.SendDate = DateTime.Now;
+                RQCm.Sender = user.FIO;
+                RQCm.SenderAdress = HttpContext.Current.Request.UserHostAddress;
+                RQCm.SenderUserName = user.UserName;
+
+                DB.RequestsComments.Add(RQCm);
+                DB.SaveChanges();
+            }
+            return new RespData() { IsDone = true, Message = "ok" };
+        }
+
+        [System.Web.Services.WebMethod]
+        public static RespData SaveChanges(Guid RqID, DrWinRequestData[] DWIR, RDinRequestData[] RDRD)
+        {
+            if ((DWIR.Where(x => x.Count > 0).Count() == 0) && (RDRD.Where(x => x.Count > 0).Count() == 0))
+            {
+                return new RespData() { IsDone = false, Message = "Заявка не отправлена." };
+            }
+
+            using (NORDEVIKEntities DB = new NORDEVIKEntities())
+            {
+                var rqids = DB.Requests.Where(x => x.ID == RqID).ToList();
+                if (rqids.Count == 0)
+                {
+                    DB.Dispose();
+                    return new RespData() { IsDone = false, Message = "Не найдена указанная заявка" };
+                }
+
+                if ((rqids[0].RequestStatus == "delivery") || (rqids[0].SkladStatus == "delivery"))
+                {
+                    DB.Dispose();
+                    return new RespData() { IsDone = false, Message = "Указанную заявку запрещено редактировать" };
+                }
+
+                string UserName = System.Web.HttpContext.Current.User.Identity.Name;
+                var us = DB.aspnet_Users.Where(x => x.UserName == UserName).First();
+                if (rqids[0].TPID == null)
+                {
+                    DB.Dispose();
+                    return new RespData() { IsDone = false, Message = "Не указана торговая точка" };
+                }
+
+                Guid RefTradePoint = rqids[0].TPID.Value;
+                var tpoint = DB.TradePoints.Where(x => x.ID == RefTradePoint).First();
+
+                var rdnew=RDRD.Where(x => x.Count > 0);
+
+                var oolGSoinies = DB.DepotValueinRequest.Where(x => x.refRequest == RqID).ToArray();
+                foreach(var it in oolGSoinies)
+                {
+                    RefregeratorDepoSectionsInfo forr = DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == it.refCellValue).First();
+                    forr.Count += it.Count;
+                    DB.SaveChanges();
+                }
+
+                oolGSoinies = null;
+
+                DB.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DepotValueinRequest] WHERE [refRequest]={0}", RqID);
+
+                foreach (var i in rdnew)
+                {
+                    RefregeratorDepoSectionsInfo rrf = DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == i.RID).First();
+                    rrf.Count -= i.Count;
+
+                    DepotValueinRequest newItem = new DepotValueinRequest();
+                    newItem.Count = i.Count;
+                    newItem.FlavorName = rrf.FlavorName;
+                    newItem.ID = Guid.NewGuid();
+                    newItem.refCellValue = i.RID;
+                    newItem.refDepot = rrf.refDepot;
+                    newItem.refRequest = RqID;
+                    newItem.Status = "-";
+
+                    DB.DepotValueinRequest.Add(newItem);
+                    DB.SaveChanges();
+                }
+
+
+
+
+                var gooldd = DB.DWValuesinRequest.Where(x => x.refRequest == RqID).ToArray();
+                foreach (var raznoe in gooldd)
+                {
+                    var rrr=DB.DryWarehouseCellsDetails.Where(x => x.ID == raznoe.refCell).First();
+                    rrr.Count +=raznoe.Count;
+                    DB.SaveChanges();
+                }
+                DB.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DWValuesinRequest] WHERE [refRequest]={0}", RqID);
+
+                var dwir = DWIR.Where(x => x.Count > 0);
+                foreach (var i in dwir)
+                {
+
+                    DryWarehouseCellsDetails cbbg = DB.DryWarehouseCellsDetails.Where(x => x.ID == i.ValueID).First();
+                    cbbg.Count = cbbg.Count - i.Count;
+
+
+                    DWValuesinRequest dinrq = new DWValuesinRequest();
+                    dinrq.Count = i.Count;
+                    dinrq.ID = Guid.NewGuid();
+                    dinrq.refCell = i.ValueID;
+                    dinrq.refDryWarehouse = cbbg.refDryWareHouse;
+                    dinrq.refRequest = RqID;
+                    dinrq.Value = cbbg.Value;
+                    dinrq.edIzm = cbbg.EdIzm;
+                    dinrq.refCellinfo = cbbg.refDryWareHouseCellsInfo;
+                    dinrq.Status = "-";
+
+                    DB.DWValuesinRequest.Add(dinrq);
+                    DB.SaveChanges();
+                }
+
+                DB.Dispose();
+            }
+
+            return new RespData() { IsDone = true, Message = "ok" };
+        }
+
+
+
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace NORDEVIK.sklad
+{
+    public partial class Flavor : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (IsPostBack)
+            {
+
+            }
+            else
+            {
+                if (!User.Identity.IsAuthenticated)
+                {
+                    this.Response.Redirect("../login.aspx");
+                    return;
+                }
+                if (!User.IsInRole("sklad"))
+                {
+                    this.Response.Redirect("../login.aspx");
+                    return;
+                }
+                using (NORDEVIKEntities dt = new NORDEVIKEntities())
+                {
+                    foreach (IceCreamFlovors ice in dt.IceCreamFlovors.OrderBy(x => x.FlovorName).ToArray())
+                    {
+                        FlovorTableContent.Text += "<tr>" +
+                            "<td>" + ice.FlovorName + "</td>" +
+                            "<td>" + ice.FlavorCode + "</td>" +
+                            "<td>" + ice.FlavorMass + "</td>" +
+                            "<td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteFlovor\" data-val=\""+ice.ID+"\">Удалить</a></td>"
+                            + "</tr>";
+                    }
+                    dt.Dispose();
+                }
+            }
+        }
+        [System.Web.Services.WebMethod]
+        public static RespData CreateNewFlovor(string FlavorName, string Code)
+        {
+            if (FlavorName.Length==0)
+            {
+                return new RespData() {IsDone=false,Message="Укажите название вкуса" };
+            }
+            if (FlavorName.Length>500)
+            {
+                return new RespData() {IsDone = false, Message="Слишком длинное название вкуса" };
+            }
+            if (Code.Length == 0)
+            {
+                return new RespData() { IsDone = false, Message = "Числовой код не может быть пустым" };
+            }
+            if (Code.Length > 13|| Code.Length<13)
+            {
+                return new RespData() { IsDone = false, Message = "Указан не допустимый числовой код" };
+            }
+            else
+            {
+                long rez = -1;
+                if (!long.TryParse(Code,out rez))
+                {
+                    return new RespData() { IsDone = false, Message = "Укажите число" };
+                }
+                using (NORDEVIKEntities dt = new NORDEVIKEntities())
+                {
+
+                    IceCreamFlovors icn = new IceCreamFlovors();
+                    icn.FlovorName = FlavorName;
+                    icn.ID = Guid.NewGuid();
+                    icn.FlavorCode = GetFlavorId(Code);
+                    icn.FullCode = Code;
+                    icn.FlavorMass = GetFlavorMass(Code);
+                    dt.IceCreamFlovors.Add(icn);
+                    dt.SaveChanges();
+                    dt.Dispose();
+                }
+                return new RespData() { IsDone=true,Message=""};
+            }
+        }
+
+        private static double GetFlavorMass(string Code)
+        {
+            string rez = "";
+            for(int i=7;i<Code.Length;i++)
+            {
+                rez += Code[i];
+            }
+            return double.Parse(rez) / 10000;
+        }
+
+        private static string GetFlavorId(string BarCode)
+        {
+            string rez = "";
+            for(int i=1;i<7;i++)
+            {
+                rez += BarCode[i];
+            }
+            return rez;
+        }
+
+
+        [System.Web.Services.WebMethod]
+        public static RespData DeleteFlovor(Guid RowID)
+        {
+            using (NORDEVIKEntities dt = new NORDEVIKEntities())
+            {
+                try
+                {
+                    List<IceCreamFlovors> tds = dt.IceCreamFlovors.Where(x => x.ID == RowID).ToList();
+                    if (tds.Count==0)
+                    {
+                        return new RespData() { IsDone = false, Message = "Не найдена указанная строка" };
+                    }
+                    string FlName = tds[0].FlovorName;
+
+                    dt.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[RefregeratorDepoSectionsInfo]  SET [FlavorName] =@p0 WHERE [FlavorName]=@p1;", tds.First().FlovorName, tds.First().FlovorName);
+                    dt.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[IceCreamFlovors] WHERE[ID]=@p0", RowID);
+
+                    List<DepotValueinRequest> td = dt.DepotValueinRequest.Where(x => x.FlavorName == FlName).ToList();
+                    RefregeratorDepoSectionsInfo rfds =null;
+                    foreach(DepotValueinRequest dv in td)
+                    {
+                        rfds = dt.RefregeratorDepoSectionsInfo.Where(x => x.ID == dv.refCellValue).First();
+                        rfds.Count = rfds.Count+dv.Count;
+                        dt.SaveChanges();
+                    }
+                    dt.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DepotValueinRequest] WHERE [FlavorName]=@p0", FlName);
+                    dt.Dispose();
+                }
+                finally
+                {
+                    if (dt != null)
+                        ((IDisposable)dt).Dispose();
+                }
+                return new RespData() { IsDone=true,Message=""};
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDEVIK.sklad
+{
+    public partial class Flavor
+    {
+        protected global::System.Web.UI.WebControls.Literal FlovorTableContent;
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+using System.Web.Services;
+
+namespace NORDEVIK.sklad
+{
+    public class SelectTradepoint : System.Web.UI.Page
+    {
+        protected HtmlSelect TradePointSelector;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+
+            if (!User.Identity.IsAuthenticated) { Response.Redirect("../login.aspx"); return; }
+            if (!User.IsInRole("sklad")) { Response.Redirect("../login.aspx"); return; }
+
+            using (NORDEVIKEntities EDM = new NORDEVIKEntities())
+            {
+                TradePoints[] m = EDM.TradePoints.OrderBy(x=>x.TradePointName).ToArray();
+                foreach (TradePoints mm in m)
+                {
+                    TradePointSelector.Items.Add(new ListItem(mm.TradePointName, mm.ID.ToString()));
+                }
+                EDM.Dispose();
+            }
+        }
+    }
+}

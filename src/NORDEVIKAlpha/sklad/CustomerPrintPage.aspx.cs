@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+namespace NORDEVIK.sklad
+{
+    public class CustomerPrintPage : System.Web.UI.Page
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm form1;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl Sender;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl PhoneNumber;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl Adress;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl DelivDAte;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl SchetFact;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl TimeDEliv;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl MngSender;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl RDAteTime;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl Status;
+        protected System.Web.UI.HtmlControls.HtmlGenericControl FiskalCheck;
+        protected System.Web.UI.WebControls.Literal ContentData;
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (Request["ID"] == null)
+            {
+                Response.Redirect("CustomersRequests.aspx");
+                return;
+            }
+            Guid ID = Guid.Parse(Request["ID"]);
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
+            {
+                NORDEVIK.CustomersRequests giveMeRequest = db.CustomersRequests.Include("Customers").Include("CustomerRequestsInfo").Where(x => x.ID == ID).First();
+                Sender.InnerText = giveMeRequest.Customers.CustomerName;
+                PhoneNumber.InnerText = giveMeRequest.Customers.CustomerPhoneNumber;
+                Adress.InnerText = giveMeRequest.Customers.Adress;
+                DelivDAte.InnerText = giveMeRequest.DelivDate.ToShortDateString();
+                TimeDEliv.InnerText = giveMeRequest.DelivPeriod;
+                MngSender.InnerHtml = giveMeRequest.SendUserFIO;
+                RDAteTime.InnerText = giveMeRequest.SendDate.ToShortDateString() + " " + giveMeRequest.SendTime.ToString();
+                FiskalCheck.InnerText = ConvertBoolToText(giveMeRequest.HaveCheck);
+                SchetFact.InnerText = ConvertBoolToText(giveMeRequest.HaveFacture);
+                Status.InnerText = CustomersRequests.DecodeStatus(giveMeRequest.Status);
+
+
+
+                foreach (CustomerRequestsInfo info in giveMeRequest.CustomerRequestsInfo.OrderBy(x=>x.DepotName))
+                {
+                    ContentData.Text += "<tr><td>" + info.ProductName + "</td><td>" + info.Count + "</td><td>" + info.EdIzm + "</td><td>" + info.DepotName + @"</td><td><img src=""/sklad/DWCodesImages/" + info.ProductInfo + @".jpg"" alt=""" + (info.ProductInfo) + @"""/></td></tr>";
+                }
+
+
+                db.Dispose();
+            }
+        }
+        public static string ConvertBoolToText(bool Value)
+        {
+            if (Value)
+                return "Да";
+            return "Нет";
+        }
+    }
+}

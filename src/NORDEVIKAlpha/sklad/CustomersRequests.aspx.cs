@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.Services;
+using NORDEVIK.appClasses;
+
+namespace NORDEVIK.sklad
+{
+    public class CustomersRequests : System.Web.UI.Page
+    {
+        protected System.Web.UI.WebControls.Literal _RequestsTableData;
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
+            {
+                foreach (NORDEVIK.CustomersRequests request in db.CustomersRequests.Include("Customers").Where(x=>x.Status=="new" || x.Status=="opened").OrderBy(x=>x.SendDate))
+                {
+                    this._RequestsTableData.Text += @"<tr><td><a data-target="".bs-example-modal-sm"" data-toggle=""modal"" class=""infobtn"" data-r="""+request.ID.ToString()+@""">"
+                        + request.Customers.CustomerName + @"(" + request.Customers.SenderFIO + @")</a></td><td>" + request.Customers.CustomerPhoneNumber + @"</td><td>" + request.SendDate.ToShortDateString() + @"</td><td>" + request.DelivDate.ToShortDateString()
+                        + @"</td><td>" + request.DelivPeriod + @"</td><td>" + TemplateMng.InitCheckbox(TemplateMng.LoadTemplate("CheckBox"), request.ID, "schet", "", request.HaveFacture) + @"</td><td>" 
+                        + TemplateMng.InitCheckbox(TemplateMng.LoadTemplate("CheckBox"), request.ID, "schet", "", request.HaveCheck) + "</td> <td data-s=\"" + request.ID.ToString() +"\">"+ DecodeStatus(request.Status) + @"</td><td><button type=""button"" class=""btn btn-danger btnclose""  data-r="""+request.ID+@"""><b class=""fa fa-close""></b></button>  </td><td><button type=""button"" data-r="""+request.ID+ @""" class=""btn btn-success btnrep""><b class="" fa fa-print""></b> </td><tr>";  
+                }
+                db.Dispose();
+            }
+
+            
+        }
+
+        [WebMethod]
+        public static RespData CloseRequest(Guid ID)
+        {
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
+            {
+                var update = db.Database.ExecuteSqlCommand(@"UPDATE [dbo].[CustomersRequests] SET [Status]='closed' WHERE [ID]={0}", ID);
+                if (update == 0)
+                    return new RespData() { IsDone= false, Message= "Не найдена указанная заявка" };
+                db.Dispose();
+            }
+            return new RespData() { IsDone = true };
+        }
+
+        public static string DecodeStatus(string status)
+        {
+            switch (status)
+            {
+                case "new":return "Новая";
+                case "opened": return "Просмотрена";
+                case "closed": return "Закрыта";
+                default: return "Неизвестно";
+            }
+        }
+
+        [WebMethod]
+        public static string GetCustomerReuqetsInfo(Guid requestID)
+        {
+            string Result = "";
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
+            {
+                CustomerRequestsInfo[] coomInfo = db.CustomerRequestsInfo.Where(x => x.refRequests == requestID).OrderBy(x => x.DepotName).ToArray();
+                db.Database.ExecuteSqlCommand(@"UPDATE [dbo].[CustomersRequests] SET [Status]='opened' WHERE [ID]={0}", requestID);
+                foreach (CustomerRequestsInfo info in coomInfo)
+                {
+                    Result += @"<tr><td>" + info.ProductName + @"</td><td>" + info.Count.ToString() + @"</td><td>" + info.EdIzm + @"</td><td>" + info.DepotName + @"</td><td>" + info.ProductInfo + @"</td></tr>";
+                }
+                db.Dispose();
+            }
+            return Result;
+        }
+    }
+}

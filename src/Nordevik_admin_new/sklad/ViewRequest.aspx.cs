@@ -1,0 +1,230 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace NORDEVIK.sklad
+{
+    public partial class ViewRequest : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!User.Identity.IsAuthenticated) Response.Redirect("../login.aspx");
+            if(!User.IsInRole("sklad")) Response.Redirect("../login.aspx");
+            if (!IsPostBack)
+            {
+                Guid rqid;
+                if (!Guid.TryParse(Request.QueryString["rid"],out rqid))
+                {
+                    Response.Redirect("default.aspx");
+                    return;
+                }
+                using (NORDEVIKEntities ctx = new NORDEVIKEntities())
+                {
+                    string UserName = User.Identity.Name;
+                    var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                    if (SkladAccCount.Count == 0 && Request["dp"] == null)
+                    {
+                        ctx.Dispose();
+                        Response.Redirect("default.aspx");
+                        return;
+                    }
+                    Guid DepId = Guid.Parse(Request["dp"]);
+                    var rq = ctx.Requests.Where(x => x.ID == rqid).ToList();
+                    if (rq.Count == 0)
+                    {
+                        ctx.Dispose();
+                        Response.Redirect("default.aspx");
+                        return;
+                    }
+                    if (rq[0].RequestStatus == "new")
+                    {
+                        rq[0].RequestStatus = "opened";
+                        ctx.SaveChanges();
+                    }
+                    var refdepo = ctx.RefregeratorDepots.ToArray();
+                    string sType = refdepo.Where(x => x.ID == DepId).Select(x=>x.DepotName).First();
+                    Guid tpID = rq[0].TPID.Value;
+                    var TPontToUpDate = ctx.TradePointsInCell.Include("RefregeratorDepoSectionsInfo").Where(x => x.RefTrafePoint == tpID && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0 && x.RefregeratorDepoSectionsInfo.Count > 0).OrderBy(x => x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
+                    RequestSender.InnerText = rq[0].RequestSender;
+                    RequestSendDate.InnerText = rq[0].RequestSendDate.ToString();
+                    ParamContainer.Text = "<p style=\"display:none\" data-dp=\"" + DepId + "\" id=\"ParamContainer\">" + rqid.ToString() + "</p>";
+                    var Present = ctx.DepotValueinRequest.Where(x => x.refRequest == rqid).ToArray();
+                    foreach(DepotValueinRequest dr in Present)
+                    {
+                        var ss=ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dr.refCellValue).First();
+                        FlavorShowData.Text += "<tr><td>"+dr.FlavorName+"</td><td><input class=\"num\" value=\""+dr.Count+"\"  type=\"number\"  min=\"1\" data-r=\""+dr.ID+"\" max=\""+ss.Count+"\"/> </td><td><input type=\"button\" value=\"Удалить\"  data-r=\""+dr.ID+"\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"delRec btn  btn-danger\"/> </td></tr>";
+                    }
+
+                    foreach (var tp in TPontToUpDate)
+                    {
+                        if (tp.RefregeratorDepoSectionsInfo.refDepot != DepId) continue;
+                        if (Present.Where(x=>x.refCellValue==tp.RefregeratorDepoSectionsInfo.ID).Count()<=0)
+                        FlavorRows.Text+="<tr><td>"+tp.RefregeratorDepoSectionsInfo.FlavorName+"</td><td><input data-d=\""+tp.RefregeratorDepoSectionsInfo.ID+ "\" max=\"" + tp.RefregeratorDepoSectionsInfo.Count + "\" min=\"0\" class=\"addFlavor\" type=\"number\"/></td><td>" + sType+ "</td></tr>";
+                    }
+                    var Comments = ctx.RequestsComments.Where(x => x.refRequest == rqid && x.SkladID==DepId).OrderBy(x=>x.SendDate).ToArray();
+                    var Dm = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath("")+"\\Templates\\DiscusControl.html");
+                    foreach (var dm in Comments)
+                    {
+                        var dtr = Dm;
+                        dtr = dtr.Replace("{Sender}", dm.Sender);
+                        dtr = dtr.Replace("{Header}", "");
+                        dtr = dtr.Replace("{SendDate}", dm.SendDate.ToShortDateString() + "<br/>" + dm.SendDate.ToShortTimeString());
+                        dtr = dtr.Replace("{Content}", dm.CommentText);
+                        DiscusControl.Text += dtr;
+                    }
+                    ctx.Dispose();
+                }
+            }
+        }
+
+        [System.Web.Services.WebMethod]
+        public static RespData AddComment(string CommentText,Guid RequestID)
+        {
+            if (CommentText.Length > 500) return new RespData() { IsDone = false, Message = "Слишком длинное сообщение" };
+            if (CommentText.Length==0) return new RespData() { IsDone = false, Message = "Коментарий не может быть пустым" };
+             {
+                using (NORDEVIKEntities ctx = new NORDEVIKEntities())
+                {
+                    string UserName = System.Web.HttpContext.Current.User.Identity.Name;
+                    var nm = ctx.aspnet_Users.Where(x => x.UserName == UserName).First();
+                    var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                    if (SkladAccCount.Count == 0)
+                    {
+                        ctx.Dispose();
+                        return new RespData() { IsDone = false, Message = "Отказано в доступе" };
+                    }
+                    RequestsComments rc = new RequestsComments()
+                    {
+                        CommentText = CommentText,
+                        ID = Guid.NewGuid(),
+                        refRequest = RequestID,
+                        SendDate = DateTime.Now,
+                        Sender = "Склад",
+                        SkladID = SkladAccCount[0].SkladID,
+                        SkladType = 1,
+                        SenderAdress = System.Web.HttpContext.Current.Request.UserHostAddress,
+                        SenderUserName = nm.UserName
+                    };
+                    ctx.RequestsComments.Add(rc);
+                    ctx.SaveChanges();
+                    ctx.Dispose();
+                }
+                return new RespData() { IsDone = true, Message = "ok" };
+            }
+        }
+
+        [System.Web.Services.WebMethod]
+        public static RespData RemoveFlavor(Guid FlID)
+        {
+            try
+            {
+                using (NORDEVIKEntities ctx = new NORDEVIKEntities())
+                {
+                    var Xrow = ctx.DepotValueinRequest.Where(x => x.ID == FlID).First();
+                    var FlVal = ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == Xrow.refCellValue).First();
+                    FlVal.Count += Xrow.Count;
+                    ctx.SaveChanges();
+                    ctx.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DepotValueinRequest] WHERE [ID]=@p0", FlID);
+                    ctx.Dispose();
+                }
+                return new RespData() { IsDone = true, Message = "ok" };
+            }
+            catch (Exception ex)
+            {
+                return new RespData() { IsDone = false, Message = ex.ToString() };
+            }
+        }
+
+        [System.Web.Services.WebMethod]
+        public static RespData SaveChanges(Guid refRequest, DataMod[] Data)
+        {
+            using (NORDEVIKEntities ctx = new NORDEVIKEntities())
+            {
+                string UserName = System.Web.HttpContext.Current.User.Identity.Name;
+                var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                if (SkladAccCount.Count == 0)
+                {
+                    ctx.Dispose();
+                    return new RespData() { IsDone = false, Message = "Отказано в доступе" };
+                }
+                Guid SkladID = SkladAccCount[0].SkladID;
+                var Sidier = ctx.DepotValueinRequest.Where(x => x.refRequest == refRequest && x.refDepot == SkladID).ToList();
+                if (Sidier.Count == 0)
+                {
+                    ctx.Dispose();
+                    return new RespData() { IsDone = false, Message = "Нет данных для обновления" };
+                }
+                foreach (DataMod i in Data)
+                {
+                    var dvr = Sidier.Where(x => x.ID == i.RowID).First();
+                    if (i.Count > dvr.Count)
+                    {
+                        var cel = ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dvr.refCellValue).First();
+                        if (cel.Count > i.Count)
+                        {
+                            ctx.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET [Count] = @p0 WHERE [ID]=@p1", i.Count, dvr.ID);
+                            cel.Count -= (i.Count - dvr.Count);
+                            ctx.SaveChanges();
+                        }
+
+                        if (cel.Count < i.Count)
+                        {
+                            ctx.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET [Count] = @p0 WHERE [ID]=@p1", cel.Count, dvr.ID);
+                            cel.Count = 0;
+                            ctx.SaveChanges();
+                        }
+
+                    }
+                    if (i.Count < dvr.Count)
+                    {
+                        var cel = ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dvr.refCellValue).First();
+                        cel.Count += (dvr.Count - i.Count);
+                        ctx.SaveChanges();
+                        ctx.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET [Count] = @p0 WHERE [ID]=@p1", i.Count, dvr.ID);
+                    }
+                }
+                ctx.Dispose();
+            }
+            return new RespData() { IsDone = true, Message = "ok" };
+        }
+
+        [System.Web.Services.WebMethod]
+        public static RespData  AddToRequest(Guid refRequest, RDinRequestData[] RDRD)
+        {
+            if (RDRD.Where(x=>x.Count>0).Count()==0) return new RespData() { IsDone = false, Message = "Данные не были добавлены" };
+             {
+                using (NORDEVIKEntities ctx = new NORDEVIKEntities())
+                {
+                    string UserName = System.Web.HttpContext.Current.User.Identity.Name;
+                    var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                    if (SkladAccCount.Count == 0)
+                    {
+                        ctx.Dispose();
+                        return new RespData() { IsDone = false, Message = "Отказано в достпуе" };
+                    }
+                    var EntryData = RDRD.Where(x => x.Count > 0);
+                    foreach (var i in EntryData)
+                    {
+                        var RefSDI = ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == i.RID).First();
+                        RefSDI.Count -= i.Count;
+                        DepotValueinRequest newDVIR = new DepotValueinRequest() { 
+                            Count=i.Count,
+                            FlavorName = RefSDI.FlavorName,
+                            ID=Guid.NewGuid(),
+                            refCellValue=i.RID,
+                            refDepot=RefSDI.refDepot,
+                            refRequest=refRequest,
+                            Status="-"
+                        };
+                        ctx.DepotValueinRequest.Add(newDVIR);
+                        ctx.SaveChanges();
+                    }
+                    ctx.Dispose();
+                }
+                return new RespData() { IsDone = true, Message = "ok" };
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace NORDEVIK.TestAndroid
+{
+    public partial class SelectTradePoint
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlSelect TradePointSelector;
+    }
+}

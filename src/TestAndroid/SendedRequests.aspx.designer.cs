@@ -1,0 +1,7 @@
+namespace NORDEVIK.TestAndroid
+{
+    public partial class SendedRequests
+    {
+        protected global::System.Web.UI.WebControls.Literal ZTableContent;
+    }
+}

@@ -1,0 +1,6 @@
+namespace NORDEVIK.jalsavel {
+    
+    
+    public partial class SliderEditor {
+    }
+}
