@@ -23,19 +23,6 @@ namespace NORDEVIK
         public string SkladType { get; set; }     // 0=depot,1=DryHouse
         public string SkladName { get; set; }
     }
-    public class DepotValueinRequest
-    {
-        public Guid ID { get; set; }
-        public Guid refRequest { get; set; }
-        public string FlavorName { get; set; }
-        public int Count { get; set; }
-        public Guid refCellValue { get; set; }
-        public Guid refDepot { get; set; }
-        public string Status { get; set; }
-        public Guid? TPID { set; get; }
-        public string TPNAme { set; get; }
-        public virtual Requests Requests { set; get; }
-    }
     public class DryWarehouse
     {
         public DryWarehouse()

@@ -4,7 +4,7 @@ using System.Web.UI.WebControls;
 
 namespace NORDEVIK.TestAndroid
 {
-    public class acd
+    public class acd : System.Web.UI.Page
     {
         protected global::System.Web.UI.HtmlControls.HtmlForm form1;
     }

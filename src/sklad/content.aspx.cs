@@ -111,7 +111,7 @@ namespace NORDEVIK.sklad
             }
             using (var Dbase = new NORDEVIKEntities())
             {
-                var RawData = new DevData.DryWarehouseCellsDetails()
+                var RawData = new DryWarehouseCellsDetails()
                 {
                     Count = Count,
                     EdIzm = EdIzm,
@@ -247,7 +247,7 @@ namespace NORDEVIK.sklad
                         Message = "Назначте устройство "
                     };
                 }
-                DevData.DevJobs NJ = new DevJobs();
+                DevJobs NJ = new DevJobs();
                 NJ.DateAdd = DateTime.Now;
                 NJ.DeviceID = W[0].DeviceID;
                 NJ.ID = Guid.NewGuid();

@@ -1,4 +1,3 @@
-using DRAVANIA.Slova;
 using System;
 using System.Data;
 using System.Linq;
@@ -11,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Web.Services;
 using System.Collections.Generic;
-using NORDEVIK.fm;
 using BarcodeLib;
 namespace NORDEVIK.sklad
 {

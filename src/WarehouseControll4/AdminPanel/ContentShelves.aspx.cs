@@ -228,7 +228,7 @@ namespace NORDEVIK.AdminPanel
         [System.Web.Services.WebMethod]
         public static List<WarehouseCellData> GetCellValues(Guid CellID)
         {
-            List<NORDEVIK.AdminPanel.WarehouseCellData> resp = new List<WarehouseCellData>();
+            List<WarehouseCellData> resp = new List<WarehouseCellData>();
 
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {

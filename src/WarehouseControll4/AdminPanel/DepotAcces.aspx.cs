@@ -122,7 +122,7 @@ namespace NORDEVIK.AdminPanel
                 if (affectedrows == 0)
                 {
                     db.Dispose();
-                    return new NORDEVIK.AdminPanel.RespData() { IsDone = false, Message = "Не найдена указанная строка" };
+                    return new RespData() { IsDone = false, Message = "Не найдена указанная строка" };
                 }
 
                 db.Dispose();

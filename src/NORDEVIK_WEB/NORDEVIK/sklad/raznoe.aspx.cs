@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using NORDEVIK.isup;
 using System.IO;
 using System.Xml.Serialization;
 using System.Data.Entity;

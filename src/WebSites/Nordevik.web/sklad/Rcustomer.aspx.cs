@@ -1,6 +1,4 @@
 using NORDEVIK.appClasses;
-using NORDEVIK.sklad.mods;
-using DevExpress.Web;
 using System;
 using System.Collections;
 using System.Collections.Generic;
