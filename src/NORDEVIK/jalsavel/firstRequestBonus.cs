@@ -15,7 +15,7 @@ namespace NORDEVIK.jalsavel
     {
 		protected System.Web.UI.WebControls.Literal IScheck;
 		protected System.Web.UI.HtmlControls.HtmlSelect FlavorSelector;
-		protected System.Web.UI.HtmlControls.HtmlInputGenericControl BonusCount;
+		protected System.Web.UI.HtmlControls.HtmlInputText BonusCount;
 
         protected void Page_Load(object sender, EventArgs e)
         {

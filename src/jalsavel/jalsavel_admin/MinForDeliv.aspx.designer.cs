@@ -10,6 +10,6 @@ namespace NORDEVIK.jalsavel {
         /// Auto-generated field.
         /// To modify move field declaration from designer file to code-behind file.
         /// </remarks>
-        protected global::System.Web.UI.HtmlControls.HtmlInputGenericControl MinSumm;
+        protected global::System.Web.UI.HtmlControls.HtmlInputText MinSumm;
     }
 }

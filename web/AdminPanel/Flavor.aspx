@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.AdminPanel.Flavor" MasterPageFile="~/AdminPanel/AdminPanel.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<table><asp:Literal ID="FlovorTableContent" runat="server" /></table>
+<fieldset data-method="CreateNewFlovor"><legend>CreateNewFlovor</legend>
+<label>FlavorName <input name="FlavorName" /></label>
+<button type="button">CreateNewFlovor</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="DeleteFlovor"><legend>DeleteFlovor</legend>
+<label>RowID <input name="RowID" /></label>
+<button type="button">DeleteFlovor</button>
+<pre class="answer"></pre>
+</fieldset>
+</asp:Content>

@@ -1,0 +1,4 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.TradePointsPages.SelectTradePoint" MasterPageFile="~/TradePointsPages/TPMasterPage.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<select id="TradePointSelector" runat="server"></select>
+</asp:Content>

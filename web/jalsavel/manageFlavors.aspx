@@ -1,0 +1,25 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.manageFlavors" %>
+<!DOCTYPE html>
+<html>
+<head>
+<meta charset="utf-8" />
+<title>NORDEVIK</title>
+<script src="/js/pm.js"></script>
+</head>
+<body>
+<form id="Form1" runat="server">
+<table><asp:Literal ID="FlavorDataRows" runat="server" /></table>
+<fieldset data-method="UpdateOrderIndex"><legend>UpdateOrderIndex</legend>
+<label>RowID <input name="RowID" /></label>
+<label>Index <input name="Index" /></label>
+<button type="button">UpdateOrderIndex</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="DeleteFlavor"><legend>DeleteFlavor</legend>
+<label>RowID <input name="RowID" /></label>
+<button type="button">DeleteFlavor</button>
+<pre class="answer"></pre>
+</fieldset>
+</form>
+</body>
+</html>

@@ -1,0 +1,27 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.rom.Rcustomer" MasterPageFile="~/rom/rommainmaster.master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<table><asp:Literal ID="TableData" runat="server" /></table>
+<select id="DTypeSelector" runat="server"></select>
+<fieldset data-method="CreateNewCustomer"><legend>CreateNewCustomer</legend>
+<label>PhoneNumber <input name="PhoneNumber" /></label>
+<label>SourceName <input name="SourceName" /></label>
+<label>FIO <input name="FIO" /></label>
+<label>Adress <input name="Adress" /></label>
+<label>CustomerType <input name="CustomerType" /></label>
+<label>Lat <input name="Lat" /></label>
+<label>Lon <input name="Lon" /></label>
+<button type="button">CreateNewCustomer</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="Enable"><legend>Enable</legend>
+<label>CustomerID <input name="CustomerID" /></label>
+<label>Value <input type="checkbox" name="Value" /></label>
+<button type="button">Enable</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="Filter"><legend>Filter</legend>
+<label>FilterData <textarea name="FilterData" data-json="1"></textarea></label>
+<button type="button">Filter</button>
+<pre class="answer"></pre>
+</fieldset>
+</asp:Content>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.FullReportRequests" %>
+<!DOCTYPE html>
+<html>
+<head>
+<meta charset="utf-8" />
+<title>NORDEVIK</title>
+<script src="/js/pm.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+<asp:Literal ID="ContentData" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,29 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.OutletsManagement" MasterPageFile="~/sklad/Main.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<table><asp:Literal ID="Trp" runat="server" /></table>
+<fieldset data-method="Show"><legend>Show</legend>
+<button type="button">Show</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="Create"><legend>Create</legend>
+<label>Name <input name="Name" /></label>
+<button type="button">Create</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="Edit"><legend>Edit</legend>
+<label>ID <input name="ID" /></label>
+<label>Name <input name="Name" /></label>
+<button type="button">Edit</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="Remove"><legend>Remove</legend>
+<label>ID <input name="ID" /></label>
+<button type="button">Remove</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="Info"><legend>Info</legend>
+<label>ID <input name="ID" /></label>
+<button type="button">Info</button>
+<pre class="answer"></pre>
+</fieldset>
+</asp:Content>

@@ -1,0 +1,4 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.SelectTradepoint" MasterPageFile="~/sklad/Main.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<select id="TradePointSelector" runat="server"></select>
+</asp:Content>

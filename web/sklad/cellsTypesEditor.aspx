@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.CellsTypesEditor" MasterPageFile="~/sklad/Main.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<table><asp:Literal ID="STTable" runat="server" /></table>
+<fieldset data-method="CreateNewCellType"><legend>CreateNewCellType</legend>
+<label>CellType <input name="CellType" /></label>
+<button type="button">CreateNewCellType</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="DeleteCellType"><legend>DeleteCellType</legend>
+<label>CellID <input name="CellID" /></label>
+<button type="button">DeleteCellType</button>
+<pre class="answer"></pre>
+</fieldset>
+</asp:Content>

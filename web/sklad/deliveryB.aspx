@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.deliveryB" MasterPageFile="~/sklad/Main.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<asp:Literal ID="RQID" runat="server" />
+<table><asp:Literal ID="ZTableContent" runat="server" /></table>
+<fieldset data-method="CloseRequest"><legend>CloseRequest</legend>
+<label>Message <input name="Message" /></label>
+<label>RequestID <input name="RequestID" /></label>
+<label>DepID <input name="DepID" /></label>
+<button type="button">CloseRequest</button>
+<pre class="answer"></pre>
+</fieldset>
+<fieldset data-method="PCloseRequest"><legend>PCloseRequest</legend>
+<label>Message <input name="Message" /></label>
+<label>RequestID <input name="RequestID" /></label>
+<button type="button">PCloseRequest</button>
+<pre class="answer"></pre>
+</fieldset>
+</asp:Content>

@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.extradition" MasterPageFile="~/sklad/Main.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+<table><asp:Literal ID="ZTableContent" runat="server" /></table>
+<fieldset data-method="CloseRequest"><legend>CloseRequest</legend>
+<label>RequestID <input name="RequestID" /></label>
+<label>Comment <input name="Comment" /></label>
+<button type="button">CloseRequest</button>
+<pre class="answer"></pre>
+</fieldset>
+</asp:Content>
