@@ -33,8 +33,8 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"(\[[^\]]+\]\.)?\[dbo\]\.\[([^\]]+)\]", "\"dbo\".\"$2\"");
             sql = Regex.Replace(sql, @"\[([^\]]+)\]", "\"$1\"");
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'");
-            sql = Regex.Replace(sql, @"\bINSERT\s+(?!INTO\b)", "INSERT INTO ", RegexOptions.IgnoreCase);
-            sql = Regex.Replace(sql, @"(?<!ON )\bDELETE\s+(?!FROM\b)", "DELETE FROM ", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bINSERT(?!\s+INTO\b)\s+", "INSERT INTO ", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"(?<!ON )\bDELETE(?!\s+FROM\b)\s+", "DELETE FROM ", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bAS bit\)", "AS boolean)", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bLEN\(", "LENGTH(");
             sql = Top(sql);
