@@ -49,7 +49,7 @@ namespace NORDEVIK.AdminPanel
                 var ToDel = db.IceCreamFlovors.Where(x => x.ID == RowID).ToList();
                 if (ToDel.Count == 0)
                     return new RespData() { IsDone = false, Message = "Не найдена указанная строка" };
-                db.Database.ExecuteSqlCommand(@"UPDATE [NORDEVIK].[dbo].[RefregeratorDepoSectionsInfo]  SET [FlovorName] ={0} WHERE [FlovorName]={1};", ToDel.First().FlovorName, ToDel.First().FlovorName);
+                db.Database.ExecuteSqlCommand(@"UPDATE [NORDEVIK].[dbo].[RefregeratorDepoSectionsInfo]  SET [FlavorName] ={0} WHERE [FlavorName]={1};", ToDel.First().FlovorName, ToDel.First().FlovorName);
                 db.Database.ExecuteSqlCommand(@"DELETE FROM [NORDEVIK].[dbo].[IceCreamFlovors] WHERE[ID]={0}", RowID);
                 db.Dispose();
             }

@@ -95,7 +95,7 @@ namespace NORDEVIK.TestAndroid
                     }
                 }
                 var comments = idc.RequestsComments.Where(x => x.refRequest == requestID).OrderBy(x => x.SendDate).ToArray();
-                    var DiscusTemplate= File.ReadAllText(HttpContext.Current.Server.MapPath("") + "\\Templates\\DiscusControl.html");
+                    var DiscusTemplate= File.ReadAllText(HttpContext.Current.Server.MapPath(".") + "\\Templates\\DiscusControl.html");
                 foreach (var c in comments)
                 {
                     var TemplateControl = DiscusTemplate;

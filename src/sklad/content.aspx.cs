@@ -252,7 +252,7 @@ namespace NORDEVIK.sklad
                 NJ.DeviceID = W[0].DeviceID;
                 NJ.ID = Guid.NewGuid();
                 NJ.MessageData = "Test{" + CellInfo + "};";
-                NJ.Status = "new";
+                NJ.Status = "New";
                 Dbase.DevJobs.Add(NJ);
                 Dbase.SaveChanges();
                 Dbase.Dispose();

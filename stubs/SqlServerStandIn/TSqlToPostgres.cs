@@ -33,12 +33,29 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"(\[[^\]]+\]\.)?\[dbo\]\.\[([^\]]+)\]", "\"dbo\".\"$2\"");
             sql = Regex.Replace(sql, @"\[([^\]]+)\]", "\"$1\"");
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'");
+            sql = Regex.Replace(sql, @"\bWHERE\s+ID\s*=", "WHERE \"ID\"=");
             sql = Regex.Replace(sql, @"\bINSERT(?!\s+INTO\b)\s+", "INSERT INTO ", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"(?<!ON )\bDELETE(?!\s+FROM\b)\s+", "DELETE FROM ", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bAS bit\)", "AS boolean)", RegexOptions.IgnoreCase);
+            sql = Regex.Replace(sql, @"\bAS uniqueidentifier\)", "AS uuid)", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bLEN\(", "LENGTH(");
+            sql = Regex.Replace(sql, @"\bSysDateTime\(\)", "LOCALTIMESTAMP", RegexOptions.IgnoreCase);
             sql = Top(sql);
             sql = Apply(sql);
+            sql = DatePart(sql);
+            return sql;
+        }
+
+        // DATEPART (year, x) → CAST(DATE_PART('year', x) AS int).
+        static string DatePart(string sql)
+        {
+            Match m;
+            while ((m = Regex.Match(sql, @"\bDATEPART\s*\((\w+),\s*")).Success)
+            {
+                int close = ScopeEnd(sql, m.Index + m.Length);
+                sql = sql.Substring(0, close) + ") AS int" + sql.Substring(close);
+                sql = sql.Substring(0, m.Index) + "CAST(DATE_PART('" + m.Groups[1].Value + "', " + sql.Substring(m.Index + m.Length);
+            }
             return sql;
         }
 

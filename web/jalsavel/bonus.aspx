@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.bonus" %>
-<!DOCTYPE html>
-<html>
-<head>
-<meta charset="utf-8" />
-<title>NORDEVIK</title>
-<script src="/js/pm.js"></script>
-</head>
-<body>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.bonus" MasterPageFile="~/jalsavel/jalsavel.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <form id="Form1" runat="server">
 <select id="GiftName" runat="server"></select>
 <select id="FlSelector" runat="server"></select>
@@ -27,5 +20,4 @@
 <pre class="answer"></pre>
 </fieldset>
 </form>
-</body>
-</html>
+</asp:Content>

@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.dp" %>
-<!DOCTYPE html>
-<html>
-<head>
-<meta charset="utf-8" />
-<title>NORDEVIK</title>
-<script src="/js/pm.js"></script>
-</head>
-<body>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.dp" MasterPageFile="~/jalsavel/jalsavel.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <form id="Form1" runat="server">
 <table><asp:Literal ID="ParamsDataRows" runat="server" /></table>
 <fieldset data-method="RemoveParameter"><legend>RemoveParameter</legend>
@@ -20,5 +13,4 @@
 <pre class="answer"></pre>
 </fieldset>
 </form>
-</body>
-</html>
+</asp:Content>

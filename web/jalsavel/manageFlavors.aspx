@@ -1,12 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.manageFlavors" %>
-<!DOCTYPE html>
-<html>
-<head>
-<meta charset="utf-8" />
-<title>NORDEVIK</title>
-<script src="/js/pm.js"></script>
-</head>
-<body>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.manageFlavors" MasterPageFile="~/jalsavel/jalsavel.Master" %>
+<asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <form id="Form1" runat="server">
 <table><asp:Literal ID="FlavorDataRows" runat="server" /></table>
 <fieldset data-method="UpdateOrderIndex"><legend>UpdateOrderIndex</legend>
@@ -21,5 +14,4 @@
 <pre class="answer"></pre>
 </fieldset>
 </form>
-</body>
-</html>
+</asp:Content>

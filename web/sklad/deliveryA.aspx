@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.deliveryA" MasterPageFile="~/sklad/Main.Master" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.deliveryA" MasterPageFile="~/sklad/Main.Master" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <asp:Literal ID="RQID" runat="server" />
 <table><asp:Literal ID="ZTableContent" runat="server" /></table>

@@ -26,7 +26,7 @@ namespace NORDEVIK.sklad
             {
                 if (Request["RpTp"] == null)
                 {
-                    String CurrentTemplate = File.ReadAllText(Server.MapPath("") + "\\Templates\\fullreportpage.html");
+                    String CurrentTemplate = File.ReadAllText(Server.MapPath(".") + "\\Templates\\fullreportpage.html");
                     var Requests = db.Requests.Include("DepotValueinRequest").Include("DWValuesinRequest").OrderBy(x => x.RequestSendDate).ToList();
 
                     String Buffer = "";
@@ -41,7 +41,7 @@ namespace NORDEVIK.sklad
                     String DryWarehouseName = "";
                     Guid[] SkladIdents;
 
-                    String SkaldTemplate = File.ReadAllText(Server.MapPath("") + "\\Templates\\RaznoeTemplate.html");
+                    String SkaldTemplate = File.ReadAllText(Server.MapPath(".") + "\\Templates\\RaznoeTemplate.html");
 
                     foreach (var Request in Requests)
                     {
@@ -88,7 +88,7 @@ namespace NORDEVIK.sklad
                 }
                 else
                 {
-                    String CurrentTemplate = File.ReadAllText(Server.MapPath("") + "\\Templates\\TPRep.html");
+                    String CurrentTemplate = File.ReadAllText(Server.MapPath(".") + "\\Templates\\TPRep.html");
                     String TableRow = "";
                     var TradePoints = db.TradePoints.ToArray();
                     var Requests = db.Requests.OrderBy(x => x.RequestSendDate).ToList();

@@ -42,7 +42,7 @@ namespace NORDEVIK.sklad
                 }
 
                 RequestsHistoryComments[] msg = entitys.RequestsHistoryComments.Where(x => x.refRequest == rqid).OrderBy(x=>x.SendDate).ToArray();
-                string PatternDisCmt = File.ReadAllText(HttpContext.Current.Server.MapPath("") + "\\Templates\\DiscusControl.html");
+                string PatternDisCmt = File.ReadAllText(HttpContext.Current.Server.MapPath(".") + "\\Templates\\DiscusControl.html");
                 foreach (var item in msg)
                 {
                     string html = PatternDisCmt;

@@ -93,7 +93,7 @@ namespace NORDEVIK.TradePointsPages
 
                 var discus = DB.RequestsComments.Where(x => x.refRequest == requestID).OrderBy(x => x.SendDate).ToArray();
 
-                string mam = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("") + "\\Templates\\DiscusControl.html");
+                string mam = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(".") + "\\Templates\\DiscusControl.html");
                 foreach (var re in discus)
                 {
                     var nittao = mam;
@@ -125,7 +125,7 @@ namespace NORDEVIK.TradePointsPages
 
                 var user = DB.aspnet_Users.Where(x => x.UserName == userName).First();
 
-                var id = user.DTypeID.Value;
+                var id = DB.Requests.Where(x => x.ID == RequestID).First().TPID.Value;
                 var owner = DB.TradePoints.Where(x => x.ID == id).First();
 
                 RequestsComments RQCm = new RequestsComments();

@@ -22,7 +22,7 @@ namespace NORDEVIK.jalsavel
         protected void Page_Load(object sender, EventArgs e)
         {
             
-            string SwitchTamplate = File.ReadAllText(Server.MapPath("") + @"\mhdTemplates\switch.html");
+            string SwitchTamplate = File.ReadAllText(Server.MapPath(".") + @"\mhdTemplates\switch.html");
             string _DisplaySwitch = "";
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {

@@ -37,7 +37,7 @@ namespace NORDEVIK.jalsavel
             int _Count = 0;
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
-               _Count =  db.Database.ExecuteSqlCommand("DELETE FROM [dbo].[JALSAVEL_RequestDisParameters]  WHERE [iD]={0}", ID);
+               _Count =  db.Database.ExecuteSqlCommand("DELETE FROM [dbo].[JALSAVEL_RequestDisParameters]  WHERE [ID]={0}", ID);
                 db.Dispose();
             }
 

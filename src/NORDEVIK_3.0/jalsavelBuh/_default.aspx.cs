@@ -14,7 +14,7 @@ namespace NORDEVIK.jalsavelBuh
             using (var BaseModel = new NORDEVIKEntities())
             {
 
-                String RawBody = System.IO.File.ReadAllText(Server.MapPath("") + @"\TableBody.html");
+                String RawBody = System.IO.File.ReadAllText(Server.MapPath(".") + @"\TableBody.html");
 
                 
                 #region Выборка данных

@@ -64,7 +64,7 @@ namespace NORDEVIK.sklad
                         FlavorRows.Text+="<tr><td>"+tp.RefregeratorDepoSectionsInfo.FlavorName+"</td><td><input data-d=\""+tp.RefregeratorDepoSectionsInfo.ID+ "\" max=\"" + tp.RefregeratorDepoSectionsInfo.Count + "\" min=\"0\" class=\"addFlavor\" type=\"number\"/></td><td>" + sType+ "</td></tr>";
                     }
                     var Comments = ctx.RequestsComments.Where(x => x.refRequest == rqid && x.SkladID==DepId).OrderBy(x=>x.SendDate).ToArray();
-                    var Dm = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath("")+"\\Templates\\DiscusControl.html");
+                    var Dm = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
                     foreach (var dm in Comments)
                     {
                         var dtr = Dm;

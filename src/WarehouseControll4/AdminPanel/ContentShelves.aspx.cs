@@ -269,7 +269,7 @@ namespace NORDEVIK.AdminPanel
                 job.DeviceID = warhouse[0].DeviceID;
                 job.ID = Guid.NewGuid();
                 job.MessageData = "Test{" + CellInfo + "};";
-                job.Status = "new";
+                job.Status = "New";
 
                 db.DevJobs.Add(job);
                 db.SaveChanges();

@@ -18,7 +18,7 @@ namespace NORDEVIK.jalsavel
 
                 var mainRow = list[0];
 
-                var template = System.IO.File.ReadAllText(Server.MapPath("") + "\\jalsavelTemplates\\switch.html");
+                var template = System.IO.File.ReadAllText(Server.MapPath(".") + "\\jalsavelTemplates\\switch.html");
                 string id = "";
                 foreach (var item in list.Where(x => x.ShowInPage == true))
                 {

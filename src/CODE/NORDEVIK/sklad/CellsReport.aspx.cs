@@ -76,7 +76,7 @@ namespace NORDEVIK.sklad
                     form1.Controls.Remove(CloseText);
                     form1.Controls.Remove(CloseDate);
 
-                    string RaznoeTemplate = System.IO.File.ReadAllText(Server.MapPath("") + "\\Templates\\RaznoeTemplate.html");
+                    string RaznoeTemplate = System.IO.File.ReadAllText(Server.MapPath(".") + "\\Templates\\RaznoeTemplate.html");
 
                     //заполнение списка из морошки
                     foreach (DepotValueinRequest MorojnoeItem in ActionRequest[0].DepotValueinRequest)
@@ -175,7 +175,7 @@ namespace NORDEVIK.sklad
                     }
 
                     //заполнений остатка
-                    string RaznoeTemplate = System.IO.File.ReadAllText(Server.MapPath("") + "\\Templates\\RaznoeTemplate.html");
+                    string RaznoeTemplate = System.IO.File.ReadAllText(Server.MapPath(".") + "\\Templates\\RaznoeTemplate.html");
 
                     Output = "";
 

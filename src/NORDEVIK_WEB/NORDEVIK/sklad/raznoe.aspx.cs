@@ -77,7 +77,7 @@ namespace NORDEVIK.sklad
 
 
                 RequestsComments[] CMMlist = db.RequestsComments.Where(x => x.refRequest == rqid && x.SkladID==DepId).OrderBy(x=>x.SendDate).ToArray();
-                string css = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("")+"\\Templates\\DiscusControl.html");
+                string css = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
                 foreach (RequestsComments item in CMMlist)
                 {
                     string tmpComment = css;
