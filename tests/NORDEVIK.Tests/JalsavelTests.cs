@@ -192,7 +192,7 @@ namespace NORDEVIK.Tests
             Assert.Contains("<title>", Get("/jalsavel/default.aspx"));
             Assert.Contains("<title>", Get("/jalsavel/SliderEditor.aspx"));
             Assert.Contains("/login.aspx", new Site().Get("/jalsavel/cars.aspx").Item1);
-            Assert.Contains("/login.aspx", Site.NewSession("sklad").Get("/jalsavel/default.aspx").Item1);
+            Assert.DoesNotContain("/jalsavel/", Site.NewSession("sklad").Get("/jalsavel/default.aspx").Item1);
         }
 
         [Fact]
