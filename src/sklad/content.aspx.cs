@@ -187,7 +187,7 @@ namespace NORDEVIK.sklad
             int NumberOfRowsAffected = 0;
             using (var Dbase = new NORDEVIKEntities())
             {
-                 NumberOfRowsAffected = Dbase.Database.ExecuteSqlCommand(@"DELETE FROM [skladban_nordevik].[dbo].[DryWarehouseCellsDetails] WHERE [ID]=@RowID;", new SqlParameter("@RowID", RowID));
+                 NumberOfRowsAffected = Dbase.Database.ExecuteSqlCommand(@"DELETE FROM [skladban_nordevik].[dbo].[DryWarehouseCellsDetails] WHERE [ID]=@RowID;", new Npgsql.NpgsqlParameter("@RowID", RowID));
                  Dbase.Dispose();
             }
             if (NumberOfRowsAffected == 0)
@@ -268,7 +268,7 @@ namespace NORDEVIK.sklad
         {
             using (var Dbase = new NORDEVIKEntities())
             {
-                Dbase.Database.ExecuteSqlCommand(@"DELETE FROM [skladban_nordevik].[dbo].[TradepointsinDrywarehouse] WHERE [refDryWarehouse]=@SID", new SqlParameter("@SID", SID));
+                Dbase.Database.ExecuteSqlCommand(@"DELETE FROM [skladban_nordevik].[dbo].[TradepointsinDrywarehouse] WHERE [refDryWarehouse]=@SID", new Npgsql.NpgsqlParameter("@SID", SID));
                 foreach (TPInCell Data in TradePointsData)
                 {
 

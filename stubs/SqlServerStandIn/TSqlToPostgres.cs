@@ -34,6 +34,7 @@ namespace SqlServerStandIn
             sql = Regex.Replace(sql, @"\[([^\]]+)\]", "\"$1\"");
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'");
             sql = Regex.Replace(sql, @"\bWHERE\s+ID\s*=", "WHERE \"ID\"=");
+            sql = Regex.Replace(sql, @"\b(WHERE|AND)\s+([A-Za-z_]\w*)\s+(=|<>|!=|<=|>=|<|>|Like)\s+@p", "$1 \"$2\" $3 @p");
             sql = Regex.Replace(sql, @"\bINSERT(?!\s+INTO\b)\s+", "INSERT INTO ", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"(?<!ON )\bDELETE(?!\s+FROM\b)\s+", "DELETE FROM ", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\bAS bit\)", "AS boolean)", RegexOptions.IgnoreCase);

@@ -89,7 +89,7 @@ namespace NORDEVIK.Tests
 
             Assert.Matches("<DeliveryData><RowID>[^<]+</RowID><Row>0</Row><Cell>0</Cell><Status>-</Status><Count>2</Count></DeliveryData>", Dev(d, "GetDeliveryRequests"));
             Assert.Matches("<DeliveryDataInformation><RowID>[^<]+</RowID><Status>-</Status></DeliveryDataInformation>", Dev(d, "GetDeliveryInformation"));
-            Assert.Contains("<GetDeliveryRequestsResult", Soap("GetDeliveryRequests", "<DevID>" + d.Device + "</DevID>"));
+            Assert.Contains("_x003C_Count_x003E_k__BackingField>2<", Soap("GetDeliveryRequests", "<DevID>" + d.Device + "</DevID>")); // [Serializable]: fields
 
             Assert.True(Site.Done(sklad.Call("/sklad/deliveryB.aspx", "PCloseRequest", new { Message = "done", RequestID = rq })));
             Assert.DoesNotContain("<DeliveryDataInformation>", Dev(d, "GetDeliveryInformation"));

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.ContentShelves" MasterPageFile="~/sklad/Main.Master" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-<select id="DepotSelector" runat="server"></select>
+<select id="DepotSelector" runat="server" DataTextField="Name" DataValueField="ID"></select>
 <asp:Literal ID="TradePointContainer" runat="server" />
 <select id="BarCodeSelector" runat="server"></select>
 <table><asp:Literal ID="SectionsPresenter" runat="server" /></table>

@@ -116,7 +116,7 @@ namespace NORDEVIK.sklad
 
                 foreach (RefregeratorDepoSectionsInfo DSII in DSI)
                 {
-                    EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[TradePointsInCell] WHERE [RefTrafePoint]=@p0", DSII.ID);
+                    EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", DSII.ID);
                 }
 
                 EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[RefregeratorDepoSectionsInfo] WHERE [refDepot]=@p0", DepId);

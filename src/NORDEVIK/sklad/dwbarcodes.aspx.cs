@@ -50,7 +50,7 @@ namespace NORDEVIK.sklad
                         bc.ForeColor = System.Drawing.Color.Black;
 
                         System.Drawing.Image codeimage = bc.Encode(BarcodeLib.TYPE.EAN13, Barcode);
-                        codeimage.Save(HttpContext.Current.Server.MapPath("") + "\\DWCodesImages\\" + Barcode + ".jpg");
+                        codeimage.Save(HttpContext.Current.Server.MapPath(".") + "/DWCodesImages/" + Barcode + ".jpg");
                         codeimage.Dispose();
                     }
                     catch
@@ -96,9 +96,9 @@ namespace NORDEVIK.sklad
                     }
 
                     DWBarCodesData ndt= dt.DWBarCodesData.Where(x => x.ID == RowID).First();
-                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath("") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg"))
+                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg"))
                     {
-                        System.IO.File.Delete(HttpContext.Current.Server.MapPath("") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg");
+                        System.IO.File.Delete(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg");
                     }
                     try
                     {
@@ -109,7 +109,7 @@ namespace NORDEVIK.sklad
                         bc.BackColor = System.Drawing.Color.White;
                         bc.ForeColor = System.Drawing.Color.Black;
                         System.Drawing.Image codeimage = bc.Encode(BarcodeLib.TYPE.EAN13, Code);
-                        codeimage.Save(HttpContext.Current.Server.MapPath("") + "\\DWCodesImages\\" + Code + ".jpg");
+                        codeimage.Save(HttpContext.Current.Server.MapPath(".") + "/DWCodesImages/" + Code + ".jpg");
                         codeimage.Dispose();
                     }
                     catch
@@ -139,9 +139,9 @@ namespace NORDEVIK.sklad
                 try
                 {
                     DWBarCodesData ndt = dt.DWBarCodesData.Where(x => x.ID == RowID).First();
-                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath("") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg"))
+                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg"))
                     {
-                        System.IO.File.Delete(HttpContext.Current.Server.MapPath("") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg");
+                        System.IO.File.Delete(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg");
                     }
                     dt.DWBarCodesData.Remove(ndt);
                     dt.SaveChanges();
