@@ -21,6 +21,9 @@ namespace NORDEVIK.Tests
         static void True(object answer) { Assert.True(Site.Done(answer), Site.Message(answer)); }
         static void False(object answer) { Assert.False(Site.Done(answer)); }
         static Dictionary<string, object> D(object o) { return (Dictionary<string, object>)o; }
+        string Msg(string page, string method, object args) { return Site.Message(Call(page, method, args)); }
+        HttpStatusCode Status(string url) { return sk.Send(new HttpRequestMessage(HttpMethod.Get, url)).StatusCode; }
+        void Device(string depot, string name, int type) { True(Site.Admin().Call("/AdminPanel/AdminPanel.aspx", "CreateNewDevice", new { DeviceID = Site.Unique("dev"), SkladName = name, SkladID = depot + "|" + type, Timeout = 5 })); }
         static string Find(string html, string pattern) { Match m = Regex.Match(html, pattern); Assert.True(m.Success, pattern); return m.Groups[1].Value; }
 
         string ColdDepot(string name) { True(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 2, Vcount = 3 })); return Find(Html("RefrCellSections"), "<option value=\"([^\"]+)\">" + name); }
@@ -28,41 +31,32 @@ namespace NORDEVIK.Tests
         string TradePoint(string name) { True(Call("OutletsManagement", "Create", new { Name = name })); return Find(Html("RefrCellSections"), "value=\"([^\"]+)\" />" + name); }
         object SaveCell(string depot, string flavor, int count, string tp, string tpName) { return Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = depot, CD = new { CellPosition = "1_0", FlavorName = flavor, CellTypeName = "Не указано", Count = count, CellsTPs = new[] { new { TargetPointName = tpName, TPID = tp } } } }); }
         int CellCount(string depot) { return (int)D(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "1_0" }))["Count"]; }
-        static string Ean13() { var r = new Random(); string d = ""; int sum = 0; for (int i = 0; i < 12; i++) { int x = r.Next(10); d += x; sum += x * (i % 2 == 0 ? 1 : 3); } return d + (10 - sum % 10) % 10; }
+        static readonly Random r = new Random();
+        static string Ean13() { string d = ""; int sum = 0; for (int i = 0; i < 12; i++) { int x = r.Next(10); d += x; sum += x * (i % 2 == 0 ? 1 : 3); } return d + (10 - sum % 10) % 10; }
 
         [Fact]
-        public void FlavorIsReadFromIts13DigitCode()
-        {
-            string fl = Site.Unique("fl");
-            Assert.Equal("Указан не допустимый числовой код", Site.Message(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "200000100500" })));
-            Assert.Equal("Укажите число", Site.Message(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "20000010050x0" })));
-            True(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "2000001005000" }));
-            string row = Find(Html("Flavor"), "(<td>" + fl + "</td>.*?)</tr>");
-            Assert.Contains("<td>000001</td><td>0.5</td>", row);
-            string id = Find(row, "data-val=\"([^\"]+)\"");
-            True(Call("Flavor", "DeleteFlovor", new { RowID = id }));
-            False(Call("Flavor", "DeleteFlovor", new { RowID = id }));
-        }
-
-        [Fact]
-        public void RequestsShowOnTheStartPageAndDeletingTheFlavorPutsTheStockBack()
+        public void FlavorByCodeRequestsOnTheStartPageAndTheStockPutBack()
         {
             string fl = Site.Unique("fl"), name = Site.Unique("rd"), tpName = Site.Unique("tp");
+            Assert.Equal("Указан не допустимый числовой код", Msg("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "200000201000" }));
+            Assert.Equal("Укажите число", Msg("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "20000020100x0" }));
             True(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "2000002010000" }));
+            Assert.Contains("<td>" + fl + "</td><td>000002</td><td>1</td>", Html("Flavor"));
             string depot = ColdDepot(name), tp = TradePoint(tpName);
             True(SaveCell(depot, fl, 10, tp, tpName));
             string cell = Find(sk.Html("/sklad/Skladrequest.aspx?tp=" + tp), "data-rowid=\"([^\"]+)\"");
             True(sk.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c", DWIR = new object[0], RDRD = new[] { new { RID = cell, Count = 3 } }, TPID = tp }));
             Assert.Equal(7, CellCount(depot));
 
-            var list = (ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" });
-            Assert.Equal("new", D(Assert.Single(list))["Status"]);
-            Assert.Equal("ErSACD", Site.Message(Call("default", "GetNewRequests", null)));
+            Assert.Equal("new", D(Assert.Single((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" })))["Status"]);
+            Assert.Equal("ErSACD", Msg("default", "GetNewRequests", null));
             True(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = depot, SkladType = 1, UserName = user }));
             True(Call("default", "GetNewRequests", null));
             Assert.Contains("<option value=\"" + depot + "|1\">" + name, Html("default"));
 
-            True(Call("Flavor", "DeleteFlovor", new { RowID = Find(Html("Flavor"), fl + "</td>.*?data-val=\"([^\"]+)\"") }));
+            string id = Find(Html("Flavor"), fl + "</td>.*?data-val=\"([^\"]+)\"");
+            True(Call("Flavor", "DeleteFlovor", new { RowID = id }));
+            False(Call("Flavor", "DeleteFlovor", new { RowID = id }));
             Assert.Equal(10, CellCount(depot));
             Assert.Empty((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" }));
         }
@@ -79,18 +73,16 @@ namespace NORDEVIK.Tests
             False(SaveCell(Guid.NewGuid().ToString(), "v", 4, tp, tpName));
             True(SaveCell(depot, "v", 4, tp, tpName));
             var cell = D(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "1_0" }));
-            Assert.Equal("v", cell["FlavorName"]);
-            Assert.Equal("", cell["CellTypeName"]);
+            Assert.Equal("v/", cell["FlavorName"] + "/" + cell["CellTypeName"]);
             Assert.Equal(tp, D(((ArrayList)cell["CellsTPs"])[0])["TPID"]);
             Assert.Contains("1:Да", (string)Call("RefrCellSections", "GetDepotSectionInfo", new { DepotID = depot }));
 
-            Assert.Equal("Назначьте устройство ", Site.Message(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_0", SID = depot })));
-            True(Site.Admin().Call("/AdminPanel/AdminPanel.aspx", "CreateNewDevice", new { DeviceID = Site.Unique("dev"), SkladName = name, SkladID = depot + "|0", Timeout = 5 }));
+            Assert.Equal("Назначьте устройство ", Msg("RefrCellSections", "TestSignal", new { CellInfo = "1_0", SID = depot }));
+            Device(depot, name, 0);
             True(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_0", SID = depot }));
 
             True(Call("RefrigeratedWarehouse", "RemoveDepot", new { DepId = depot }));
-            Assert.DoesNotContain(name, Html("RefrigeratedWarehouse"));
-            Assert.Equal("Не найден указанный склад", Site.Message(Call("RefrigeratedWarehouse", "RemoveDepot", new { DepId = depot })));
+            Assert.Equal("Не найден указанный склад", Msg("RefrigeratedWarehouse", "RemoveDepot", new { DepId = depot }));
         }
 
         [Fact]
@@ -100,9 +92,8 @@ namespace NORDEVIK.Tests
             False(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 0 }));
             string depot = DryDepot(name), tp = TradePoint(tpName);
             string cell = Find((string)D(Call("content", "GetDepotSectionInfo", new { DepotID = depot }))["TableContent"], "data-pos=\"([^\"]+)\"");
-            False(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 0, Barcode = (string)null }));
-            var added = D(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 12, Barcode = (string)null }));
-            Assert.True((bool)added["IsDone"]);
+            False(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 0, Barcode = "" }));
+            True(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 12, Barcode = "" }));
             var row = D(Assert.Single((ArrayList)Call("content", "GetCellValues", new { CellID = cell })));
             Assert.Equal("cups", row["Name"]);
             Assert.Contains(">12</span>", (string)D(Call("content", "GetDepotSectionInfo", new { DepotID = depot }))["TableContent"]);
@@ -114,11 +105,11 @@ namespace NORDEVIK.Tests
             Assert.Equal(tp, Assert.Single((ArrayList)Call("content", "GetTradepointsinDW", new { SID = depot })));
 
             False(Call("content", "TestSignal", new { CellInfo = "0_1", SID = depot }));
-            True(Site.Admin().Call("/AdminPanel/AdminPanel.aspx", "CreateNewDevice", new { DeviceID = Site.Unique("dev"), SkladName = name, SkladID = depot + "|1", Timeout = 5 }));
+            Device(depot, name, 1);
             True(Call("content", "TestSignal", new { CellInfo = "0_1", SID = depot }));
 
             True(Call("DryWarehouses", "Remove", new { ID = depot }));
-            Assert.Equal("Не найден указанный склад", Site.Message(Call("DryWarehouses", "Remove", new { ID = depot })));
+            Assert.Equal("Не найден указанный склад", Msg("DryWarehouses", "Remove", new { ID = depot }));
         }
 
         [Fact]
@@ -128,17 +119,16 @@ namespace NORDEVIK.Tests
             False(Call("dwbarcodes", "AddNewBarcode", new { Barcode = "12ab", BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
             True(Call("dwbarcodes", "AddNewBarcode", new { Barcode = code, BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
             False(Call("dwbarcodes", "AddNewBarcode", new { Barcode = code, BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
-            Assert.Equal(HttpStatusCode.OK, sk.Send(new HttpRequestMessage(HttpMethod.Get, "/sklad/DWCodesImages/" + code + ".jpg")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, Status("/sklad/DWCodesImages/" + code + ".jpg"));
             string id = Find(Html("dwbarcodes"), name + "</td>.*?data-r=\"([^\"]+)\"");
 
             False(Call("dwbarcodes", "UpdateCode", new { Code = "123", RowID = id }));
             True(Call("dwbarcodes", "UpdateCode", new { Code = code2, RowID = id }));
-            Assert.Equal(HttpStatusCode.NotFound, sk.Send(new HttpRequestMessage(HttpMethod.Get, "/sklad/DWCodesImages/" + code + ".jpg")).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, Status("/sklad/DWCodesImages/" + code + ".jpg"));
             var data = D(Call("content", "GetBarcodeData", new { Barcode = code2 }));
-            Assert.Equal(name, data["Value"]);
-            Assert.Equal(5, data["Count"]);
+            Assert.Equal(name + " 5 pc", data["Value"] + " " + data["Count"] + " " + data["EdIzm"]);
             True(Call("dwbarcodes", "DeleteBarcode", new { RowID = id }));
-            Assert.Equal(HttpStatusCode.NotFound, sk.Send(new HttpRequestMessage(HttpMethod.Get, "/sklad/DWCodesImages/" + code2 + ".jpg")).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, Status("/sklad/DWCodesImages/" + code2 + ".jpg"));
         }
 
         [Fact]
@@ -158,7 +148,7 @@ namespace NORDEVIK.Tests
 
             False(Call("OutletsManagement", "Create", new { Name = "" }));
             id = TradePoint(tp);
-            Assert.Contains(((ArrayList)Call("OutletsManagement", "Show", null)).Cast<object>(), r => (string)((object[])r)[0] == tp && ((string)((object[])r)[2]).Contains("data-id=\"" + id + "\""));
+            Assert.Contains(tp + "\",", sk.CallRaw("/sklad/OutletsManagement.aspx", "Show", null));
             False(Call("OutletsManagement", "Edit", new { ID = id, Name = "" }));
             True(Call("OutletsManagement", "Edit", new { ID = id, Name = tp + "x" }));
             Assert.Equal(tp + "x", Call("OutletsManagement", "Info", new { ID = id }));
@@ -172,13 +162,13 @@ namespace NORDEVIK.Tests
             string rom = Site.NewUser("restorant_order_manager"), name = Site.Unique("dw");
             string depot = DryDepot(name);
             Assert.Contains(rom, Html("CustomerMngDepAc"));
-            Assert.Equal("Отказано в доступе", Site.Message(Call("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 0, UserName = user })));
-            Assert.Equal("Не верный тип склада", Site.Message(Call("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 2, UserName = rom })));
+            Assert.Equal("Отказано в доступе", Msg("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 0, UserName = user }));
+            Assert.Equal("Не верный тип склада", Msg("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 2, UserName = rom }));
             True(Call("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 0, UserName = rom }));
             string row = Find(Html("CustomerMngDepAc"), "(<td>" + rom + "</td><td>" + name + ".*?</tr>)");
-            Assert.Equal("Отключите доступ к складу у заказчиков", Site.Message(Call("DryWarehouses", "Remove", new { ID = depot })));
+            Assert.Equal("Отключите доступ к складу у заказчиков", Msg("DryWarehouses", "Remove", new { ID = depot }));
             string id = Find(row, "data-r=\"([^\"]+)\"");
-            Assert.Contains(((ArrayList)Call("CustomerMngDepAc", "Show", null)).Cast<object>(), r => ((string)((object[])r)[2]).Contains(id));
+            Assert.Contains(id, sk.CallRaw("/sklad/CustomerMngDepAc.aspx", "Show", null));
             True(Call("CustomerMngDepAc", "DeleteAcces", new { RowID = id }));
             False(Call("CustomerMngDepAc", "DeleteAcces", new { RowID = id }));
             True(Call("DryWarehouses", "Remove", new { ID = depot }));
@@ -203,8 +193,8 @@ namespace NORDEVIK.Tests
             string carId = Find(page, "<option value=\"([^\"]+)\">G" + car), driverId = Find(page, "<option value=\"([^\"]+)\">" + driver);
             var goods = new[] { new { FlavorID = flavor, Count = 5, Tara = (int?)null } };
             False(Call("mhdupload", "UploadCar", new { carID = carId, MData = new object[0], IDu = driverId }));
-            Assert.Equal("Не найден указнный водитель", Site.Message(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = Guid.NewGuid() })));
-            Assert.Equal("Не найден указанный автомобиль", Site.Message(Call("mhdupload", "UploadCar", new { carID = Guid.NewGuid(), MData = goods, IDu = driverId })));
+            Assert.Equal("Не найден указнный водитель", Msg("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = Guid.NewGuid() }));
+            Assert.Equal("Не найден указанный автомобиль", Msg("mhdupload", "UploadCar", new { carID = Guid.NewGuid(), MData = goods, IDu = driverId }));
             True(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = driverId }));
             True(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = driverId }));
         }

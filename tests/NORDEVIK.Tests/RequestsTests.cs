@@ -1,0 +1,239 @@
+// Issue "Warehouse (sklad) pages II": a trade point's request from making to delivery, closing and reports;
+// customers and their requests. All data is made through the program's own pages.
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web.Script.Serialization;
+using Xunit;
+
+namespace NORDEVIK.Tests
+{
+    public class RequestsTests
+    {
+        static readonly JavaScriptSerializer Json = new JavaScriptSerializer();
+        static string J(object o) { return Json.Serialize(o); }
+        static string Flat(object o)
+        {
+            if (o is System.Collections.IDictionary) o = ((System.Collections.IDictionary)o).Values;
+            if (o is System.Collections.IEnumerable && !(o is string)) return string.Join("\n", ((System.Collections.IEnumerable)o).Cast<object>().Select(Flat));
+            return Convert.ToString(o);
+        }
+        static void Ok(object a) { Assert.True(Site.Done(a), Site.Message(a)); }
+        static void No(object a) { Assert.False(Site.Done(a)); }
+        static string Find(string html, string pattern) { Match m = Regex.Match(html, pattern); Assert.True(m.Success, pattern); return m.Groups[1].Value; }
+
+        // One trade point served by a refrigerated depot (two cells of one flavour) and a dry warehouse (one item);
+        // R and D are sklad users with access to the depot and to the warehouse.
+        class World
+        {
+            public Site R, D;
+            public string U, Tp, Rd, Dw, Code, Flavor, Item, Cell0, Cell1, DryValue;
+        }
+        static readonly Lazy<World> W = new Lazy<World>(() =>
+        {
+            var w = new World { U = Site.Unique("") };
+            string r = Site.NewUser("sklad"), d = Site.NewUser("sklad");
+            w.R = Site.As(r, "pw"); w.D = Site.As(d, "pw");
+            w.Flavor = "fl" + w.U; w.Item = "cup" + w.U;
+            w.Code = "2" + new Random().Next(100000, 999999) + "005000";
+            Ok(w.R.Call("/sklad/OutletsManagement.aspx", "Create", new { Name = "tp" + w.U }));
+            w.Tp = Find(w.R.Html("/sklad/SelectTradepoint.aspx"), "<option value=\"([^\"]+)\">tp" + w.U + "<");
+            Ok(w.R.Call("/sklad/Flavor.aspx", "CreateNewFlovor", new { FlavorName = w.Flavor, Code = w.Code }));
+            Ok(w.R.Call("/sklad/RefrigeratedWarehouse.aspx", "CreateNewDepot", new { DepotName = "rd" + w.U, CellsInWidth = 2, CellsInHeight = 1, Vcount = 1000 }));
+            w.Rd = Find(w.R.Html("/sklad/RefrigeratedWarehouse.aspx"), "<td>rd" + w.U + "</td>.*?data-r=\"([^\"]+)\"");
+            foreach (string pos in new[] { "0_0", "0_1" })
+                Ok(w.R.Call("/sklad/RefrCellSections.aspx", "SaveCellsInfo", new { RefDepot = w.Rd, CD = new { CellPosition = pos, FlavorName = w.Flavor, CellTypeName = "", Count = 100, CellsTPs = new[] { new { TPID = w.Tp, TargetPointName = "tp" + w.U } } } }));
+            Ok(w.D.Call("/sklad/DryWarehouses.aspx", "CreateNewDepot", new { DepotName = "dw" + w.U, CellsInWidth = 1, CellsInHeight = 1 }));
+            w.Dw = Find(w.D.Html("/sklad/DryWarehouses.aspx"), "<td>dw" + w.U + "</td>.*?data-r=\"([^\"]+)\"");
+            string cell = Find(Flat(w.D.Call("/sklad/content.aspx", "GetDepotSectionInfo", new { DepotID = w.Dw })), "data-pos=\"([0-9a-f-]+)");
+            Ok(w.D.Call("/sklad/content.aspx", "AddToCellData", new { DryWarehouseID = w.Dw, CellID = cell, Name = w.Item, EdIzm = "pcs", Count = 50, Barcode = "" }));
+            Ok(w.D.Call("/sklad/content.aspx", "AddTradepoints", new { SID = w.Dw, TradePointsData = new[] { new { TPID = w.Tp, TargetPointName = "tp" + w.U } } }));
+            Site admin = Site.Admin();
+            Ok(admin.Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = w.Rd, SkladType = 1, UserName = r }));
+            Ok(admin.Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = w.Dw, SkladType = 0, UserName = d }));
+            string page = w.R.Html("/sklad/Skladrequest.aspx?tp=" + w.Tp);
+            var cells = Regex.Matches(page, "data-rowid=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            w.Cell0 = cells[0]; w.Cell1 = cells[1];
+            w.DryValue = Find(page, "data-r=\"([^\"]+)\" type=\"number\"");
+            return w;
+        });
+
+        // Makes a request on /sklad/Skladrequest.aspx; returns its ID, as the depot's request list shows it.
+        static string NewRequest(World w, int refr, int dry)
+        {
+            Func<string> ids = () => J(w.R.Call("/sklad/default.aspx", "GetRequestsbyDepotID", new { Value = w.Rd + "|1" }));
+            string before = ids();
+            object answer = w.R.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c" + w.U, TPID = w.Tp,
+                RDRD = new[] { new { RID = w.Cell0, Count = refr }, new { RID = w.Cell1, Count = 1 } },
+                DWIR = dry > 0 ? new[] { new { ValueID = w.DryValue, Count = dry } } : new object[0] });
+            Ok(answer);
+            return Regex.Matches(ids(), "\"RequestID\":\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).First(id => !before.Contains(id));
+        }
+
+        static string Refr(World w, string rq) { return w.R.Html("/sklad/ViewRequest.aspx?rid=" + rq + "&dp=" + w.Rd); }
+
+        [Fact]
+        public void RequestIsMadeWithBothKindsOfLinesAndTakesStockFromCells()
+        {
+            World w = W.Value;
+            No(w.R.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "x", TPID = w.Tp, RDRD = new[] { new { RID = w.Cell0, Count = 0 } }, DWIR = new object[0] }));
+            Assert.Contains("tp" + w.U, w.R.Html("/sklad/SelectTradepoint.aspx"));
+            string before = w.R.Html("/sklad/Skladrequest.aspx?tp=" + w.Tp);
+            int stock = int.Parse(Find(before, "data-rowid=\"" + w.Cell0 + "\" type=\"number\" min=\"0\" max=\"(\\d+)\""));
+            string rq = NewRequest(w, 3, 2);
+            string after = w.R.Html("/sklad/Skladrequest.aspx?tp=" + w.Tp);
+            Assert.Contains("data-rowid=\"" + w.Cell0 + "\" type=\"number\" min=\"0\" max=\"" + (stock - 3) + "\"", after);
+            string report = w.R.Html("/sklad/CellsReport.aspx?rid=" + rq);
+            Assert.Contains("<td>" + w.Flavor + "</td><td>3</td><td>Не выдано</td><td>rd" + w.U + "</td>", report);
+            Assert.Contains("<td>" + w.Item + "</td><td>2</td><td>pcs</td>", report);
+            Assert.Contains("c" + w.U, w.R.Html("/sklad/FullReportRequests.aspx"));
+        }
+
+        [Fact]
+        public void ViewRequestEditsTheRefrigeratedLines()
+        {
+            World w = W.Value;
+            string rq = NewRequest(w, 2, 0);
+            string line0 = Find(Refr(w, rq), "value=\"2\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
+            string line1 = Find(Refr(w, rq), "value=\"1\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
+            const string P = "/sklad/ViewRequest.aspx";
+            No(w.R.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
+            Ok(w.R.Call(P, "AddComment", new { CommentText = "note" + w.U, RequestID = rq }));
+            Ok(w.R.Call(P, "RemoveFlavor", new { FlID = line1 }));
+            Assert.Contains("data-d=\"" + w.Cell1 + "\"", Refr(w, rq));
+            No(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 0 } } }));
+            Ok(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 4 } } }));
+            No(w.R.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
+            Ok(w.R.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line0, Count = 5 } } }));
+            string page = Refr(w, rq);
+            Assert.Contains("value=\"5\"  type=\"number\"  min=\"1\" data-r=\"" + line0 + "\"", page);
+            Assert.Contains("value=\"4\"  type=\"number\"", page);
+            Assert.Contains("<p>note" + w.U + "</p>", page);
+        }
+
+        [Fact]
+        public void RaznoeEditsTheDryGoodsLines()
+        {
+            World w = W.Value;
+            string rq = NewRequest(w, 1, 3);
+            const string P = "/sklad/raznoe.aspx";
+            string line = Find(w.D.Html(P + "?rid=" + rq), "value=\"3\" class=\"num\" data-r=\"([^\"]+)\"");
+            No(w.D.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
+            Ok(w.D.Call(P, "AddComment", new { CommentText = "dry" + w.U, RequestID = rq }));
+            No(w.D.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
+            Ok(w.D.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line, Count = 4 } } }));
+            Assert.Contains("value=\"4\" class=\"num\" data-r=\"" + line + "\"", w.D.Html(P + "?rid=" + rq));
+            Ok(w.D.Call(P, "Remove", new { RID = line }));
+            Assert.DoesNotContain("class=\"num\"", w.D.Html(P + "?rid=" + rq));
+            No(w.D.Call(P, "AddToRequest", new { refRequest = rq, DWIR = new object[0] }));
+            Ok(w.D.Call(P, "AddToRequest", new { refRequest = rq, DWIR = new[] { new { ValueID = w.DryValue, Count = 6 } } }));
+            string page = w.D.Html(P + "?rid=" + rq);
+            Assert.Contains("value=\"6\" class=\"num\"", page);
+            Assert.Contains("<p>dry" + w.U + "</p>", page);
+        }
+
+        [Fact]
+        public void ReplenishmentFindsTheFlavourOfAScannedCode()
+        {
+            World w = W.Value;
+            const string P = "/sklad/Replenishment.aspx";
+            Assert.Contains(w.Rd, w.R.Html(P));
+            No(w.R.Call(P, "GetFlavorByCode", new { BarCode = "123", DI = w.Rd }));
+            var found = (System.Collections.Generic.Dictionary<string, object>)w.R.Call(P, "GetFlavorByCode", new { BarCode = w.Code, DI = w.Rd });
+            Assert.True((bool)found["IsDone"]);
+            Assert.Equal(w.Flavor, found["FlavorName"]);
+            Assert.Equal("0.5", found["Mass"]);
+        }
+
+        [Fact]
+        public void DeliveredRequestIsClosedIntoHistoryAndReports()
+        {
+            World w = W.Value;
+            string rq = NewRequest(w, 2, 1);
+            Ok(w.R.Call("/sklad/ViewRequest.aspx", "AddComment", new { CommentText = "hist" + w.U, RequestID = rq }));
+            Site.Done(w.R.Call("/sklad/Replenishment.aspx", "GetFlavorByCode", new { BarCode = w.Code, DI = w.Rd }));
+            const string A = "/sklad/deliveryA.aspx";
+            Assert.Contains("<td>" + w.Flavor + "</td><td>2</td>", w.R.Html(A + "?rid=" + rq));
+            No(w.R.Call(A, "ChangeBarCode", new { BarCode = "2000001005000", RequestID = rq }));
+            Ok(w.R.Call(A, "ChangeBarCode", new { BarCode = w.Code, RequestID = rq }));
+            Assert.Equal(2, Regex.Matches(w.R.Html(A + "?rid=" + rq), "<td>" + w.Flavor + "</td><td>(\\d+)</td>").Cast<Match>().Sum(m => int.Parse(m.Groups[1].Value)));
+            No(w.R.Call(A, "CloseRequest", new { RequestID = rq, Comment = "", DID = w.Rd }));
+            Ok(w.R.Call(A, "CloseRequest", new { RequestID = rq, Comment = "given", DID = w.Rd }));
+            const string B = "/sklad/deliveryB.aspx";
+            Assert.Contains("<td>" + w.Item + "</td><td>1</td><td>pcs</td>", w.D.Html(B + "?rid=" + rq));
+            No(w.D.Call(B, "CloseRequest", new { Message = "x", RequestID = rq, DepID = w.Rd }));
+            Assert.Equal("close", Site.Message(w.D.Call(B, "CloseRequest", new { Message = "all given", RequestID = rq, DepID = w.Dw })));
+
+            Assert.Contains("showr.aspx?rid=" + rq, w.D.Html("/sklad/closed.aspx"));
+            string filtered = J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "like", FieldName = "Comment", Enabled = true, Params = "c" + w.U } } }));
+            Assert.Contains(rq, filtered);
+            Assert.DoesNotContain(rq, J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "=", FieldName = "Comment", Enabled = true, Params = "nothing" + w.U } } })));
+            string shown = w.D.Html("/sklad/showr.aspx?rid=" + rq);
+            Assert.Contains("<td>" + w.Item + "</td><td> 1</td><td>pcs</td>", shown);
+            Assert.Contains("<p>hist" + w.U + "</p>", shown);
+            string report = w.D.Html("/sklad/CellsReport.aspx?ridh=" + rq);
+            Assert.Contains("all given", report);
+            Assert.Contains("</td><td>Выдано</td><td>rd" + w.U + "</td>", report);
+            Assert.DoesNotContain("Не выдано", report);
+            Assert.Contains("<h4>dw" + w.U + "</h4>", report);
+        }
+
+        [Fact]
+        public void RequestsAreClosedByForce()
+        {
+            World w = W.Value;
+            string both = NewRequest(w, 1, 1), refrOnly = NewRequest(w, 1, 0);
+            Assert.Contains("data-method=\"CloseRequest\"", w.D.Html("/sklad/extradition.aspx"));
+            No(w.D.Call("/sklad/extradition.aspx", "CloseRequest", new { RequestID = both, Comment = "" }));
+            Ok(w.D.Call("/sklad/extradition.aspx", "CloseRequest", new { RequestID = both, Comment = "stop" }));
+            Assert.Matches("tp" + w.U + "\\([^)]*\\) [^<]* Принудительно закрыта", w.D.Html("/sklad/FullReportRequests.aspx"));
+            Assert.Equal("close", Site.Message(w.D.Call("/sklad/deliveryB.aspx", "PCloseRequest", new { Message = "dry stop", RequestID = both })));
+            No(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = refrOnly, Comment = "" }));
+            Ok(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = refrOnly, Comment = "refr stop" }));
+            string closed = J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "like", FieldName = "Comment", Enabled = true, Params = "c" + w.U } } }));
+            Assert.Contains(both, closed);
+            Assert.Contains(refrOnly, closed);
+            Assert.Contains("dry stop", w.D.Html("/sklad/CellsReport.aspx?ridh=" + both));
+            Assert.Contains("refr stop", w.D.Html("/sklad/CellsReport.aspx?ridh=" + refrOnly));
+        }
+
+        [Fact]
+        public void CustomersAreMadeFilteredAndDisabled()
+        {
+            World w = W.Value;
+            const string P = "/sklad/Rcustomer.aspx";
+            string phone = "+7" + w.U;
+            var c = new { PhoneNumber = phone, SourceName = "cafe" + w.U, FIO = "fio" + w.U, Adress = "street", CustomerType = 0, Lat = "55.7", Lon = "37.6" };
+            Ok(w.D.Call(P, "CreateNewCustomer", c));
+            Assert.Equal("Указанный номер был добавлен ранее", Site.Message(w.D.Call(P, "CreateNewCustomer", c)));
+            string found = Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = "like", FieldName = "CustomerName", Enabled = true, Params = "cafe" + w.U } } }));
+            Assert.Contains(phone, found);
+            string id = Find(found, "data-id=\"([0-9a-f-]+)");
+            Ok(w.D.Call(P, "Enable", new { CustomerID = id, Value = false }));
+            Assert.Contains("data-id=\"" + id + "\"  />", Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = "=", FieldName = "CustomerPhoneNumber", Enabled = true, Params = phone } } })));
+        }
+
+        [Fact]
+        public void CustomersRequestsAreShownPrintedAndClosed()
+        {
+            World w = W.Value;
+            string phone = "+8" + w.U;
+            Ok(w.D.Call("/sklad/Rcustomer.aspx", "CreateNewCustomer", new { PhoneNumber = phone, SourceName = "shop" + w.U, FIO = "f", Adress = "a", CustomerType = 1, Lat = "", Lon = "" }));
+            string customer = Find(Flat(w.D.Call("/sklad/Rcustomer.aspx", "Filter", new { FilterData = new[] { new { Option = "=", FieldName = "CustomerPhoneNumber", Enabled = true, Params = phone } } })), "data-id=\"([0-9a-f-]+)");
+            Site rom = Site.NewSession("restorant_order_manager");
+            Ok(rom.Call("/rom/default.aspx", "ADDTempData", new { TempData = new[] { new { Count = 1, ID = w.Cell0, DepotType = 1 }, new { Count = 2, ID = w.DryValue, DepotType = 0 } } }));
+            Ok(rom.Call("/rom/default.aspx", "CreateRequest", new { CustomerID = customer, DelivDate = DateTime.Now.AddDays(2).ToString("yyyy-MM-dd"), HaveCheck = true, HaveFact = false, TimePeriod = "10-12" }));
+            const string P = "/sklad/CustomersRequests.aspx";
+            string rq = Find(w.D.Html(P), "data-r=\"([^\"]+)\">shop" + w.U);
+            string info = (string)w.D.Call(P, "GetCustomerReuqetsInfo", new { requestID = rq });
+            Assert.Contains("<td>" + w.Item + "</td><td>2</td><td>pcs</td>", info);
+            string print = w.D.Html("/sklad/CustomerPrintPage.aspx?ID=" + rq);
+            Assert.Contains("<div id=\"Sender\">shop" + w.U + "</div>", print);
+            Assert.Contains("Просмотрена", print);
+            Assert.Contains("<td>" + w.Flavor + "</td><td>1</td>", print);
+            No(w.D.Call(P, "CloseRequest", new { ID = Guid.NewGuid() }));
+            Ok(w.D.Call(P, "CloseRequest", new { ID = rq }));
+            Assert.DoesNotContain("shop" + w.U, w.D.Html(P));
+        }
+    }
+}
