@@ -26,14 +26,16 @@ namespace SqlServerStandIn
             ApplicationName = string.IsNullOrEmpty(config["applicationName"]) ? "/" : config["applicationName"];
         }
 
-        NpgsqlConnection Open()
+        NpgsqlConnection Open() { return Open(connectionString); }
+
+        internal static NpgsqlConnection Open(string connectionString)
         {
             var conn = new NpgsqlConnection(connectionString);
             conn.Open();
             return conn;
         }
 
-        static NpgsqlCommand Cmd(NpgsqlConnection conn, string sql, params object[] nameValues)
+        internal static NpgsqlCommand Cmd(NpgsqlConnection conn, string sql, params object[] nameValues)
         {
             var cmd = new NpgsqlCommand(sql, conn);
             for (int i = 0; i < nameValues.Length; i += 2)
@@ -138,21 +140,6 @@ namespace SqlServerStandIn
             }
         }
 
-        public override MembershipUser GetUser(string username, bool userIsOnline)
-        {
-            if (string.IsNullOrEmpty(username)) return null;
-            using (var conn = Open())
-            using (var r = Cmd(conn, "SELECT u.\"UserId\", u.\"UserName\", m.\"Email\", m.\"IsApproved\", m.\"IsLockedOut\", m.\"CreateDate\", m.\"LastLoginDate\", u.\"LastActivityDate\" " +
-                "FROM \"dbo\".\"aspnet_Users\" u JOIN \"dbo\".\"aspnet_Membership\" m ON m.\"UserId\" = u.\"UserId\" " +
-                "JOIN \"dbo\".\"aspnet_Applications\" a ON a.\"ApplicationId\" = u.\"ApplicationId\" WHERE a.\"LoweredApplicationName\" = @a AND u.\"LoweredUserName\" = @l",
-                "a", ApplicationName.ToLowerInvariant(), "l", username.Trim().ToLowerInvariant()).ExecuteReader())
-            {
-                if (!r.Read()) return null;
-                return new MembershipUser(Name, r.GetString(1), r.GetGuid(0), r.IsDBNull(2) ? null : r.GetString(2), null, null,
-                    r.GetBoolean(3), r.GetBoolean(4), r.GetDateTime(5), r.GetDateTime(6), r.GetDateTime(7), r.GetDateTime(5), DateTime.MinValue);
-            }
-        }
-
         public override bool EnablePasswordRetrieval { get { return false; } }
         public override bool EnablePasswordReset { get { return false; } }
         public override bool RequiresQuestionAndAnswer { get { return false; } }
@@ -170,6 +157,7 @@ namespace SqlServerStandIn
         public override string ResetPassword(string username, string answer) { throw new NotSupportedException(); }
         public override void UpdateUser(MembershipUser user) { throw new NotSupportedException(); }
         public override bool UnlockUser(string userName) { throw new NotSupportedException(); }
+        public override MembershipUser GetUser(string username, bool userIsOnline) { throw new NotSupportedException(); }
         public override MembershipUser GetUser(object providerUserKey, bool userIsOnline) { throw new NotSupportedException(); }
         public override string GetUserNameByEmail(string email) { throw new NotSupportedException(); }
         public override MembershipUserCollection GetAllUsers(int pageIndex, int pageSize, out int totalRecords) { throw new NotSupportedException(); }

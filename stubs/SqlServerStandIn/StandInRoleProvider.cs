@@ -25,19 +25,12 @@ namespace SqlServerStandIn
             ApplicationName = string.IsNullOrEmpty(config["applicationName"]) ? "/" : config["applicationName"];
         }
 
-        NpgsqlConnection Open()
-        {
-            var conn = new NpgsqlConnection(connectionString);
-            conn.Open();
-            return conn;
-        }
+        NpgsqlConnection Open() { return StandInMembershipProvider.Open(connectionString); }
 
         NpgsqlCommand Cmd(NpgsqlConnection conn, string sql, params object[] nameValues)
         {
-            var cmd = new NpgsqlCommand(sql, conn);
+            var cmd = StandInMembershipProvider.Cmd(conn, sql, nameValues);
             cmd.Parameters.AddWithValue("app", ApplicationName.ToLowerInvariant());
-            for (int i = 0; i < nameValues.Length; i += 2)
-                cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1] ?? DBNull.Value);
             return cmd;
         }
 
@@ -104,32 +97,9 @@ namespace SqlServerStandIn
             }
         }
 
-        public override bool RoleExists(string roleName)
-        {
-            using (var conn = Open())
-                return Cmd(conn, "SELECT 1 FROM \"dbo\".\"aspnet_Roles\" WHERE \"ApplicationId\" = (" + App + ") AND \"LoweredRoleName\" = @r",
-                    "r", (roleName ?? "").ToLowerInvariant()).ExecuteScalar() != null;
-        }
-
-        public override void CreateRole(string roleName)
-        {
-            if (string.IsNullOrWhiteSpace(roleName)) throw new ArgumentException("Role name is empty.", "roleName");
-            if (RoleExists(roleName)) throw new ProviderException("The role '" + roleName + "' already exists.");
-            using (var conn = Open())
-            {
-                object appId = Cmd(conn, App).ExecuteScalar();
-                if (appId == null) throw new ProviderException("The application '" + ApplicationName + "' was not found.");
-                Cmd(conn, "INSERT INTO \"dbo\".\"aspnet_Roles\" (\"ApplicationId\", \"RoleId\", \"RoleName\", \"LoweredRoleName\") VALUES (@a, @id, @n, @l)",
-                    "a", appId, "id", Guid.NewGuid(), "n", roleName, "l", roleName.ToLowerInvariant()).ExecuteNonQuery();
-            }
-        }
-
-        public override string[] GetAllRoles()
-        {
-            using (var conn = Open())
-                return Strings(Cmd(conn, "SELECT \"RoleName\" FROM \"dbo\".\"aspnet_Roles\" WHERE \"ApplicationId\" = (" + App + ") ORDER BY \"RoleName\""));
-        }
-
+        public override bool RoleExists(string roleName) { throw new NotSupportedException(); }
+        public override void CreateRole(string roleName) { throw new NotSupportedException(); }
+        public override string[] GetAllRoles() { throw new NotSupportedException(); }
         public override bool DeleteRole(string roleName, bool throwOnPopulatedRole) { throw new NotSupportedException(); }
         public override void RemoveUsersFromRoles(string[] usernames, string[] roleNames) { throw new NotSupportedException(); }
         public override string[] FindUsersInRole(string roleName, string usernameToMatch) { throw new NotSupportedException(); }
