@@ -52,20 +52,16 @@ namespace NORDEVIK
             modelBuilder.Entity<RefregeratorDepoSectionsInfo>().HasRequired(x => x.RefregeratorDepots).WithMany(x => x.RefregeratorDepoSectionsInfo).HasForeignKey(x => x.refDepot);
             modelBuilder.Entity<TradePointsInCell>().HasRequired(x => x.RefregeratorDepoSectionsInfo).WithMany(x => x.TradePointsInCell).HasForeignKey(x => x.refRefregeratorDepoSectionsInfo);
 
-            modelBuilder.Entity<JALSAVEL_DeletedRequestsContent>().HasRequired(x => x.JALSAVEL_DeletedRequests).WithMany(x => x.JALSAVEL_DeletedRequestsContent).HasForeignKey(x => x.refDelRequest);
             modelBuilder.Entity<JALSAVEL_RequestContent>().HasRequired(x => x.JALSAVEL_Requests).WithMany(x => x.JALSAVEL_RequestContent).HasForeignKey(x => x.refRequest);
-            modelBuilder.Entity<JALSAVEL_RequestHistoryContent>().HasRequired(x => x.JALSAVEL_RequestHistory).WithMany(x => x.JALSAVEL_RequestHistoryContent).HasForeignKey(x => x.refRequestHistory);
             modelBuilder.Entity<JALSAVEL_SomeProduscts>().HasRequired(x => x.JALSAVEL_Flavors).WithMany(x => x.JALSAVEL_SomeProduscts).HasForeignKey(x => x.reftoMainFl);
             modelBuilder.Entity<JALSAVEL_Сomposition>().HasRequired(x => x.JALSAVEL_Flavors).WithMany(x => x.JALSAVEL_Сomposition).HasForeignKey(x => x.refFlavor);
             modelBuilder.Entity<JALSAVEL_VehicleContent>().HasRequired(x => x.JALSAVEL_OperatingCars).WithMany(x => x.JALSAVEL_VehicleContent).HasForeignKey(x => x.refOperatingsCars);
         }
     
         public virtual DbSet<aspnet_Applications> aspnet_Applications { get; set; }
-        public virtual DbSet<aspnet_Membership> aspnet_Membership { get; set; }
         public virtual DbSet<aspnet_Roles> aspnet_Roles { get; set; }
         public virtual DbSet<aspnet_Users> aspnet_Users { get; set; }
         public virtual DbSet<BarCodesData> BarCodesData { get; set; }
-        public virtual DbSet<BgServicesTokens> BgServicesTokens { get; set; }
         public virtual DbSet<CellsTypes> CellsTypes { get; set; }
         public virtual DbSet<CustomerManagersDepotAccess> CustomerManagersDepotAccess { get; set; }
         public virtual DbSet<CustomerRequestsInfo> CustomerRequestsInfo { get; set; }
@@ -83,25 +79,15 @@ namespace NORDEVIK
         public virtual DbSet<IceCreamFlovors> IceCreamFlovors { get; set; }
         public virtual DbSet<JALSAVEL_Bonus> JALSAVEL_Bonus { get; set; }
         public virtual DbSet<JALSAVEL_CarNumbers> JALSAVEL_CarNumbers { get; set; }
-        public virtual DbSet<JALSAVEL_DeletedRequests> JALSAVEL_DeletedRequests { get; set; }
-        public virtual DbSet<JALSAVEL_DeletedRequestsContent> JALSAVEL_DeletedRequestsContent { get; set; }
         public virtual DbSet<JALSAVEL_Dirvers> JALSAVEL_Dirvers { get; set; }
         public virtual DbSet<JALSAVEL_FirstRequestBonus> JALSAVEL_FirstRequestBonus { get; set; }
         public virtual DbSet<JALSAVEL_Flavors> JALSAVEL_Flavors { get; set; }
         public virtual DbSet<JALSAVEL_MinForDeliv> JALSAVEL_MinForDeliv { get; set; }
         public virtual DbSet<JALSAVEL_OperatingCars> JALSAVEL_OperatingCars { get; set; }
-        public virtual DbSet<JALSAVEL_RequestAbortHistory> JALSAVEL_RequestAbortHistory { get; set; }
         public virtual DbSet<JALSAVEL_RequestContent> JALSAVEL_RequestContent { get; set; }
         public virtual DbSet<JALSAVEL_RequestDisParameters> JALSAVEL_RequestDisParameters { get; set; }
-        public virtual DbSet<JALSAVEL_RequestHistory> JALSAVEL_RequestHistory { get; set; }
-        public virtual DbSet<JALSAVEL_RequestHistoryContent> JALSAVEL_RequestHistoryContent { get; set; }
-        public virtual DbSet<JALSAVEL_RequestUsers> JALSAVEL_RequestUsers { get; set; }
-        public virtual DbSet<JALSAVEL_Requests> JALSAVEL_Requests { get; set; }
-        public virtual DbSet<JALSAVEL_ShopSlider> JALSAVEL_ShopSlider { get; set; }
         public virtual DbSet<JALSAVEL_SomeProduscts> JALSAVEL_SomeProduscts { get; set; }
         public virtual DbSet<JALSAVEL_Stat> JALSAVEL_Stat { get; set; }
-        public virtual DbSet<JALSAVEL_Tarifs> JALSAVEL_Tarifs { get; set; }
-        public virtual DbSet<JALSAVEL_Users> JALSAVEL_Users { get; set; }
         public virtual DbSet<JALSAVEL_VehicleContent> JALSAVEL_VehicleContent { get; set; }
         public virtual DbSet<JALSAVEL_WorkingHours> JALSAVEL_WorkingHours { get; set; }
         public virtual DbSet<JALSAVEL_Сomposition> JALSAVEL_Сomposition { get; set; }
