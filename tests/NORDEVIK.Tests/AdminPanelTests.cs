@@ -6,6 +6,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+using static NORDEVIK.Tests.Site;
+
 namespace NORDEVIK.Tests
 {
     public class AdminPanelTests
@@ -15,9 +17,6 @@ namespace NORDEVIK.Tests
 
         object Call(string page, string method, object args) { return admin.Call(P + page + ".aspx", method, args); }
         string Html(string page) { return admin.Html(P + page + ".aspx"); }
-        static void True(object answer) { Assert.True(Site.Done(answer), Site.Message(answer)); }
-        static void False(object answer) { Assert.False(Site.Done(answer)); }
-        static Dictionary<string, object> D(object o) { return (Dictionary<string, object>)o; }
 
         // The id in a listed row: "<td>name</td>…data-val=\"id\"" (or data-r on DepotAcces).
         static string RowId(string html, string name)
@@ -30,22 +29,22 @@ namespace NORDEVIK.Tests
             name = Site.Unique(cold ? "rd" : "dw");
             string page = cold ? "RefrigeratedWarehouse" : "DryWarehouses";
             object args = cold ? (object)new { DepotName = name, CellsInWidth = 3, CellsInHeight = 2, Vcount = 4 } : new { DepotName = name, CellsInWidth = 2, CellsInHeight = 2 };
-            True(Call(page, "CreateNewDepot", args));
+            Ok(Call(page, "CreateNewDepot", args));
             return RowId(Html(page), name);
         }
 
         string Created(string page, string method, string field, string prefix)
         {
             string name = Site.Unique(prefix);
-            False(Call(page, method, new Dictionary<string, object> { { field, "" } }));
-            True(Call(page, method, new Dictionary<string, object> { { field, name } }));
+            Refused(Call(page, method, new Dictionary<string, object> { { field, "" } }));
+            Ok(Call(page, method, new Dictionary<string, object> { { field, name } }));
             return name;
         }
 
         string Device(string depotId, string depotName, int type)
         {
             string dev = Site.Unique("DEV");
-            True(Call("AdminPanel", "CreateNewDevice", new { DeviceID = dev, SkladName = depotName, SkladID = depotId + "|" + type, Timeout = 5 }));
+            Ok(Call("AdminPanel", "CreateNewDevice", new { DeviceID = dev, SkladName = depotName, SkladID = depotId + "|" + type, Timeout = 5 }));
             return dev.ToLower();
         }
 
@@ -60,8 +59,8 @@ namespace NORDEVIK.Tests
         [Fact]
         public void RefrigeratedDepotIsCreatedWithItsCells()
         {
-            False(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = "", CellsInWidth = 1, CellsInHeight = 1, Vcount = 1 }));
-            False(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = "x", CellsInWidth = 1, CellsInHeight = 0, Vcount = 1 }));
+            Refused(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = "", CellsInWidth = 1, CellsInHeight = 1, Vcount = 1 }));
+            Refused(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = "x", CellsInWidth = 1, CellsInHeight = 0, Vcount = 1 }));
             string name, id = Depot(true, out name);
             Assert.Contains("<td>" + name + "</td><td>3</td><td>2</td><td>4</td>", Html("RefrigeratedWarehouse"));
             var cells = Regex.Matches((string)Call("RefrCellSections", "GetDepotSectionInfo", new { DepotID = id }), "data-pos=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value);
@@ -78,8 +77,8 @@ namespace NORDEVIK.Tests
             Assert.Contains(">" + flavor + "</option>", page);
             string tpId = Regex.Match(page, "value=\"([^\"]+)\" />" + tp).Groups[1].Value;
             var cd = new { CellPosition = "1_2", FlavorName = flavor, CellTypeName = "Не указано", Count = 7, CellsTPs = new[] { new { TargetPointName = tp, TPID = tpId } } };
-            False(Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = Guid.NewGuid(), CD = cd }));
-            True(Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = id, CD = cd }));
+            Refused(Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = Guid.NewGuid(), CD = cd }));
+            Ok(Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = id, CD = cd }));
             var info = D(Call("RefrCellSections", "GetCellInformation", new { DepotID = id, CellPosition = "1_2" }));
             Assert.Equal(flavor, info["FlavorName"]);
             Assert.Equal("", info["CellTypeName"]);
@@ -89,9 +88,9 @@ namespace NORDEVIK.Tests
             Assert.Contains("data-pos=\"1_2\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">7</span> <i class=\"fa fa-inbox\"></i> 1:Да",
                 (string)Call("RefrCellSections", "GetDepotSectionInfo", new { DepotID = id }));
 
-            False(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_2", SID = id }));
+            Refused(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_2", SID = id }));
             string dev = Device(id, depot, 0);
-            True(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_2", SID = id }));
+            Ok(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_2", SID = id }));
             Assert.Contains("<CommandText>Test{1_2};</CommandText>", new Site().Html("/handlers/DevHandler.ashx?devID=" + dev + "&M=GetJob"));
         }
 
@@ -100,15 +99,15 @@ namespace NORDEVIK.Tests
         {
             string depot, id = Depot(true, out depot);
             Assert.Contains("value=\"" + id + "|0\"", Html("AdminPanel"));
-            False(Call("AdminPanel", "CreateNewDevice", new { DeviceID = "", SkladName = depot, SkladID = id + "|0", Timeout = 5 }));
+            Refused(Call("AdminPanel", "CreateNewDevice", new { DeviceID = "", SkladName = depot, SkladID = id + "|0", Timeout = 5 }));
             string dev = Device(id, depot, 0);
-            False(Call("AdminPanel", "CreateNewDevice", new { DeviceID = dev.ToUpper(), SkladName = depot, SkladID = id + "|0", Timeout = 5 }));
+            Refused(Call("AdminPanel", "CreateNewDevice", new { DeviceID = dev.ToUpper(), SkladName = depot, SkladID = id + "|0", Timeout = 5 }));
             string page = Html("AdminPanel");
             Assert.Contains("<td>" + dev + "</td><td>" + depot + "</td><td>5</td>", page);
             Assert.DoesNotContain(id + "|0", page);
             string devId = RowId(page, dev);
-            True(Call("AdminPanel", "DeleteDevice", new { DevID = devId }));
-            False(Call("AdminPanel", "DeleteDevice", new { DevID = devId }));
+            Ok(Call("AdminPanel", "DeleteDevice", new { DevID = devId }));
+            Refused(Call("AdminPanel", "DeleteDevice", new { DevID = devId }));
             page = Html("AdminPanel");
             Assert.DoesNotContain(dev, page);
             Assert.Contains(id + "|0", page);
@@ -117,7 +116,7 @@ namespace NORDEVIK.Tests
         [Fact]
         public void DryWarehouseIsCreatedWithItsShelves()
         {
-            False(Call("DryWarehouses", "CreateNewDepot", new { DepotName = "", CellsInWidth = 1, CellsInHeight = 1 }));
+            Refused(Call("DryWarehouses", "CreateNewDepot", new { DepotName = "", CellsInWidth = 1, CellsInHeight = 1 }));
             string name, id = Depot(false, out name);
             Assert.Contains("<td>" + name + "</td><td>2</td><td>2</td>", Html("DryWarehouses"));
             Assert.Contains("<option value=\"" + id + "\">" + name + "</option>", Html("ContentShelves"));
@@ -130,27 +129,27 @@ namespace NORDEVIK.Tests
         {
             string depot, id = Depot(false, out depot);
             string cell = Regex.Match((string)D(Call("ContentShelves", "GetDepotSectionInfo", new { DepotID = id }))["TableContent"], "data-pos=\"([^\"]+)\"").Groups[1].Value;
-            False(Call("ContentShelves", "AddToCellData", new { DryWarehouseID = id, CellID = cell, Name = "Пломбир", EdIzm = "кг", Count = 0 }));
-            True(Call("ContentShelves", "AddToCellData", new { DryWarehouseID = id, CellID = cell, Name = "Пломбир", EdIzm = "кг", Count = 2.5 }));
+            Refused(Call("ContentShelves", "AddToCellData", new { DryWarehouseID = id, CellID = cell, Name = "Пломбир", EdIzm = "кг", Count = 0 }));
+            Ok(Call("ContentShelves", "AddToCellData", new { DryWarehouseID = id, CellID = cell, Name = "Пломбир", EdIzm = "кг", Count = 2.5 }));
             var row = D(((IList)Call("ContentShelves", "GetCellValues", new { CellID = cell }))[0]);
             Assert.Equal("Пломбир", row["Name"]);
             Assert.Equal(2.5m, Convert.ToDecimal(row["Count"]));
 
             string tp = Created("OutletsManagement", "CreateNewTradePoint", "TradePointName", "tp");
             string tpId = Regex.Match(Html("ContentShelves"), "value=\"([^\"]+)\" />" + tp).Groups[1].Value;
-            True(Call("ContentShelves", "AddTradepoints", new { SID = id, TradePointsData = new[] { new { TargetPointName = tp, TPID = tpId } } }));
+            Ok(Call("ContentShelves", "AddTradepoints", new { SID = id, TradePointsData = new[] { new { TargetPointName = tp, TPID = tpId } } }));
             Assert.Equal(tpId, ((IList)Call("ContentShelves", "GetTradepointsinDW", new { SID = id }))[0]);
             var info = D(Call("ContentShelves", "GetDepotSectionInfo", new { DepotID = id }));
             Assert.Equal(tpId, ((IList)info["TPsInfo"])[0]);
             Assert.Contains("<span class=\"badge bg-orange\">2.5</span>", (string)info["TableContent"]);
 
-            True(Call("ContentShelves", "RemoveCellValue", new { RowID = row["RowID"] }));
-            False(Call("ContentShelves", "RemoveCellValue", new { RowID = row["RowID"] }));
+            Ok(Call("ContentShelves", "RemoveCellValue", new { RowID = row["RowID"] }));
+            Refused(Call("ContentShelves", "RemoveCellValue", new { RowID = row["RowID"] }));
             Assert.Empty((IList)Call("ContentShelves", "GetCellValues", new { CellID = cell }));
 
-            False(Call("ContentShelves", "TestSignal", new { CellInfo = "0_0", SID = id }));
+            Refused(Call("ContentShelves", "TestSignal", new { CellInfo = "0_0", SID = id }));
             Device(id, depot, 1);
-            True(Call("ContentShelves", "TestSignal", new { CellInfo = "0_0", SID = id }));
+            Ok(Call("ContentShelves", "TestSignal", new { CellInfo = "0_0", SID = id }));
         }
 
         [Fact]
@@ -159,8 +158,8 @@ namespace NORDEVIK.Tests
             string type = Created("AdminPanelCells", "CreateNewCellType", "CellType", "ct");
             string id = RowId(Html("AdminPanelCells"), type);
             Assert.NotEqual("", id);
-            True(Call("AdminPanelCells", "DeleteCellType", new { CellID = id }));
-            False(Call("AdminPanelCells", "DeleteCellType", new { CellID = id }));
+            Ok(Call("AdminPanelCells", "DeleteCellType", new { CellID = id }));
+            Refused(Call("AdminPanelCells", "DeleteCellType", new { CellID = id }));
             Assert.DoesNotContain(type, Html("AdminPanelCells"));
         }
 
@@ -170,8 +169,8 @@ namespace NORDEVIK.Tests
             string flavor = Created("Flavor", "CreateNewFlovor", "FlavorName", "fl");
             string id = RowId(Html("Flavor"), flavor);
             Assert.NotEqual("", id);
-            True(Call("Flavor", "DeleteFlovor", new { RowID = id }));
-            False(Call("Flavor", "DeleteFlovor", new { RowID = id }));
+            Ok(Call("Flavor", "DeleteFlovor", new { RowID = id }));
+            Refused(Call("Flavor", "DeleteFlovor", new { RowID = id }));
             Assert.DoesNotContain(flavor, Html("Flavor"));
         }
 
@@ -181,8 +180,8 @@ namespace NORDEVIK.Tests
             string tp = Created("OutletsManagement", "CreateNewTradePoint", "TradePointName", "tp");
             string id = RowId(Html("OutletsManagement"), tp);
             Assert.NotEqual("", id);
-            True(Call("OutletsManagement", "DeleteTradePoint", new { RowID = id }));
-            False(Call("OutletsManagement", "DeleteTradePoint", new { RowID = id }));
+            Ok(Call("OutletsManagement", "DeleteTradePoint", new { RowID = id }));
+            Refused(Call("OutletsManagement", "DeleteTradePoint", new { RowID = id }));
             Assert.DoesNotContain(tp, Html("OutletsManagement"));
         }
 
@@ -195,15 +194,15 @@ namespace NORDEVIK.Tests
             string page = Html("DepotAcces");
             Assert.Contains(">" + user + "</option>", page);
             Assert.Contains("<option data-v=\"1\" value=\"" + coldId + "\">" + cold, page);
-            False(Call("DepotAcces", "CreateAcces", new { DepID = dryId, SkladType = 0, UserName = Site.AdminName }));
-            False(Call("DepotAcces", "CreateAcces", new { DepID = dryId, SkladType = 2, UserName = user }));
-            True(Call("DepotAcces", "CreateAcces", new { DepID = coldId, SkladType = 1, UserName = user }));
-            True(Call("DepotAcces", "CreateAcces", new { DepID = dryId, SkladType = 0, UserName = user }));
+            Refused(Call("DepotAcces", "CreateAcces", new { DepID = dryId, SkladType = 0, UserName = Site.AdminName }));
+            Refused(Call("DepotAcces", "CreateAcces", new { DepID = dryId, SkladType = 2, UserName = user }));
+            Ok(Call("DepotAcces", "CreateAcces", new { DepID = coldId, SkladType = 1, UserName = user }));
+            Ok(Call("DepotAcces", "CreateAcces", new { DepID = dryId, SkladType = 0, UserName = user }));
             page = Html("DepotAcces");
             Assert.Contains("<td>" + user + "</td><td>" + dry + " (Теплый склад)</td>", page);
             string row = Regex.Match(page, "<td>" + user + "</td><td>" + cold + " \\(Холодный склад\\)</td>.*?data-r=\"([^\"]+)\"").Groups[1].Value;
-            True(Call("DepotAcces", "DeleteAcces", new { RowID = row }));
-            False(Call("DepotAcces", "DeleteAcces", new { RowID = row }));
+            Ok(Call("DepotAcces", "DeleteAcces", new { RowID = row }));
+            Refused(Call("DepotAcces", "DeleteAcces", new { RowID = row }));
             Assert.DoesNotContain("<td>" + cold + " (Холодный", Html("DepotAcces"));
         }
     }

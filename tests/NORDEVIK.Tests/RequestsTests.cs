@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using Xunit;
 
+using static NORDEVIK.Tests.Site;
+
 namespace NORDEVIK.Tests
 {
     public class RequestsTests
@@ -18,9 +20,6 @@ namespace NORDEVIK.Tests
             if (o is System.Collections.IEnumerable && !(o is string)) return string.Join("\n", ((System.Collections.IEnumerable)o).Cast<object>().Select(Flat));
             return Convert.ToString(o);
         }
-        static void Ok(object a) { Assert.True(Site.Done(a), Site.Message(a)); }
-        static void No(object a) { Assert.False(Site.Done(a)); }
-        static string Find(string html, string pattern) { Match m = Regex.Match(html, pattern); Assert.True(m.Success, pattern); return m.Groups[1].Value; }
 
         // One trade point served by a refrigerated depot (two cells of one flavour) and a dry warehouse (one item);
         // R and D are sklad users with access to the depot and to the warehouse.
@@ -76,7 +75,7 @@ namespace NORDEVIK.Tests
         public void RequestIsMadeWithBothKindsOfLinesAndTakesStockFromCells()
         {
             World w = W.Value;
-            No(w.R.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "x", TPID = w.Tp, RDRD = new[] { new { RID = w.Cell0, Count = 0 } }, DWIR = new object[0] }));
+            Refused(w.R.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "x", TPID = w.Tp, RDRD = new[] { new { RID = w.Cell0, Count = 0 } }, DWIR = new object[0] }));
             Assert.Contains("tp" + w.U, w.R.Html("/sklad/SelectTradepoint.aspx"));
             string before = w.R.Html("/sklad/Skladrequest.aspx?tp=" + w.Tp);
             int stock = int.Parse(Find(before, "data-rowid=\"" + w.Cell0 + "\" type=\"number\" min=\"0\" max=\"(\\d+)\""));
@@ -97,13 +96,13 @@ namespace NORDEVIK.Tests
             string line0 = Find(Refr(w, rq), "value=\"2\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
             string line1 = Find(Refr(w, rq), "value=\"1\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
             const string P = "/sklad/ViewRequest.aspx";
-            No(w.R.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
+            Refused(w.R.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
             Ok(w.R.Call(P, "AddComment", new { CommentText = "note" + w.U, RequestID = rq }));
             Ok(w.R.Call(P, "RemoveFlavor", new { FlID = line1 }));
             Assert.Contains("data-d=\"" + w.Cell1 + "\"", Refr(w, rq));
-            No(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 0 } } }));
+            Refused(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 0 } } }));
             Ok(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 4 } } }));
-            No(w.R.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
+            Refused(w.R.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
             Ok(w.R.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line0, Count = 5 } } }));
             string page = Refr(w, rq);
             Assert.Contains("value=\"5\"  type=\"number\"  min=\"1\" data-r=\"" + line0 + "\"", page);
@@ -118,14 +117,14 @@ namespace NORDEVIK.Tests
             string rq = NewRequest(w, 1, 3);
             const string P = "/sklad/raznoe.aspx";
             string line = Find(w.D.Html(P + "?rid=" + rq), "value=\"3\" class=\"num\" data-r=\"([^\"]+)\"");
-            No(w.D.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
+            Refused(w.D.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
             Ok(w.D.Call(P, "AddComment", new { CommentText = "dry" + w.U, RequestID = rq }));
-            No(w.D.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
+            Refused(w.D.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
             Ok(w.D.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line, Count = 4 } } }));
             Assert.Contains("value=\"4\" class=\"num\" data-r=\"" + line + "\"", w.D.Html(P + "?rid=" + rq));
             Ok(w.D.Call(P, "Remove", new { RID = line }));
             Assert.DoesNotContain("class=\"num\"", w.D.Html(P + "?rid=" + rq));
-            No(w.D.Call(P, "AddToRequest", new { refRequest = rq, DWIR = new object[0] }));
+            Refused(w.D.Call(P, "AddToRequest", new { refRequest = rq, DWIR = new object[0] }));
             Ok(w.D.Call(P, "AddToRequest", new { refRequest = rq, DWIR = new[] { new { ValueID = w.DryValue, Count = 6 } } }));
             string page = w.D.Html(P + "?rid=" + rq);
             Assert.Contains("value=\"6\" class=\"num\"", page);
@@ -138,7 +137,7 @@ namespace NORDEVIK.Tests
             World w = W.Value;
             const string P = "/sklad/Replenishment.aspx";
             Assert.Contains(w.Rd, w.R.Html(P));
-            No(w.R.Call(P, "GetFlavorByCode", new { BarCode = "123", DI = w.Rd }));
+            Refused(w.R.Call(P, "GetFlavorByCode", new { BarCode = "123", DI = w.Rd }));
             var found = (System.Collections.Generic.Dictionary<string, object>)w.R.Call(P, "GetFlavorByCode", new { BarCode = w.Code, DI = w.Rd });
             Assert.True((bool)found["IsDone"]);
             Assert.Equal(w.Flavor, found["FlavorName"]);
@@ -154,14 +153,14 @@ namespace NORDEVIK.Tests
             Site.Done(w.R.Call("/sklad/Replenishment.aspx", "GetFlavorByCode", new { BarCode = w.Code, DI = w.Rd }));
             const string A = "/sklad/deliveryA.aspx";
             Assert.Contains("<td>" + w.Flavor + "</td><td>2</td>", w.R.Html(A + "?rid=" + rq));
-            No(w.R.Call(A, "ChangeBarCode", new { BarCode = "2000001005000", RequestID = rq }));
+            Refused(w.R.Call(A, "ChangeBarCode", new { BarCode = "2000001005000", RequestID = rq }));
             Ok(w.R.Call(A, "ChangeBarCode", new { BarCode = w.Code, RequestID = rq }));
             Assert.Equal(2, Regex.Matches(w.R.Html(A + "?rid=" + rq), "<td>" + w.Flavor + "</td><td>(\\d+)</td>").Cast<Match>().Sum(m => int.Parse(m.Groups[1].Value)));
-            No(w.R.Call(A, "CloseRequest", new { RequestID = rq, Comment = "", DID = w.Rd }));
+            Refused(w.R.Call(A, "CloseRequest", new { RequestID = rq, Comment = "", DID = w.Rd }));
             Ok(w.R.Call(A, "CloseRequest", new { RequestID = rq, Comment = "given", DID = w.Rd }));
             const string B = "/sklad/deliveryB.aspx";
             Assert.Contains("<td>" + w.Item + "</td><td>1</td><td>pcs</td>", w.D.Html(B + "?rid=" + rq));
-            No(w.D.Call(B, "CloseRequest", new { Message = "x", RequestID = rq, DepID = w.Rd }));
+            Refused(w.D.Call(B, "CloseRequest", new { Message = "x", RequestID = rq, DepID = w.Rd }));
             Assert.Equal("close", Site.Message(w.D.Call(B, "CloseRequest", new { Message = "all given", RequestID = rq, DepID = w.Dw })));
 
             Assert.Contains("showr.aspx?rid=" + rq, w.D.Html("/sklad/closed.aspx"));
@@ -184,11 +183,11 @@ namespace NORDEVIK.Tests
             World w = W.Value;
             string both = NewRequest(w, 1, 1), refrOnly = NewRequest(w, 1, 0);
             Assert.Contains("data-method=\"CloseRequest\"", w.D.Html("/sklad/extradition.aspx"));
-            No(w.D.Call("/sklad/extradition.aspx", "CloseRequest", new { RequestID = both, Comment = "" }));
+            Refused(w.D.Call("/sklad/extradition.aspx", "CloseRequest", new { RequestID = both, Comment = "" }));
             Ok(w.D.Call("/sklad/extradition.aspx", "CloseRequest", new { RequestID = both, Comment = "stop" }));
             Assert.Matches("tp" + w.U + "\\([^)]*\\) [^<]* Принудительно закрыта", w.D.Html("/sklad/FullReportRequests.aspx"));
             Assert.Equal("close", Site.Message(w.D.Call("/sklad/deliveryB.aspx", "PCloseRequest", new { Message = "dry stop", RequestID = both })));
-            No(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = refrOnly, Comment = "" }));
+            Refused(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = refrOnly, Comment = "" }));
             Ok(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = refrOnly, Comment = "refr stop" }));
             string closed = J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "like", FieldName = "Comment", Enabled = true, Params = "c" + w.U } } }));
             Assert.Contains(both, closed);
@@ -231,7 +230,7 @@ namespace NORDEVIK.Tests
             Assert.Contains("<div id=\"Sender\">shop" + w.U + "</div>", print);
             Assert.Contains("Просмотрена", print);
             Assert.Contains("<td>" + w.Flavor + "</td><td>1</td>", print);
-            No(w.D.Call(P, "CloseRequest", new { ID = Guid.NewGuid() }));
+            Refused(w.D.Call(P, "CloseRequest", new { ID = Guid.NewGuid() }));
             Ok(w.D.Call(P, "CloseRequest", new { ID = rq }));
             Assert.DoesNotContain("shop" + w.U, w.D.Html(P));
         }

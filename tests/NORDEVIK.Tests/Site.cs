@@ -85,6 +85,10 @@ namespace NORDEVIK.Tests
         // An answer of the program's RespData shape: IsDone and Message.
         public static bool Done(object answer) { return (bool)((Dictionary<string, object>)answer)["IsDone"]; }
         public static string Message(object answer) { return (string)((Dictionary<string, object>)answer)["Message"]; }
+        public static void Ok(object answer) { Assert.True(Done(answer), Message(answer)); }
+        public static void Refused(object answer) { Assert.False(Done(answer)); }
+        public static Dictionary<string, object> D(object o) { return (Dictionary<string, object>)o; }
+        public static string Find(string html, string pattern) { Match m = Regex.Match(html, pattern); Assert.True(m.Success, pattern); return m.Groups[1].Value; }
 
         // A user in the given role, made as the admin does it (RoleManager, Users); returns its name, password "pw".
         public static string NewUser(string role)

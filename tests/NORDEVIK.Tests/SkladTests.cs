@@ -7,6 +7,8 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
 
+using static NORDEVIK.Tests.Site;
+
 namespace NORDEVIK.Tests
 {
     public class SkladTests
@@ -18,17 +20,13 @@ namespace NORDEVIK.Tests
 
         object Call(string page, string method, object args) { return sk.Call("/sklad/" + page + ".aspx", method, args); }
         string Html(string page) { return sk.Html("/sklad/" + page + ".aspx"); }
-        static void True(object answer) { Assert.True(Site.Done(answer), Site.Message(answer)); }
-        static void False(object answer) { Assert.False(Site.Done(answer)); }
-        static Dictionary<string, object> D(object o) { return (Dictionary<string, object>)o; }
         string Msg(string page, string method, object args) { return Site.Message(Call(page, method, args)); }
         HttpStatusCode Status(string url) { return sk.Send(new HttpRequestMessage(HttpMethod.Get, url)).StatusCode; }
-        void Device(string depot, string name, int type) { True(Site.Admin().Call("/AdminPanel/AdminPanel.aspx", "CreateNewDevice", new { DeviceID = Site.Unique("dev"), SkladName = name, SkladID = depot + "|" + type, Timeout = 5 })); }
-        static string Find(string html, string pattern) { Match m = Regex.Match(html, pattern); Assert.True(m.Success, pattern); return m.Groups[1].Value; }
+        void Device(string depot, string name, int type) { Ok(Site.Admin().Call("/AdminPanel/AdminPanel.aspx", "CreateNewDevice", new { DeviceID = Site.Unique("dev"), SkladName = name, SkladID = depot + "|" + type, Timeout = 5 })); }
 
-        string ColdDepot(string name) { True(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 2, Vcount = 3 })); return Find(Html("RefrCellSections"), "<option value=\"([^\"]+)\">" + name); }
-        string DryDepot(string name) { True(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 1 })); return Find(Html("content"), "<option value=\"([^\"]+)\">" + name); }
-        string TradePoint(string name) { True(Call("OutletsManagement", "Create", new { Name = name })); return Find(Html("RefrCellSections"), "value=\"([^\"]+)\" />" + name); }
+        string ColdDepot(string name) { Ok(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 2, Vcount = 3 })); return Find(Html("RefrCellSections"), "<option value=\"([^\"]+)\">" + name); }
+        string DryDepot(string name) { Ok(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 1 })); return Find(Html("content"), "<option value=\"([^\"]+)\">" + name); }
+        string TradePoint(string name) { Ok(Call("OutletsManagement", "Create", new { Name = name })); return Find(Html("RefrCellSections"), "value=\"([^\"]+)\" />" + name); }
         object SaveCell(string depot, string flavor, int count, string tp, string tpName) { return Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = depot, CD = new { CellPosition = "1_0", FlavorName = flavor, CellTypeName = "Не указано", Count = count, CellsTPs = new[] { new { TargetPointName = tpName, TPID = tp } } } }); }
         int CellCount(string depot) { return (int)D(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "1_0" }))["Count"]; }
         static readonly Random r = new Random();
@@ -40,23 +38,23 @@ namespace NORDEVIK.Tests
             string fl = Site.Unique("fl"), name = Site.Unique("rd"), tpName = Site.Unique("tp");
             Assert.Equal("Указан не допустимый числовой код", Msg("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "200000201000" }));
             Assert.Equal("Укажите число", Msg("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "20000020100x0" }));
-            True(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "2000002010000" }));
+            Ok(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "2000002010000" }));
             Assert.Contains("<td>" + fl + "</td><td>000002</td><td>1</td>", Html("Flavor"));
             string depot = ColdDepot(name), tp = TradePoint(tpName);
-            True(SaveCell(depot, fl, 10, tp, tpName));
+            Ok(SaveCell(depot, fl, 10, tp, tpName));
             string cell = Find(sk.Html("/sklad/Skladrequest.aspx?tp=" + tp), "data-rowid=\"([^\"]+)\"");
-            True(sk.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c", DWIR = new object[0], RDRD = new[] { new { RID = cell, Count = 3 } }, TPID = tp }));
+            Ok(sk.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c", DWIR = new object[0], RDRD = new[] { new { RID = cell, Count = 3 } }, TPID = tp }));
             Assert.Equal(7, CellCount(depot));
 
             Assert.Equal("new", D(Assert.Single((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" })))["Status"]);
             Assert.Equal("ErSACD", Msg("default", "GetNewRequests", null));
-            True(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = depot, SkladType = 1, UserName = user }));
-            True(Call("default", "GetNewRequests", null));
+            Ok(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = depot, SkladType = 1, UserName = user }));
+            Ok(Call("default", "GetNewRequests", null));
             Assert.Contains("<option value=\"" + depot + "|1\">" + name, Html("default"));
 
             string id = Find(Html("Flavor"), fl + "</td>.*?data-val=\"([^\"]+)\"");
-            True(Call("Flavor", "DeleteFlovor", new { RowID = id }));
-            False(Call("Flavor", "DeleteFlovor", new { RowID = id }));
+            Ok(Call("Flavor", "DeleteFlovor", new { RowID = id }));
+            Refused(Call("Flavor", "DeleteFlovor", new { RowID = id }));
             Assert.Equal(10, CellCount(depot));
             Assert.Empty((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" }));
         }
@@ -65,13 +63,13 @@ namespace NORDEVIK.Tests
         public void RefrigeratedDepotCellsAndSignal()
         {
             string name = Site.Unique("rd"), tpName = Site.Unique("tp");
-            False(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = "", CellsInWidth = 2, CellsInHeight = 2, Vcount = 3 }));
-            False(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = name, CellsInWidth = 0, CellsInHeight = 2, Vcount = 3 }));
+            Refused(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = "", CellsInWidth = 2, CellsInHeight = 2, Vcount = 3 }));
+            Refused(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = name, CellsInWidth = 0, CellsInHeight = 2, Vcount = 3 }));
             string depot = ColdDepot(name), tp = TradePoint(tpName);
             Assert.Contains("data-pos=\"1_1\"", (string)Call("RefrCellSections", "GetDepotSectionInfo", new { DepotID = depot }));
             Assert.Null(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "x" }));
-            False(SaveCell(Guid.NewGuid().ToString(), "v", 4, tp, tpName));
-            True(SaveCell(depot, "v", 4, tp, tpName));
+            Refused(SaveCell(Guid.NewGuid().ToString(), "v", 4, tp, tpName));
+            Ok(SaveCell(depot, "v", 4, tp, tpName));
             var cell = D(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "1_0" }));
             Assert.Equal("v/", cell["FlavorName"] + "/" + cell["CellTypeName"]);
             Assert.Equal(tp, D(((ArrayList)cell["CellsTPs"])[0])["TPID"]);
@@ -79,9 +77,9 @@ namespace NORDEVIK.Tests
 
             Assert.Equal("Назначьте устройство ", Msg("RefrCellSections", "TestSignal", new { CellInfo = "1_0", SID = depot }));
             Device(depot, name, 0);
-            True(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_0", SID = depot }));
+            Ok(Call("RefrCellSections", "TestSignal", new { CellInfo = "1_0", SID = depot }));
 
-            True(Call("RefrigeratedWarehouse", "RemoveDepot", new { DepId = depot }));
+            Ok(Call("RefrigeratedWarehouse", "RemoveDepot", new { DepId = depot }));
             Assert.Equal("Не найден указанный склад", Msg("RefrigeratedWarehouse", "RemoveDepot", new { DepId = depot }));
         }
 
@@ -89,26 +87,26 @@ namespace NORDEVIK.Tests
         public void DryDepotShelvesTradePointsAndSignal()
         {
             string name = Site.Unique("dw"), tpName = Site.Unique("tp");
-            False(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 0 }));
+            Refused(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 2, CellsInHeight = 0 }));
             string depot = DryDepot(name), tp = TradePoint(tpName);
             string cell = Find((string)D(Call("content", "GetDepotSectionInfo", new { DepotID = depot }))["TableContent"], "data-pos=\"([^\"]+)\"");
-            False(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 0, Barcode = "" }));
-            True(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 12, Barcode = "" }));
+            Refused(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 0, Barcode = "" }));
+            Ok(Call("content", "AddToCellData", new { DryWarehouseID = depot, CellID = cell, Name = "cups", EdIzm = "pc", Count = 12, Barcode = "" }));
             var row = D(Assert.Single((ArrayList)Call("content", "GetCellValues", new { CellID = cell })));
             Assert.Equal("cups", row["Name"]);
             Assert.Contains(">12</span>", (string)D(Call("content", "GetDepotSectionInfo", new { DepotID = depot }))["TableContent"]);
-            True(Call("content", "RemoveCellValue", new { RowID = row["RowID"] }));
-            False(Call("content", "RemoveCellValue", new { RowID = row["RowID"] }));
+            Ok(Call("content", "RemoveCellValue", new { RowID = row["RowID"] }));
+            Refused(Call("content", "RemoveCellValue", new { RowID = row["RowID"] }));
             Assert.Empty((ArrayList)Call("content", "GetCellValues", new { CellID = cell }));
 
-            True(Call("content", "AddTradepoints", new { SID = depot, TradePointsData = new[] { new { TargetPointName = tpName, TPID = tp } } }));
+            Ok(Call("content", "AddTradepoints", new { SID = depot, TradePointsData = new[] { new { TargetPointName = tpName, TPID = tp } } }));
             Assert.Equal(tp, Assert.Single((ArrayList)Call("content", "GetTradepointsinDW", new { SID = depot })));
 
-            False(Call("content", "TestSignal", new { CellInfo = "0_1", SID = depot }));
+            Refused(Call("content", "TestSignal", new { CellInfo = "0_1", SID = depot }));
             Device(depot, name, 1);
-            True(Call("content", "TestSignal", new { CellInfo = "0_1", SID = depot }));
+            Ok(Call("content", "TestSignal", new { CellInfo = "0_1", SID = depot }));
 
-            True(Call("DryWarehouses", "Remove", new { ID = depot }));
+            Ok(Call("DryWarehouses", "Remove", new { ID = depot }));
             Assert.Equal("Не найден указанный склад", Msg("DryWarehouses", "Remove", new { ID = depot }));
         }
 
@@ -116,18 +114,18 @@ namespace NORDEVIK.Tests
         public void DryGoodsBarcodesWithTheirImages()
         {
             string code = Ean13(), code2 = Ean13(), name = Site.Unique("bc");
-            False(Call("dwbarcodes", "AddNewBarcode", new { Barcode = "12ab", BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
-            True(Call("dwbarcodes", "AddNewBarcode", new { Barcode = code, BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
-            False(Call("dwbarcodes", "AddNewBarcode", new { Barcode = code, BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
+            Refused(Call("dwbarcodes", "AddNewBarcode", new { Barcode = "12ab", BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
+            Ok(Call("dwbarcodes", "AddNewBarcode", new { Barcode = code, BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
+            Refused(Call("dwbarcodes", "AddNewBarcode", new { Barcode = code, BarcodeValue = name, DefaultCount = 5, DefaulEdIzm = "pc" }));
             Assert.Equal(HttpStatusCode.OK, Status("/sklad/DWCodesImages/" + code + ".jpg"));
             string id = Find(Html("dwbarcodes"), name + "</td>.*?data-r=\"([^\"]+)\"");
 
-            False(Call("dwbarcodes", "UpdateCode", new { Code = "123", RowID = id }));
-            True(Call("dwbarcodes", "UpdateCode", new { Code = code2, RowID = id }));
+            Refused(Call("dwbarcodes", "UpdateCode", new { Code = "123", RowID = id }));
+            Ok(Call("dwbarcodes", "UpdateCode", new { Code = code2, RowID = id }));
             Assert.Equal(HttpStatusCode.NotFound, Status("/sklad/DWCodesImages/" + code + ".jpg"));
             var data = D(Call("content", "GetBarcodeData", new { Barcode = code2 }));
             Assert.Equal(name + " 5 pc", data["Value"] + " " + data["Count"] + " " + data["EdIzm"]);
-            True(Call("dwbarcodes", "DeleteBarcode", new { RowID = id }));
+            Ok(Call("dwbarcodes", "DeleteBarcode", new { RowID = id }));
             Assert.Equal(HttpStatusCode.NotFound, Status("/sklad/DWCodesImages/" + code2 + ".jpg"));
         }
 
@@ -135,25 +133,25 @@ namespace NORDEVIK.Tests
         public void CellTypesCarsAndTradePoints()
         {
             string type = Site.Unique("ct"), car = Site.Unique("car"), tp = Site.Unique("tp");
-            False(Call("cellsTypesEditor", "CreateNewCellType", new { CellType = "" }));
-            True(Call("cellsTypesEditor", "CreateNewCellType", new { CellType = type }));
+            Refused(Call("cellsTypesEditor", "CreateNewCellType", new { CellType = "" }));
+            Ok(Call("cellsTypesEditor", "CreateNewCellType", new { CellType = type }));
             string id = Find(Html("cellsTypesEditor"), type + "</td>.*?data-val=\"([^\"]+)\"");
-            True(Call("cellsTypesEditor", "DeleteCellType", new { CellID = id }));
-            False(Call("cellsTypesEditor", "DeleteCellType", new { CellID = id }));
+            Ok(Call("cellsTypesEditor", "DeleteCellType", new { CellID = id }));
+            Refused(Call("cellsTypesEditor", "DeleteCellType", new { CellID = id }));
 
-            True(Call("cars", "AddNewCar", new { Marka = car, GosNumber = "A1" }));
+            Ok(Call("cars", "AddNewCar", new { Marka = car, GosNumber = "A1" }));
             id = Find(Html("cars"), car + "</td>.*?data-r=\"([^\"]+)\"");
-            True(Call("cars", "DeleteCar", new { RowID = id }));
-            False(Call("cars", "DeleteCar", new { RowID = id }));
+            Ok(Call("cars", "DeleteCar", new { RowID = id }));
+            Refused(Call("cars", "DeleteCar", new { RowID = id }));
 
-            False(Call("OutletsManagement", "Create", new { Name = "" }));
+            Refused(Call("OutletsManagement", "Create", new { Name = "" }));
             id = TradePoint(tp);
             Assert.Contains(tp + "\",", sk.CallRaw("/sklad/OutletsManagement.aspx", "Show", null));
-            False(Call("OutletsManagement", "Edit", new { ID = id, Name = "" }));
-            True(Call("OutletsManagement", "Edit", new { ID = id, Name = tp + "x" }));
+            Refused(Call("OutletsManagement", "Edit", new { ID = id, Name = "" }));
+            Ok(Call("OutletsManagement", "Edit", new { ID = id, Name = tp + "x" }));
             Assert.Equal(tp + "x", Call("OutletsManagement", "Info", new { ID = id }));
-            True(Call("OutletsManagement", "Remove", new { ID = id }));
-            False(Call("OutletsManagement", "Remove", new { ID = id }));
+            Ok(Call("OutletsManagement", "Remove", new { ID = id }));
+            Refused(Call("OutletsManagement", "Remove", new { ID = id }));
         }
 
         [Fact]
@@ -164,14 +162,14 @@ namespace NORDEVIK.Tests
             Assert.Contains(rom, Html("CustomerMngDepAc"));
             Assert.Equal("Отказано в доступе", Msg("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 0, UserName = user }));
             Assert.Equal("Не верный тип склада", Msg("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 2, UserName = rom }));
-            True(Call("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 0, UserName = rom }));
+            Ok(Call("CustomerMngDepAc", "CreateAcces", new { DepID = depot, SkladType = 0, UserName = rom }));
             string row = Find(Html("CustomerMngDepAc"), "(<td>" + rom + "</td><td>" + name + ".*?</tr>)");
             Assert.Equal("Отключите доступ к складу у заказчиков", Msg("DryWarehouses", "Remove", new { ID = depot }));
             string id = Find(row, "data-r=\"([^\"]+)\"");
             Assert.Contains(id, sk.CallRaw("/sklad/CustomerMngDepAc.aspx", "Show", null));
-            True(Call("CustomerMngDepAc", "DeleteAcces", new { RowID = id }));
-            False(Call("CustomerMngDepAc", "DeleteAcces", new { RowID = id }));
-            True(Call("DryWarehouses", "Remove", new { ID = depot }));
+            Ok(Call("CustomerMngDepAc", "DeleteAcces", new { RowID = id }));
+            Refused(Call("CustomerMngDepAc", "DeleteAcces", new { RowID = id }));
+            Ok(Call("DryWarehouses", "Remove", new { ID = depot }));
         }
 
         [Fact]
@@ -184,19 +182,19 @@ namespace NORDEVIK.Tests
                 form.Add(new StringContent(f.Value), f.Key);
             Assert.True(sk.Send(new HttpRequestMessage(HttpMethod.Post, "/handlers/JALSAVELUploadImage.ashx") { Content = form }).IsSuccessStatusCode);
             string flavor = Find(Html("manageFlavors"), fl + "</td>.*?data-r=\"([^\"]+)\"");
-            False(Call("manageFlavors", "UpdateOrderIndex", new { RowID = flavor, Index = -1 }));
-            True(Call("manageFlavors", "UpdateOrderIndex", new { RowID = flavor, Index = 7 }));
+            Refused(Call("manageFlavors", "UpdateOrderIndex", new { RowID = flavor, Index = -1 }));
+            Ok(Call("manageFlavors", "UpdateOrderIndex", new { RowID = flavor, Index = 7 }));
             Assert.Contains("value=\"7\" data-r=\"" + flavor + "\"", Html("manageFlavors"));
 
-            True(Call("cars", "AddNewCar", new { Marka = car, GosNumber = "G" + car }));
+            Ok(Call("cars", "AddNewCar", new { Marka = car, GosNumber = "G" + car }));
             string page = Html("mhdupload");
             string carId = Find(page, "<option value=\"([^\"]+)\">G" + car), driverId = Find(page, "<option value=\"([^\"]+)\">" + driver);
             var goods = new[] { new { FlavorID = flavor, Count = 5, Tara = (int?)null } };
-            False(Call("mhdupload", "UploadCar", new { carID = carId, MData = new object[0], IDu = driverId }));
+            Refused(Call("mhdupload", "UploadCar", new { carID = carId, MData = new object[0], IDu = driverId }));
             Assert.Equal("Не найден указнный водитель", Msg("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = Guid.NewGuid() }));
             Assert.Equal("Не найден указанный автомобиль", Msg("mhdupload", "UploadCar", new { carID = Guid.NewGuid(), MData = goods, IDu = driverId }));
-            True(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = driverId }));
-            True(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = driverId }));
+            Ok(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = driverId }));
+            Ok(Call("mhdupload", "UploadCar", new { carID = carId, MData = goods, IDu = driverId }));
         }
     }
 }
