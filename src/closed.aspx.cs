@@ -69,7 +69,7 @@ namespace NORDEVIK.sklad
                         OprRep = " ";
                     }
                     SQLQUERY += OprRep + "[" + Field.Name + "] " + Operator + " @p" + SqlParams.Count;
-                    SqlParams.Add(new Npgsql.NpgsqlParameter("@p" + SqlParams.Count, ParamsSql));
+                    SqlParams.Add(new Npgsql.NpgsqlParameter("@p" + SqlParams.Count, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = ParamsSql });
                 }
             }
             if (Firest)

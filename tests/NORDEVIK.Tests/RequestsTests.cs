@@ -131,6 +131,47 @@ namespace NORDEVIK.Tests
             Assert.Contains("<p>dry" + w.U + "</p>", page);
         }
 
+        // A line raised above the stock that the raise leaves takes just the difference from its cell.
+        [Fact]
+        public void RaisingALineTakesOnlyTheDifferenceFromStock()
+        {
+            World w = W.Value;
+            string rq = NewRequest(w, 2, 1);
+            Func<string, int> stock = pattern => int.Parse(Find(w.R.Html("/sklad/Skladrequest.aspx?tp=" + w.Tp), pattern + " type=\"number\" min=\"0\" max=\"(\\d+)\""));
+            string cold = "data-rowid=\"" + w.Cell0 + "\"", dry = "data-r=\"" + w.DryValue + "\"";
+            int coldStock = stock(cold), dryStock = stock(dry), coldTo = (coldStock + 2) / 2 + 1, dryTo = (dryStock + 1) / 2 + 1;
+            string line = Find(Refr(w, rq), "value=\"2\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
+            Ok(w.R.Call("/sklad/ViewRequest.aspx", "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line, Count = coldTo } } }));
+            Assert.Contains("value=\"" + coldTo + "\"  type=\"number\"  min=\"1\" data-r=\"" + line + "\"", Refr(w, rq));
+            Assert.Equal(coldStock - coldTo + 2, stock(cold));
+            const string P = "/sklad/raznoe.aspx";
+            string dryLine = Find(w.D.Html(P + "?rid=" + rq), "value=\"1\" class=\"num\" data-r=\"([^\"]+)\"");
+            Ok(w.D.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = dryLine, Count = dryTo } } }));
+            Assert.Contains("value=\"" + dryTo + "\" class=\"num\" data-r=\"" + dryLine + "\"", w.D.Html(P + "?rid=" + rq));
+            Assert.Equal(dryStock - dryTo + 1, stock(dry));
+        }
+
+        // A request with both parts ends in history with both: cold part scanned out on deliveryA, then the dry part
+        // closed on deliveryB; or both parts closed by force.
+        [Fact]
+        public void RequestWithBothPartsEndsInHistoryWithBoth()
+        {
+            World w = W.Value;
+            string scanned = NewRequest(w, 1, 1), forced = NewRequest(w, 1, 1);
+            Ok(w.R.Call("/sklad/deliveryA.aspx", "ChangeBarCode", new { BarCode = w.Code, RequestID = scanned }));
+            Assert.Equal("close", Site.Message(w.R.Call("/sklad/deliveryA.aspx", "ChangeBarCode", new { BarCode = w.Code, RequestID = scanned })));
+            Assert.Equal("close", Site.Message(w.D.Call("/sklad/deliveryB.aspx", "CloseRequest", new { Message = "dry given", RequestID = scanned, DepID = w.Dw })));
+            Ok(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = forced, Comment = "cold stop" }));
+            Ok(w.D.Call("/sklad/deliveryB.aspx", "PCloseRequest", new { Message = "dry stop", RequestID = forced }));
+            foreach (string rq in new[] { scanned, forced })
+            {
+                Assert.Contains("<td>" + w.Item + "</td><td> 1</td><td>pcs</td>", w.D.Html("/sklad/showr.aspx?rid=" + rq));
+                string report = w.D.Html("/sklad/CellsReport.aspx?ridh=" + rq);
+                Assert.Contains("<td>" + w.Flavor + "</td>", report);
+                Assert.Contains("<h4>dw" + w.U + "</h4>", report);
+            }
+        }
+
         [Fact]
         public void ReplenishmentFindsTheFlavourOfAScannedCode()
         {
@@ -167,6 +208,9 @@ namespace NORDEVIK.Tests
             string filtered = J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "like", FieldName = "Comment", Enabled = true, Params = "c" + w.U } } }));
             Assert.Contains(rq, filtered);
             Assert.DoesNotContain(rq, J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "=", FieldName = "Comment", Enabled = true, Params = "nothing" + w.U } } })));
+            Func<string, string, string> byDate = (option, date) => J(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = option, FieldName = "ClosedDate", Enabled = true, Params = date } } }));
+            Assert.Contains(rq, byDate(">", DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")));
+            Assert.DoesNotContain(rq, byDate(">", DateTime.Now.AddDays(1).ToString("yyyy-MM-dd")));
             string shown = w.D.Html("/sklad/showr.aspx?rid=" + rq);
             Assert.Contains("<td>" + w.Item + "</td><td> 1</td><td>pcs</td>", shown);
             Assert.Contains("<p>hist" + w.U + "</p>", shown);
@@ -208,6 +252,9 @@ namespace NORDEVIK.Tests
             string found = Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = "like", FieldName = "CustomerName", Enabled = true, Params = "cafe" + w.U } } }));
             Assert.Contains(phone, found);
             string id = Find(found, "data-id=\"([0-9a-f-]+)");
+            Func<string, string> since = date => Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = ">=", FieldName = "DateRgistration", Enabled = true, Params = date }, new { Option = "=", FieldName = "CustomerPhoneNumber", Enabled = true, Params = phone } } }));
+            Assert.Contains(phone, since(DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")));
+            Assert.DoesNotContain(phone, since(DateTime.Now.AddDays(1).ToString("yyyy-MM-dd")));
             Ok(w.D.Call(P, "Enable", new { CustomerID = id, Value = false }));
             Assert.Contains("data-id=\"" + id + "\"  />", Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = "=", FieldName = "CustomerPhoneNumber", Enabled = true, Params = phone } } })));
         }

@@ -71,6 +71,9 @@ namespace NORDEVIK.Tests
             NewCustomer(rom, phone);
             Assert.Equal(phone, Filter(rom, "like", phone.Substring(3, 6)).Single()[0]);
             Assert.Empty(Filter(rom, "=", phone + "0"));
+            Func<string, int> since = date => ((ArrayList)rom.Call(Customers, "Filter", new { FilterData = new[] { new { FieldName = "[DateRgistration]", Option = ">=", Params = date, Enabled = true }, new { FieldName = "[CustomerPhoneNumber]", Option = "=", Params = phone, Enabled = true } } })).Count;
+            Assert.Equal(1, since(DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")));
+            Assert.Equal(0, since(DateTime.Now.AddDays(1).ToString("yyyy-MM-dd")));
             Assert.Contains(Filter(rom, "=", "nobody", false), r => r[0] == phone);
         }
 

@@ -100,6 +100,12 @@ namespace NORDEVIK.sklad
                   
                         if (con.DWValuesinRequest.Where(x => x.Status == "-" & x.refRequest == RequestID).Count() == 0)
                     {
+                        if (con.RequestsHistory.Where(x => x.ID == RequestID).Count() > 0)
+                        {
+                            CloseRequest(con, RequestID, "close_+", Message);
+                            con.Dispose();
+                            return new RespData() { IsDone = true, Message = "close" };
+                        }
                         Requests Xrequets = con.Requests.Where(x => x.ID == RequestID).First();
 
                         List<RefregeratorDepots> Depots = con.RefregeratorDepots.ToList();
@@ -383,6 +389,11 @@ namespace NORDEVIK.sklad
                     dv.Status = dr.Status;
                     con.MorojoneRequestsHistory.Add(dv);
                 }
+
+                con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[RaznoeRequestsHistory] WHERE [refRequest]={0}", Xrequets.ID);
+                foreach (DWValuesinRequest dr in con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList())
+                    con.RaznoeRequestsHistory.Add(new RaznoeRequestsHistory() { Count = dr.Count, DryWareHouseName = Dh.Where(x => x.ID == dr.refDryWarehouse).First().Name, edIzm = dr.edIzm, ID = dr.ID, refCell = dr.refCell,
+                        refCellinfo = dr.refCellinfo, refDryWarehouse = dr.refDryWarehouse, refRequest = dr.refRequest, Status = dr.Status, Value = dr.Value });
 
                 con.SaveChanges();
 

@@ -169,7 +169,7 @@ namespace NORDEVIK.sklad
                             ctx.SaveChanges();
                         }
 
-                        if (cel.Count < i.Count)
+                        else if (cel.Count < i.Count)
                         {
                             ctx.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET [Count] = @p0 WHERE [ID]=@p1", cel.Count, dvr.ID);
                             cel.Count = 0;

@@ -163,7 +163,7 @@ namespace NORDEVIK.sklad
                             BD.SaveChanges();
                         }
 
-                        if (DCD.Count < mi.Count)
+                        else if (DCD.Count < mi.Count)
                         {
                             BD.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DWValuesinRequest] " +
                                 "SET [Count] = {0} WHERE [ID]={1}", DCD.Count, dvr.ID);

@@ -168,7 +168,7 @@ namespace NORDEVIK.sklad
                     val = item.Params.ToString();
                     string paramName = "@p" + sqlParams.Count;
                     sql += opt + item.FieldName + " " + closed.SwithOption(item.Option, ref val) + " " + paramName;
-                    sqlParams.Add(new Npgsql.NpgsqlParameter(paramName, val));
+                    sqlParams.Add(new Npgsql.NpgsqlParameter(paramName, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = val });
                 }
             }
 

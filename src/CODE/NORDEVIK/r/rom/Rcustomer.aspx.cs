@@ -120,7 +120,7 @@ namespace NORDEVIK.rom
                 {
                     tv = v.Params.ToString();
                     SQLData = SQLData + prfx + v.FieldName + " " + sklad.closed.SwithOption(v.Option, ref tv) + " @p" + SQLParams.Count;
-                    SQLParams.Add(tv);
+                    SQLParams.Add(new Npgsql.NpgsqlParameter("@p" + SQLParams.Count, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = tv });
                 }
             }
 
