@@ -1,8 +1,10 @@
 #!/usr/bin/env bash
-# Stops what start.sh started (nginx and fastcgi-mono-server4); PostgreSQL is left running.
+# Stops what start.sh started (nginx and fastcgi-mono-server4, by their pid files); PostgreSQL is left running.
 RUN=/tmp/nordevik
 [ -f $RUN/nginx.pid ] && kill "$(cat $RUN/nginx.pid)" 2>/dev/null
-[ -f $RUN/fastcgi.pid ] && kill "$(cat $RUN/fastcgi.pid)" 2>/dev/null
-pkill -f fastcgi-mono-server4 2>/dev/null
-sleep 1
+if [ -f $RUN/fastcgi.pid ]; then
+  pid=$(cat $RUN/fastcgi.pid)
+  kill "$pid" 2>/dev/null
+  for i in $(seq 20); do kill -0 "$pid" 2>/dev/null || break; sleep 0.5; done
+fi
 exit 0

@@ -255,15 +255,15 @@ namespace NORDEVIK
         }
         public void LocalAdress(string DevID, string Adress)
         {
-            if (!System.IO.File.Exists(HttpContext.Current.Server.MapPath("") + "adr.txt"))
+            if (!System.IO.File.Exists(System.Web.HttpRuntime.AppDomainAppPath + "adr.txt"))
             {
-                System.IO.File.WriteAllText(HttpContext.Current.Server.MapPath("") + "adr.txt", DevID + " {"+ Adress +"} {" + DateTime.Now.ToString()+"}");
+                System.IO.File.WriteAllText(System.Web.HttpRuntime.AppDomainAppPath + "adr.txt", DevID + " {"+ Adress +"} {" + DateTime.Now.ToString()+"}");
             }
             else
             {
-                string savedStr = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath("") + "adr.txt");
+                string savedStr = System.IO.File.ReadAllText(System.Web.HttpRuntime.AppDomainAppPath + "adr.txt");
                 string writeStr = DevID + " {" + Adress + "} {" + DateTime.Now.ToString() + "}" + savedStr;
-                System.IO.File.WriteAllText(HttpContext.Current.Server.MapPath("") + "adr.txt", writeStr);
+                System.IO.File.WriteAllText(System.Web.HttpRuntime.AppDomainAppPath + "adr.txt", writeStr);
             }
         }
         public void SetCompleateCommand(Guid RowID)

@@ -111,6 +111,12 @@ namespace NORDEVIK.Tests
             Assert.Contains("<d4p1:CommandText>Test{0_0};</d4p1:CommandText>", jobs);
             Soap("SetCompleateCommand", "<RowID>" + Regex.Match(jobs, "RowID>([^<]+)<").Groups[1].Value + "</RowID>");
             Assert.Contains("i:nil=\"true\"", Soap("GetJob", dev));
+            string first = Site.Unique("dev"), second = Site.Unique("dev");
+            Soap("LocalAdress", "<DevID>" + first + "</DevID><Adress>a1</Adress>");
+            Soap("LocalAdress", "<DevID>" + second + "</DevID><Adress>a2</Adress>");
+            string adr = Body(Send(HttpMethod.Get, "/adr.txt"));
+            Assert.Contains(second + " {a2} {", adr);
+            Assert.InRange(adr.IndexOf(second), 0, adr.IndexOf(first + " {a1} {") - 1);
         }
 
         [Fact]

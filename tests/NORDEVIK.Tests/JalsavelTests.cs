@@ -17,11 +17,11 @@ namespace NORDEVIK.Tests
         static Site M { get { return Manager.Value; } }
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGP4z8AAAAMBAQDJ/pLvAAAAAElFTkSuQmCC");
 
-        static HttpResponseMessage Upload(string file, string name, string prise, bool show = true)
+        static HttpResponseMessage Upload(string file, string name, string prise, bool show = true, string size = "0.5")
         {
             var form = new MultipartFormDataContent();
             form.Add(new ByteArrayContent(Png), "file", file);
-            foreach (var f in new Dictionary<string, string> { { "FlName", name }, { "Prise", prise }, { "SortIndex", "5" }, { "ShowInPage", show ? "true" : "false" }, { "Barcode", "B" + name }, { "Size", "0.5" } })
+            foreach (var f in new Dictionary<string, string> { { "FlName", name }, { "Prise", prise }, { "SortIndex", "5" }, { "ShowInPage", show ? "true" : "false" }, { "Barcode", "B" + name }, { "Size", size } })
                 form.Add(new StringContent(f.Value), f.Key);
             return M.Send(new HttpRequestMessage(HttpMethod.Post, "/handlers/JALSAVELUploadImage.ashx") { Content = form });
         }
@@ -188,12 +188,18 @@ namespace NORDEVIK.Tests
             Assert.DoesNotContain("/jalsavel/", Site.NewSession("sklad").Get("/jalsavel/default.aspx").Item1);
         }
 
+        // Nothing in the program writes JALSAVEL_Stat: its sales rows are put there directly. A size no row has shows no totals.
         [Fact]
         public void AccountingTableAndDriversPageRender()
         {
+            string sold = NewFlavor(Site.Unique("fl")), street = Site.Unique("st");
+            Assert.Equal(HttpStatusCode.OK, Upload("a.png", Site.Unique("fl"), "3", true, "0.25").StatusCode);
+            Site.Sql("INSERT INTO dbo.\"JALSAVEL_Stat\" VALUES (gen_random_uuid(), '" + sold + "', 'x', '" + street + "', 2, 3, now(), now(), 7, gen_random_uuid(), 'd', 0.5, 0, NULL)");
             Assert.Equal(HttpStatusCode.OK, Status("/jalsavelBuh/default.aspx"));
             string html = M.Html("/jalsavelBuh/default.aspx");
             Assert.Matches("<table>\\s*<tr><td colspan=\"4\"></td><td colspan=\"\\d+\"></td></tr>", html);
+            Assert.Contains("<tr><td><b>0.5</b></td><td><b>4</b></td><td><b>7</b></td><td><b>3</b></td>", html);
+            Assert.DoesNotContain("<b>0.25</b>", html);
             Assert.Equal(HttpStatusCode.OK, Status("/jalsavelDrivers/acd.aspx"));
         }
     }

@@ -13,8 +13,7 @@ namespace NORDEVIK.Tests
             Assert.Equal("/sklad/default.aspx", new Site().Login(Site.NewUser("sklad"), "pw"));
             Assert.StartsWith("/TradePointsPages/", new Site().Login(Site.NewUser("SalesManager"), "pw"));
             Assert.Equal("/rom/default.aspx", new Site().Login(Site.NewUser("restorant_order_manager"), "pw"));
-            Site manager = Site.NewSession("manager");
-            Assert.Equal("/Stat/default.aspx", manager.Get("/login.aspx").Item1);
+            Assert.Equal("/Stat/default.aspx", new Site().Login(Site.NewUser("manager"), "pw"));
         }
 
         [Fact]

@@ -80,6 +80,14 @@ namespace NORDEVIK.Tests
             return body;
         }
 
+        // Runs SQL on the program's database, for data that only comes from outside the program.
+        public static void Sql(string sql)
+        {
+            var psql = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("psql", "postgresql://nordevik:nordevik@127.0.0.1/nordevik -v ON_ERROR_STOP=1 -c \"" + sql.Replace("\"", "\\\"") + "\"") { UseShellExecute = false });
+            psql.WaitForExit();
+            Assert.Equal(0, psql.ExitCode);
+        }
+
         public HttpResponseMessage Send(HttpRequestMessage request) { return client.SendAsync(request).Result; }
 
         // An answer of the program's RespData shape: IsDone and Message.

@@ -69,6 +69,11 @@ namespace NORDEVIK
                     Response.Redirect("/TradePointsPages/default.aspx");
                     return;
                 }
+                else if (Roles.IsUserInRole(login__username.Text, "manager"))
+                {
+                    Response.Redirect("/Stat/default.aspx");
+                    return;
+                }
                 else if (Roles.IsUserInRole(login__username.Text, "restorant_order_manager"))
                 {
                     Response.Redirect("/rom/default.aspx");

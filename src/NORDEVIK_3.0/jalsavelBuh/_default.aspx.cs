@@ -57,7 +57,7 @@ namespace NORDEVIK.jalsavelBuh
 
                         // Итоги и расчеты
 
-                        if (Opers.Count > 0)
+                        if (Opers.Where(x => x.Size == Size).Count() > 0)
                         {
                             RowText += "<tr><td><b>" + Size + "</b></td><td><b>" 
                                 + (Opers.Where(x => x.Size == Size).Max(x => x.Prihod) - Opers.Where(x => x.Size == Size).Sum(x => x.CountInRequest))
