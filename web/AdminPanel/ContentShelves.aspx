@@ -1,46 +1,46 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.AdminPanel.ContentShelves" MasterPageFile="~/AdminPanel/AdminPanel.Master" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-<select id="DepotSelector" runat="server" DataTextField="Name" DataValueField="ID"></select>
+<label>Depot <select id="DepotSelector" runat="server" DataTextField="Name" DataValueField="ID"></select></label>
 <asp:Literal ID="TradePointContainer" runat="server" />
 <table><asp:Literal ID="SectionsPresenter" runat="server" /></table>
 <fieldset data-method="AddToCellData"><legend>AddToCellData</legend>
-<label>DryWarehouseID <input name="DryWarehouseID" /></label>
-<label>CellID <input name="CellID" /></label>
+<input type="hidden" name="DryWarehouseID" data-from="[id$=DepotSelector]" />
+<label>CellID (click a shelf cell) <input name="CellID" data-pick="a.tp" data-attr="data-pos" /></label>
 <label>Name <input name="Name" /></label>
 <label>EdIzm <input name="EdIzm" /></label>
 <label>Count <input name="Count" /></label>
 <button type="button">AddToCellData</button>
 <pre class="answer"></pre>
 </fieldset>
-<fieldset data-method="GetDepotSectionInfo"><legend>GetDepotSectionInfo</legend>
-<label>DepotID <input name="DepotID" /></label>
+<fieldset data-method="GetDepotSectionInfo" data-html><legend>GetDepotSectionInfo</legend>
+<input type="hidden" name="DepotID" data-from="[id$=DepotSelector]" />
 <button type="button">GetDepotSectionInfo</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="RemoveCellValue"><legend>RemoveCellValue</legend>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a row of the cell's values) <input name="RowID" data-pick="tr[data-rowid]" data-attr="data-rowid" /></label>
 <button type="button">RemoveCellValue</button>
 <pre class="answer"></pre>
 </fieldset>
-<fieldset data-method="GetCellValues"><legend>GetCellValues</legend>
-<label>CellID <input name="CellID" /></label>
+<fieldset data-method="GetCellValues" data-html><legend>GetCellValues</legend>
+<label>CellID (click a shelf cell) <input name="CellID" data-pick="a.tp" data-attr="data-pos" /></label>
 <button type="button">GetCellValues</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="TestSignal"><legend>TestSignal</legend>
-<label>CellInfo <input name="CellInfo" /></label>
-<label>SID <input name="SID" /></label>
+<label>CellInfo (row_cell) <input name="CellInfo" placeholder="0_0" /></label>
+<input type="hidden" name="SID" data-from="[id$=DepotSelector]" />
 <button type="button">TestSignal</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="AddTradepoints"><legend>AddTradepoints</legend>
-<label>SID <input name="SID" /></label>
-<label>TradePointsData <textarea name="TradePointsData" data-json="1"></textarea></label>
+<input type="hidden" name="SID" data-from="[id$=DepotSelector]" />
+<input type="hidden" name="TradePointsData" data-list="label:has(.tpch:checked)" data-keys="TPID=input@value TargetPointName=@text" />
 <button type="button">AddTradepoints</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="GetTradepointsinDW"><legend>GetTradepointsinDW</legend>
-<label>SID <input name="SID" /></label>
+<input type="hidden" name="SID" data-from="[id$=DepotSelector]" />
 <button type="button">GetTradepointsinDW</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -7,7 +7,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteTradePoint"><legend>DeleteTradePoint</legend>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a trade point's delete link) <input name="RowID" data-pick=".DeleteTradePoint" data-attr="data-val" /></label>
 <button type="button">DeleteTradePoint</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -8,7 +8,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteRole"><legend>DeleteRole</legend>
-<label>RoleID <input name="RoleID" /></label>
+<label>RoleID (click a role's delete link) <input name="RoleID" data-pick=".DeleteRole" data-attr="data-val" /></label>
 <button type="button">DeleteRole</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -4,15 +4,15 @@
 <div id="CounRequestsInNowYear" runat="server"></div>
 <div id="CountRequestsInNowMonth" runat="server"></div>
 <div id="CounRequestsInToday" runat="server"></div>
-<select id="FlavorSelector" runat="server"></select>
+<label>Flavours <select id="FlavorSelector" runat="server"></select></label>
 <fieldset data-method="GetSparklineData"><legend>GetSparklineData</legend>
 <button type="button">GetSparklineData</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="GetFlavorData"><legend>GetFlavorData</legend>
-<label>FlavorName <input name="FlavorName" /></label>
-<label>StartDate <input name="StartDate" /></label>
-<label>EndDate <input name="EndDate" /></label>
+<input type="hidden" name="FlavorName" data-from="[id$=FlavorSelector]" data-attr="text" />
+<label>StartDate <input name="StartDate" type="date" /></label>
+<label>EndDate <input name="EndDate" type="date" /></label>
 <button type="button">GetFlavorData</button>
 <pre class="answer"></pre>
 </fieldset>

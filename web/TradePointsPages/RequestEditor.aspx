@@ -6,14 +6,14 @@
 <asp:Literal ID="DiscusControl" runat="server" />
 <fieldset data-method="AddComment"><legend>AddComment</legend>
 <label>CommentText <input name="CommentText" /></label>
-<label>RequestID <input name="RequestID" /></label>
+<input type="hidden" name="RequestID" data-from="#ParamContainer" />
 <button type="button">AddComment</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="SaveChanges"><legend>SaveChanges</legend>
-<label>RqID <input name="RqID" /></label>
-<label>DWIR <textarea name="DWIR" data-json="1"></textarea></label>
-<label>RDRD <textarea name="RDRD" data-json="1"></textarea></label>
+<input type="hidden" name="RqID" data-from="#ParamContainer" />
+<input type="hidden" name="DWIR" data-list=".dwc" data-keys="ValueID=@data-r Count=" />
+<input type="hidden" name="RDRD" data-list=".mv" data-keys="RID=@data-rowid Count=" />
 <button type="button">SaveChanges</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <table><asp:Literal ID="TableContent" runat="server" /></table>
 <fieldset data-method="UpdateWorkingTime"><legend>UpdateWorkingTime</legend>
-<label>Data <textarea name="Data" data-json="1"></textarea></label>
+<input type="hidden" name="Data" data-list="table tr" data-keys="DayNumber=input[id^=ch]@id|n IsWork=input[id^=ch]:checked StartTimeString=input[id^=st] EndTimeString=input[id^=en]" />
 <button type="button">UpdateWorkingTime</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -9,7 +9,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteCar"><legend>DeleteCar</legend>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a car's delete link) <input name="RowID" data-pick=".DelRow" data-attr="data-r" /></label>
 <button type="button">DeleteCar</button>
 <pre class="answer"></pre>
 </fieldset>

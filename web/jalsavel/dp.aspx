@@ -3,7 +3,7 @@
 <form id="Form1" runat="server">
 <table><asp:Literal ID="ParamsDataRows" runat="server" /></table>
 <fieldset data-method="RemoveParameter"><legend>RemoveParameter</legend>
-<label>ID <input name="ID" /></label>
+<label>ID (click a parameter's delete link) <input name="ID" data-pick=".delRow" data-attr="data-r" /></label>
 <button type="button">RemoveParameter</button>
 <pre class="answer"></pre>
 </fieldset>

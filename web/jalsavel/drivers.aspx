@@ -9,7 +9,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteDriver"><legend>DeleteDriver</legend>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a driver's delete link) <input name="RowID" data-pick=".DelRow" data-attr="data-r" /></label>
 <button type="button">DeleteDriver</button>
 <pre class="answer"></pre>
 </fieldset>

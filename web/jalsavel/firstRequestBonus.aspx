@@ -1,12 +1,12 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.jalsavel.FirstRequestBonus" MasterPageFile="~/jalsavel/jalsavel.Master" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-<asp:Literal ID="IScheck" runat="server" />
-<select id="FlavorSelector" runat="server"></select>
-<input type="text" id="BonusCount" runat="server" />
+<label>Bonus on <asp:Literal ID="IScheck" runat="server" /></label>
+<label>Flavour <select id="FlavorSelector" runat="server" data-enabled-by="#Ch"></select></label>
+<label>Count <input type="text" id="BonusCount" runat="server" data-enabled-by="#Ch" /></label>
 <fieldset data-method="CreateBonus"><legend>CreateBonus</legend>
-<label>RefFlavor <input name="RefFlavor" /></label>
-<label>IsEnabled <input type="checkbox" name="IsEnabled" /></label>
-<label>Count <input name="Count" /></label>
+<input type="hidden" name="RefFlavor" data-from="[id$=FlavorSelector]" />
+<input type="hidden" name="IsEnabled" data-from="#Ch" />
+<input type="hidden" name="Count" data-from="[id$=BonusCount]" />
 <button type="button">CreateBonus</button>
 <pre class="answer"></pre>
 </fieldset>

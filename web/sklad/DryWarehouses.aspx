@@ -9,7 +9,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="Remove"><legend>Remove</legend>
-<label>ID <input name="ID" /></label>
+<label>ID (click a warehouse's delete button) <input name="ID" data-pick=".DeleteDepot" data-attr="data-r" /></label>
 <button type="button">Remove</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -8,7 +8,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteFlovor"><legend>DeleteFlovor</legend>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a flavour's delete link) <input name="RowID" data-pick=".DeleteFlovor" data-attr="data-val" /></label>
 <button type="button">DeleteFlovor</button>
 <pre class="answer"></pre>
 </fieldset>

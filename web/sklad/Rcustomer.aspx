@@ -7,20 +7,20 @@
 <label>SourceName <input name="SourceName" /></label>
 <label>FIO <input name="FIO" /></label>
 <label>Adress <input name="Adress" /></label>
-<label>CustomerType <input name="CustomerType" /></label>
+<label>CustomerType (0 cafe, 1 shop) <input name="CustomerType" value="0" /></label>
 <label>Lat <input name="Lat" /></label>
 <label>Lon <input name="Lon" /></label>
 <button type="button">CreateNewCustomer</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="Enable"><legend>Enable</legend>
-<label>CustomerID <input name="CustomerID" /></label>
-<label>Value <input type="checkbox" name="Value" /></label>
+<label>CustomerID (click a customer's checkbox) <input name="CustomerID" data-pick=".ch" data-attr="data-id" /></label>
+<label>Value (ticked: active) <input type="checkbox" name="Value" /></label>
 <button type="button">Enable</button>
 <pre class="answer"></pre>
 </fieldset>
-<fieldset data-method="Filter"><legend>Filter</legend>
-<label>FilterData <textarea name="FilterData" data-json="1"></textarea></label>
+<fieldset data-method="Filter" data-html><legend>Filter</legend>
+<label>FilterData <textarea name="FilterData" data-json="1" placeholder='[{"FieldName":"CustomerName","Option":"like","Params":"…","Enabled":true}]'></textarea></label>
 <button type="button">Filter</button>
 <pre class="answer"></pre>
 </fieldset>

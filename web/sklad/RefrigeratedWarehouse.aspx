@@ -10,7 +10,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="RemoveDepot"><legend>RemoveDepot</legend>
-<label>DepId <input name="DepId" /></label>
+<label>DepId (click a warehouse's delete button) <input name="DepId" data-pick=".DeleteDepot" data-attr="data-r" /></label>
 <button type="button">RemoveDepot</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -5,9 +5,9 @@
 <table><asp:Literal ID="ZTableContent" runat="server" /></table>
 <fieldset data-method="CreateNewRequest"><legend>CreateNewRequest</legend>
 <label>Comment <input name="Comment" /></label>
-<label>DWIR <textarea name="DWIR" data-json="1"></textarea></label>
-<label>RDRD <textarea name="RDRD" data-json="1"></textarea></label>
-<label>TPID <input name="TPID" /></label>
+<input type="hidden" name="DWIR" data-list=".dwc" data-keys="ValueID=@data-r Count=" />
+<input type="hidden" name="RDRD" data-list=".mv" data-keys="RID=@data-rowid Count=" />
+<input type="hidden" name="TPID" data-from="#TPID" data-attr="data-r" />
 <button type="button">CreateNewRequest</button>
 <pre class="answer"></pre>
 </fieldset>

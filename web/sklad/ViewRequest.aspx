@@ -9,24 +9,24 @@
 <asp:Literal ID="DiscusControl" runat="server" />
 <fieldset data-method="AddComment"><legend>AddComment</legend>
 <label>CommentText <input name="CommentText" /></label>
-<label>RequestID <input name="RequestID" /></label>
+<input type="hidden" name="RequestID" data-from="#ParamContainer" />
 <button type="button">AddComment</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="RemoveFlavor"><legend>RemoveFlavor</legend>
-<label>FlID <input name="FlID" /></label>
+<label>FlID (click a line's red button) <input name="FlID" data-pick=".delRec" data-attr="data-r" /></label>
 <button type="button">RemoveFlavor</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="SaveChanges"><legend>SaveChanges</legend>
-<label>refRequest <input name="refRequest" /></label>
-<label>Data <textarea name="Data" data-json="1"></textarea></label>
+<input type="hidden" name="refRequest" data-from="#ParamContainer" />
+<input type="hidden" name="Data" data-list=".num" data-keys="RowID=@data-r Count=" />
 <button type="button">SaveChanges</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="AddToRequest"><legend>AddToRequest</legend>
-<label>refRequest <input name="refRequest" /></label>
-<label>RDRD <textarea name="RDRD" data-json="1"></textarea></label>
+<input type="hidden" name="refRequest" data-from="#ParamContainer" />
+<input type="hidden" name="RDRD" data-list=".addFlavor" data-keys="RID=@data-d Count=" />
 <button type="button">AddToRequest</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -7,7 +7,7 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteCellType"><legend>DeleteCellType</legend>
-<label>CellID <input name="CellID" /></label>
+<label>CellID (click a cell type's delete link) <input name="CellID" data-pick=".DeleteST" data-attr="data-val" /></label>
 <button type="button">DeleteCellType</button>
 <pre class="answer"></pre>
 </fieldset>

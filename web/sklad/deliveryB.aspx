@@ -4,14 +4,14 @@
 <table><asp:Literal ID="ZTableContent" runat="server" /></table>
 <fieldset data-method="CloseRequest"><legend>CloseRequest</legend>
 <label>Message <input name="Message" /></label>
-<label>RequestID <input name="RequestID" /></label>
-<label>DepID <input name="DepID" /></label>
+<input type="hidden" name="RequestID" data-from="#RQID" data-attr="data-r" />
+<input type="hidden" name="DepID" data-from="?dp" />
 <button type="button">CloseRequest</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="PCloseRequest"><legend>PCloseRequest</legend>
 <label>Message <input name="Message" /></label>
-<label>RequestID <input name="RequestID" /></label>
+<input type="hidden" name="RequestID" data-from="#RQID" data-attr="data-r" />
 <button type="button">PCloseRequest</button>
 <pre class="answer"></pre>
 </fieldset>

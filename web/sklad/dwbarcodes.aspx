@@ -11,12 +11,12 @@
 </fieldset>
 <fieldset data-method="UpdateCode"><legend>UpdateCode</legend>
 <label>Code <input name="Code" /></label>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a barcode's save link) <input name="RowID" data-pick=".SaveChg" data-attr="data-r" /></label>
 <button type="button">UpdateCode</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteBarcode"><legend>DeleteBarcode</legend>
-<label>RowID <input name="RowID" /></label>
+<label>RowID (click a barcode's delete link) <input name="RowID" data-pick=".DelR" data-attr="data-r" /></label>
 <button type="button">DeleteBarcode</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
 <table><asp:Literal ID="ZTableContent" runat="server" /></table>
 <fieldset data-method="CloseRequest"><legend>CloseRequest</legend>
-<label>RequestID <input name="RequestID" /></label>
+<label>RequestID (click a request's red button) <input name="RequestID" data-pick=".cls" data-attr="data-r" /></label>
 <label>Comment <input name="Comment" /></label>
 <button type="button">CloseRequest</button>
 <pre class="answer"></pre>

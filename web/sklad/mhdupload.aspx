@@ -1,12 +1,12 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="NORDEVIK.sklad.mhdupload" MasterPageFile="~/sklad/Main.Master" %>
 <asp:Content ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
-<select id="CarSelector" runat="server"></select>
-<select id="DriverSelector" runat="server"></select>
+<label>Car <select id="CarSelector" runat="server"></select></label>
+<label>Driver <select id="DriverSelector" runat="server"></select></label>
 <table><asp:Literal ID="FlavorDataTable" runat="server" /></table>
 <fieldset data-method="UploadCar"><legend>UploadCar</legend>
-<label>carID <input name="carID" /></label>
-<label>MData <textarea name="MData" data-json="1"></textarea></label>
-<label>IDu <input name="IDu" /></label>
+<input type="hidden" name="carID" data-from="[id$=CarSelector]" />
+<input type="hidden" name="MData" data-list="input.nm" data-keys="FlavorID=@data-r Count=" />
+<input type="hidden" name="IDu" data-from="[id$=DriverSelector]" />
 <button type="button">UploadCar</button>
 <pre class="answer"></pre>
 </fieldset>

@@ -8,25 +8,25 @@
 <asp:Literal ID="ParamContainer" runat="server" />
 <asp:Literal ID="DiscusControl" runat="server" />
 <fieldset data-method="Remove"><legend>Remove</legend>
-<label>RID <input name="RID" /></label>
+<label>RID (click a line's red button) <input name="RID" data-pick=".delRec" data-attr="data-r" /></label>
 <button type="button">Remove</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="AddComment"><legend>AddComment</legend>
 <label>CommentText <input name="CommentText" /></label>
-<label>RequestID <input name="RequestID" /></label>
+<input type="hidden" name="RequestID" data-from="#RQID" data-attr="data-rq" />
 <button type="button">AddComment</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="SaveChanges"><legend>SaveChanges</legend>
-<label>refRequest <input name="refRequest" /></label>
-<label>Data <textarea name="Data" data-json="1"></textarea></label>
+<input type="hidden" name="refRequest" data-from="#RQID" data-attr="data-rq" />
+<input type="hidden" name="Data" data-list=".num" data-keys="RowID=@data-r Count=" />
 <button type="button">SaveChanges</button>
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="AddToRequest"><legend>AddToRequest</legend>
-<label>refRequest <input name="refRequest" /></label>
-<label>DWIR <textarea name="DWIR" data-json="1"></textarea></label>
+<input type="hidden" name="refRequest" data-from="#RQID" data-attr="data-rq" />
+<input type="hidden" name="DWIR" data-list=".addR" data-keys="ValueID=@data-r Count=" />
 <button type="button">AddToRequest</button>
 <pre class="answer"></pre>
 </fieldset>
