@@ -11,7 +11,7 @@
 //   data-json  JSON typed in (the placeholder shows its shape).
 // data-match="RegExp": the field takes the first match in its value (e.g. the id of a selector's "id|type").
 // A field named "CD.Count" goes into the object CD of the method's parameters.
-// An element with data-enabled-by="CSS" is enabled while the checkbox that matches CSS is ticked.
+// The controls inside an element with data-enabled-by="CSS" are enabled while the checkbox that matches CSS is ticked.
 // A fieldset with data-go="Page.aspx" instead of data-method opens that page with its fields as the address's query.
 // data-html on the fieldset also shows an answer's HTML under it (an answer's objects as rows carrying data-<key>),
 // so that its rows can be clicked in turn.
@@ -62,7 +62,10 @@ function pmShow(fs, status, text) {
 }
 document.addEventListener("change", function (e) {
   var els = document.querySelectorAll("[data-enabled-by]");
-  for (var i = 0; i < els.length; i++) if (e.target.matches(els[i].getAttribute("data-enabled-by"))) els[i].disabled = !e.target.checked;
+  for (var i = 0; i < els.length; i++) if (e.target.matches(els[i].getAttribute("data-enabled-by"))) {
+    var ctl = els[i].querySelectorAll("input, select");
+    for (var k = 0; k < ctl.length; k++) ctl[k].disabled = !e.target.checked;
+  }
 });
 document.addEventListener("click", function (e) {
   var picks = document.querySelectorAll("[data-pick]");
