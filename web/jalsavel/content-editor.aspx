@@ -24,11 +24,11 @@
 <pre class="answer"></pre>
 </fieldset>
 <fieldset data-method="DeleteFlavorCompostion"><legend>DeleteFlavorCompostion</legend>
-<label>ID (the composition's id, as CreateFlavorComposition answers it) <input name="ID" /></label>
+<label>ID (click the composition's row in CreateFlavorComposition's answer) <input name="ID" data-pick="tr[data-message]" data-attr="data-message" /></label>
 <button type="button">DeleteFlavorCompostion</button>
 <pre class="answer"></pre>
 </fieldset>
-<fieldset data-method="CreateFlavorComposition"><legend>CreateFlavorComposition</legend>
+<fieldset data-method="CreateFlavorComposition" data-html><legend>CreateFlavorComposition</legend>
 <label>RefFlavor (click a flavour's choose button) <input name="RefFlavor" data-pick=".selb" data-attr="data-r" /></label>
 <label>Value <input name="Value" /></label>
 <button type="button">CreateFlavorComposition</button>

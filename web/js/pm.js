@@ -52,12 +52,12 @@ function pmShow(fs, status, text) {
   var box = fs.querySelector("div.answer") || fs.appendChild(document.createElement("div")), d;
   box.className = "answer";
   try { d = JSON.parse(text).d; } catch (e) { d = ""; }
+  if (d instanceof Object && !(d instanceof Array)) d = [d];
   if (d instanceof Array) d = "<table>" + d.map(function (r) {
     var ks = r instanceof Object && !(r instanceof Array) ? Object.keys(r) : [];
     return "<tr" + ks.map(function (k) { return " data-" + k + "=\"" + r[k] + "\""; }).join("") + "><td>" +
       (r instanceof Object ? Object.keys(r).map(function (k) { return r[k]; }) : [r]).join("</td><td>") + "</td></tr>";
   }).join("") + "</table>";
-  else if (d instanceof Object) d = Object.keys(d).map(function (k) { return k + ": " + d[k]; }).join("<br/>");
   box.innerHTML = d;
 }
 document.addEventListener("change", function (e) {
