@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -27,9 +28,9 @@ namespace NORDEVIK.Tests
         }
 
         // A flavour made through the upload handler; its ID.
-        static string NewFlavor(string name, bool show = true)
+        static string NewFlavor(string name, bool show = true, string size = "0.5")
         {
-            Assert.Equal(HttpStatusCode.OK, Upload("a.png", name, "12.5", show).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, Upload("a.png", name, "12.5", show, size).StatusCode);
             return Regex.Match(M.Html("/jalsavel/manageFlavors.aspx"), "<td>" + name + "</td>.*?data-r=\"([^\"]+)\" class=\"nmb\"").Groups[1].Value;
         }
 
@@ -192,14 +193,16 @@ namespace NORDEVIK.Tests
         [Fact]
         public void AccountingTableAndDriversPageRender()
         {
-            string sold = NewFlavor(Site.Unique("fl")), street = Site.Unique("st");
-            Assert.Equal(HttpStatusCode.OK, Upload("a.png", Site.Unique("fl"), "3", true, "0.25").StatusCode);
-            Site.Sql("INSERT INTO dbo.\"JALSAVEL_Stat\" VALUES (gen_random_uuid(), '" + sold + "', 'x', '" + street + "', 2, 3, now(), now(), 7, gen_random_uuid(), 'd', 0.5, 0, NULL)");
+            int k = new Random().Next(1, 4000);
+            string size = (k / 64.0).ToString(CultureInfo.InvariantCulture), unsold = ((k + 4000) / 64.0).ToString(CultureInfo.InvariantCulture);
+            string sold = NewFlavor(Site.Unique("fl"), true, size), street = Site.Unique("st");
+            NewFlavor(Site.Unique("fl"), true, unsold);
+            Site.Sql("INSERT INTO dbo.\"JALSAVEL_Stat\" VALUES (gen_random_uuid(), '" + sold + "', 'x', '" + street + "', 2, 3, now(), now(), 7, gen_random_uuid(), 'd', " + size + ", 0, NULL)");
             Assert.Equal(HttpStatusCode.OK, Status("/jalsavelBuh/default.aspx"));
             string html = M.Html("/jalsavelBuh/default.aspx");
             Assert.Matches("<table>\\s*<tr><td colspan=\"4\"></td><td colspan=\"\\d+\"></td></tr>", html);
-            Assert.Contains("<tr><td><b>0.5</b></td><td><b>4</b></td><td><b>7</b></td><td><b>3</b></td>", html);
-            Assert.DoesNotContain("<b>0.25</b>", html);
+            Assert.Contains("<tr><td><b>" + size + "</b></td><td><b>4</b></td><td><b>7</b></td><td><b>3</b></td>", html);
+            Assert.DoesNotContain("<b>" + unsold + "</b>", html);
             Assert.Equal(HttpStatusCode.OK, Status("/jalsavelDrivers/acd.aspx"));
         }
     }
