@@ -1,4 +1,6 @@
 // Issue "Start and sign in": login.aspx, default.aspx, the AdminPanel's roles and users.
+using System.Net.Http;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -39,6 +41,28 @@ namespace NORDEVIK.Tests
         {
             Site sklad = Site.NewSession("sklad");
             Assert.Equal("/sklad/default.aspx", sklad.Get("/AdminPanel/Users.aspx").Item1);
+        }
+
+        [Fact]
+        public void SkladPagesAndTheirMethodsAreForSkladOnly()
+        {
+            string name = Site.Unique("dw");
+            string[] calls = { "deliveryB.aspx/CloseRequest", "deliveryB.aspx/PCloseRequest", "raznoe.aspx/Remove", "extradition.aspx/CloseRequest",
+                "default.aspx/GetRequestsbyDepotID", "closed.aspx/Filter", "DryWarehouses.aspx/Remove", "RefrigeratedWarehouse.aspx/CreateNewDepot",
+                "RefrigeratedWarehouse.aspx/RemoveDepot", "Flavor.aspx/CreateNewFlovor", "Flavor.aspx/DeleteFlovor", "content.aspx/AddToCellData",
+                "RefrCellSections.aspx/SaveCellsInfo", "CustomerMngDepAc.aspx/CreateAcces", "CustomerMngDepAc.aspx/DeleteAcces", "CustomersRequests.aspx/CloseRequest",
+                "DryWarehouses.aspx/CreateNewDepot?{\"DepotName\":\"" + name + "\",\"CellsInWidth\":1,\"CellsInHeight\":1}" };
+            foreach (Site other in new[] { new Site(), Site.NewSession("SalesManager") })
+            {
+                foreach (string call in calls)
+                {
+                    string[] parts = call.Split(new[] { '?' }, 2);
+                    var post = new HttpRequestMessage(HttpMethod.Post, "/sklad/" + parts[0]) { Content = new StringContent(parts.Length > 1 ? parts[1] : "{}", Encoding.UTF8, "application/json") };
+                    Assert.DoesNotContain("/sklad/", other.Send(post).RequestMessage.RequestUri.AbsolutePath);
+                }
+                Assert.DoesNotContain("/sklad/", other.Get("/sklad/CustomerMngDepAc.aspx").Item1);
+            }
+            Assert.DoesNotContain(name, Site.NewSession("sklad").Html("/sklad/DryWarehouses.aspx"));
         }
 
         [Fact]

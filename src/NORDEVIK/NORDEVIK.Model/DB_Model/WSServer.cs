@@ -30,7 +30,7 @@ namespace NORDEVIK.MService
                     {
                         if (context.Request["ID"] != null)
                         {
-                           if(db.aspnet_Users.Where(x => x.UserId == UserId).Count()==0)
+                           if(db.aspnet_Users.Where(x => x.UserId == UserId && x.UserName == context.User.Identity.Name).Count()==0)
                             {
                                 context.Response.StatusCode = 403;
                                 return;
@@ -99,14 +99,17 @@ namespace NORDEVIK.MService
             {
                 ArraySegment<byte> buffer = new ArraySegment<byte>(new byte[1024 * 3]);
                 await BAMBINOSC.Socket.ReceiveAsync(buffer, CancellationToken.None);
+                Locker.EnterUpgradeableReadLock();
+                try
+                {
                 for (int i = 0; i < Clients.Count; i++)
                 {
                     try
                     {
                         if (Clients[i].Socket.State == WebSocketState.Open)
                         {
-                            await Clients[i].Socket.SendAsync(buffer, WebSocketMessageType.Text,
-                                true, CancellationToken.None);
+                            Clients[i].Socket.SendAsync(buffer, WebSocketMessageType.Text,
+                                true, CancellationToken.None).GetAwaiter().GetResult();
                         }
                     }
                     catch (ObjectDisposedException)
@@ -123,6 +126,11 @@ namespace NORDEVIK.MService
                         }
                     }
                 }
+                }
+                finally
+                {
+                    Locker.ExitUpgradeableReadLock();
+                }
             }
         }
 
@@ -132,6 +140,9 @@ namespace NORDEVIK.MService
             byte[] result = System.Text.Encoding.UTF8.GetBytes(SendData);
             ArraySegment<byte> mg = new ArraySegment<byte>(result);
             if (Clients.Count == 0) { return; }
+            Locker.EnterUpgradeableReadLock();
+            try
+            {
             for (int i = 0; i < Clients.Count; i++)
             {
                 try
@@ -139,7 +150,7 @@ namespace NORDEVIK.MService
                     if (Clients[i].Socket.State == WebSocketState.Open)
                     {
                         Clients[i].Socket.SendAsync(mg, WebSocketMessageType.Text,
-                            true, CancellationToken.None);
+                            true, CancellationToken.None).GetAwaiter().GetResult();
                     }
                 }
                 catch (ObjectDisposedException)
@@ -156,6 +167,11 @@ namespace NORDEVIK.MService
                     }
                 }
             }
+            }
+            finally
+            {
+                Locker.ExitUpgradeableReadLock();
+            }
         }
         public static void WriteToClient(string SendData,string USERID)
         {
@@ -163,6 +179,9 @@ namespace NORDEVIK.MService
             byte[] result = System.Text.Encoding.UTF8.GetBytes(SendData);
             ArraySegment<byte> mg = new ArraySegment<byte>(result);
             if (Clients.Count == 0) { return; }
+            Locker.EnterUpgradeableReadLock();
+            try
+            {
             for (int i = 0; i < Clients.Count; i++)
             {
                 try
@@ -174,7 +193,7 @@ namespace NORDEVIK.MService
                             continue;
                         }
                         Clients[i].Socket.SendAsync(mg, WebSocketMessageType.Text,
-                            true, CancellationToken.None);
+                            true, CancellationToken.None).GetAwaiter().GetResult();
                     }
                 }
                 catch (ObjectDisposedException)
@@ -190,6 +209,11 @@ namespace NORDEVIK.MService
                         Locker.ExitWriteLock();
                     }
                 }
+            }
+            }
+            finally
+            {
+                Locker.ExitUpgradeableReadLock();
             }
         }
     }
