@@ -54,6 +54,11 @@ namespace NORDEVIK.Tests
             bad = Upload("a.png", Site.Unique("fl"), "abc");
             Assert.Equal(HttpStatusCode.BadRequest, bad.StatusCode);
             Assert.Contains("[Prise]", bad.Content.ReadAsStringAsync().Result);
+            string svg = Site.Unique("fl");
+            bad = Upload("a.svg", svg, "1");
+            Assert.Equal(HttpStatusCode.BadRequest, bad.StatusCode);
+            Assert.Contains("не поддерживаетса", bad.Content.ReadAsStringAsync().Result);
+            Assert.DoesNotContain(svg, M.Html("/jalsavel/manageFlavors.aspx"));
             Call("manageFlavors.aspx", "DeleteFlavor", new { RowID = id });
         }
 
@@ -96,6 +101,20 @@ namespace NORDEVIK.Tests
             Assert.Equal("milk, sugar", got["ComposData"]);
             Assert.Equal("1", Site.Message(Call("content-editor.aspx", "DeleteFlavorCompostion", new { ID = comp })));
             Assert.Null(((IDictionary<string, object>)Call("content-editor.aspx", "GetFlavorInfo", new { ID = id }))["ComposData"]);
+
+            string u = Site.Unique("x");
+            Assert.True(Site.Done(Call("content-editor.aspx", "UpdateFlavorInfo", new { Info = new { ID = id, BarCode = "<b>bc" + u + "</b>", Desc = "d", Name = "<b>" + u + "</b>", Size = 1.5, Prise = 30.0, OldPrise = 35.0 } })));
+            string html = M.Html("/jalsavel/content-editor.aspx");
+            Assert.Contains("<tr><td>&lt;b&gt;" + u + "&lt;/b&gt;</td><td>&lt;b&gt;bc" + u + "&lt;/b&gt;</td>", html);
+            Assert.DoesNotContain("<b>" + u, html);
+            Assert.DoesNotContain("<b>bc" + u, html);
+            foreach (string page in new[] { "manageFlavors.aspx", "SomeProducts.aspx" })
+            {
+                html = M.Html("/jalsavel/" + page);
+                Assert.Contains("<td>&lt;b&gt;" + u + "&lt;/b&gt;</td>", html);
+                Assert.DoesNotContain("<b>" + u, html);
+                Assert.DoesNotContain("<b>bc" + u, html);
+            }
             Call("manageFlavors.aspx", "DeleteFlavor", new { RowID = id });
         }
 
@@ -123,6 +142,14 @@ namespace NORDEVIK.Tests
             Assert.True(Site.Done(Call("bonus.aspx", "DeleteBonus", new { RowID = Site.Message(a) })));
             Assert.DoesNotContain(text, M.Html("/jalsavel/bonus.aspx"));
             Assert.False(Site.Done(Call("bonus.aspx", "DeleteBonus", new { RowID = Site.Message(a) })));
+
+            string u = Site.Unique("x");
+            a = Call("bonus.aspx", "AddNewBonus", new { GiftID = id, BonusAction = Guid.Empty, BonusType = 1, EndDate = "2099-01-01", Count = 3, BonusText = "<b>" + u + "</b>" });
+            Assert.True(Site.Done(a));
+            string html = M.Html("/jalsavel/bonus.aspx");
+            Assert.Contains("<td>&lt;b&gt;" + u + "&lt;/b&gt;</td>", html);
+            Assert.DoesNotContain("<b>" + u, html);
+            Assert.True(Site.Done(Call("bonus.aspx", "DeleteBonus", new { RowID = Site.Message(a) })));
             Call("manageFlavors.aspx", "DeleteFlavor", new { RowID = id });
         }
 
@@ -148,6 +175,14 @@ namespace NORDEVIK.Tests
             Assert.True(Site.Done(Call(page, delete, new { RowID = id })));
             Assert.DoesNotContain(name, M.Html("/jalsavel/" + page));
             Assert.False(Site.Done(Call(page, delete, new { RowID = id })));
+
+            string u = Site.Unique("x");
+            Assert.True(Site.Done(Call(page, add, new Dictionary<string, object> { { field, "<b>" + u + "</b>" }, { "GosNumber", "<b>" + u + "</b>" } })));
+            string html = M.Html("/jalsavel/" + page);
+            Assert.DoesNotContain("<b>" + u, html);
+            id = Regex.Match(html, "<td>&lt;b&gt;" + u + "&lt;/b&gt;</td>.*?data-r=\"([^\"]+)\"").Groups[1].Value;
+            Assert.NotEqual("", id);
+            Assert.True(Site.Done(Call(page, delete, new { RowID = id })));
         }
 
         [Fact]
@@ -160,6 +195,13 @@ namespace NORDEVIK.Tests
             Assert.True(Site.Done(Call("dp.aspx", "RemoveParameter", new { ID = Site.Message(a) })));
             Assert.DoesNotContain(p, M.Html("/jalsavel/dp.aspx"));
             Assert.False(Site.Done(Call("dp.aspx", "RemoveParameter", new { ID = Site.Message(a) })));
+
+            string u = Site.Unique("x");
+            a = Call("dp.aspx", "AddParameter", new { Parameter = "<b>" + u + "</b>" });
+            string html = M.Html("/jalsavel/dp.aspx");
+            Assert.Contains("<td>&lt;b&gt;" + u + "&lt;/b&gt;</td><td><a data-r=\"" + Site.Message(a) + "\"", html);
+            Assert.DoesNotContain("<b>" + u, html);
+            Assert.True(Site.Done(Call("dp.aspx", "RemoveParameter", new { ID = Site.Message(a) })));
         }
 
         [Fact]

@@ -39,7 +39,7 @@ namespace NORDEVIK.jalsavel
                 var _BonusList = db.JALSAVEL_Bonus.ToList();
                 foreach (var _brow in _BonusList)
                 {
-                    BonusDataRows.Text += "<tr><td>" + _brow.GiftName  + "</td><td>" + _brow.EndBonusDateTime + "</td><td>" + GetBonusAction(_FlavorsList,_brow.refJALSAVELFlavor) + "</td><td>" + GetBonusType(_brow.BonusType) + "</td><td>" + _brow.Count.ToString() + "</td><td>" + _brow.BonusText + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _brow.ID.ToString() + "\" >Удалить</a></td></tr>";
+                    BonusDataRows.Text += "<tr><td>" + HttpUtility.HtmlEncode(_brow.GiftName)  + "</td><td>" + _brow.EndBonusDateTime + "</td><td>" + HttpUtility.HtmlEncode(GetBonusAction(_FlavorsList,_brow.refJALSAVELFlavor)) + "</td><td>" + GetBonusType(_brow.BonusType) + "</td><td>" + _brow.Count.ToString() + "</td><td>" + HttpUtility.HtmlEncode(_brow.BonusText) + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _brow.ID.ToString() + "\" >Удалить</a></td></tr>";
                 }
                 db.Dispose();
             }

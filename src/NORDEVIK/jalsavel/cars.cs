@@ -27,7 +27,7 @@ namespace NORDEVIK.jalsavel
                 var _Cars = db.JALSAVEL_CarNumbers.OrderBy(x => x.Marka).ToList();
                 foreach (var _row in _Cars)
                 {
-                    TSDataRows.Text += "<tr><td>" + _row.Marka + "</td><td>" + _row.GosNumber + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _row.ID.ToString() + "\" >Удалить</a></td></tr>";
+                    TSDataRows.Text += "<tr><td>" + HttpUtility.HtmlEncode(_row.Marka) + "</td><td>" + HttpUtility.HtmlEncode(_row.GosNumber) + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _row.ID.ToString() + "\" >Удалить</a></td></tr>";
                 }
                 db.Dispose();
             }

@@ -38,7 +38,7 @@ namespace NORDEVIK.jalsavel
 
                     _DisplaySwitch = _DisplaySwitch.Replace("{Text}", "");
                     _DisplaySwitch = _DisplaySwitch.Replace("{IDRow}", _FlItem.ID.ToString());
-                    TableContent.Text += "<tr><td>" + _FlItem.FlavorName + "</td><td>" + _FlItem.BaCode + "</td><td>" + _DisplaySwitch + "</td><td>" +
+                    TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(_FlItem.FlavorName) + "</td><td>" + HttpUtility.HtmlEncode(_FlItem.BaCode) + "</td><td>" + _DisplaySwitch + "</td><td>" +
                         "<input value=\"Выбрать\" data-r=\"" + _FlItem.ID.ToString()+ "\" class=\"btn btn-success selb\" type=\"Button\"/></td></tr>";
                 }
 

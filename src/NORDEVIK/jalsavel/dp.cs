@@ -23,7 +23,7 @@ namespace NORDEVIK.jalsavel
                 var _Params = db.JALSAVEL_RequestDisParameters.ToList();
                 foreach (var _row in _Params)
                 {
-                    ParamsDataRows.Text += "<tr><td>" + _row.Value + "</td><td><a data-r=\"" + _row.ID + "\" class=\"delRow\">Удалить</a></td></tr>";
+                    ParamsDataRows.Text += "<tr><td>" + HttpUtility.HtmlEncode(_row.Value) + "</td><td><a data-r=\"" + _row.ID + "\" class=\"delRow\">Удалить</a></td></tr>";
                 }
 
                 db.Dispose();

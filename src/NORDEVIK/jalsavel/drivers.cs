@@ -27,7 +27,7 @@ namespace NORDEVIK.jalsavel
                 var _Cars = db.JALSAVEL_Dirvers.OrderBy(x => x.FIO).ToList();
                 foreach (var _row in _Cars)
                 {
-                    DriversDataRows.Text += "<tr><td>" + _row.FIO + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _row.ID.ToString() + "\" >Удалить</a></td></tr>";
+                    DriversDataRows.Text += "<tr><td>" + HttpUtility.HtmlEncode(_row.FIO) + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _row.ID.ToString() + "\" >Удалить</a></td></tr>";
                 }
             }
 

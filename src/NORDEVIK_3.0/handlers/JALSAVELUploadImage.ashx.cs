@@ -57,7 +57,7 @@ namespace NORDEVIK.handlers
             }
 
             // Проверка расширения
-            if (Extension != "jpg" && Extension != "jpeg" && Extension != "png" && Extension != "svg" && Extension != "tiff" && Extension != "ico" && Extension != "wbmp")
+            if (Extension != "jpg" && Extension != "jpeg" && Extension != "png" && Extension != "tiff" && Extension != "ico" && Extension != "wbmp")
             {
                 context.Response.Clear();
                 context.Response.StatusCode = 400;

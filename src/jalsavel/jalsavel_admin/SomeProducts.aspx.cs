@@ -33,12 +33,12 @@ namespace NORDEVIK.jalsavel
                     if (mainRow.JALSAVEL_SomeProduscts.Where(x => x.reftoSomeFlavor == item.ID).Count() > 0)
                     {
                         id = id.Replace("{IsCheck}", "checked");
-                        TableContent.Text += "<tr><td>" + item.FlavorName + "</td><td>" + item.Prise + "</td><td>" + id + "</td></tr>";
+                        TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td>" + item.Prise + "</td><td>" + id + "</td></tr>";
                     }
                     else
                     {
                         id = id.Replace("{IsCheck}", "");
-                        TableContent.Text += "<tr><td>" + item.FlavorName + "</td><td>" + item.Prise + "</td><td>" + id + "</td></tr>";
+                        TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td>" + item.Prise + "</td><td>" + id + "</td></tr>";
                     }
                 }
                 DB.Dispose();

@@ -16,9 +16,9 @@ namespace NORDEVIK.jalsavel
                 foreach (JALSAVEL_Flavors item in list)
                 {
                     FlavorDataRows.Text += "<tr>" +
-                        "<td>" + item.FlavorName + "</td>" +
+                        "<td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td>" +
                         "<td>" + item.Prise + "</td>" +
-                        "<td>" + item.BaCode + "</td>" +
+                        "<td>" + HttpUtility.HtmlEncode(item.BaCode) + "</td>" +
                         "<td><input min=\"0\" type=\"number\" value=\"" + item.OrderCode + "\" data-r=\"" + item.ID + "\" class=\"nmb\"/></td>" +
                         "<td><img src=\"/img/" + item.ImageFileName + "\" alt=\"\" class=\"CatalogImage\"/></td>" +
                         "<td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + item.ID.ToString() + "\" >Удалить</a></td>" +
