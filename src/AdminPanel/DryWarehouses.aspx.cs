@@ -19,7 +19,7 @@ namespace NORDEVIK.AdminPanel
                 var DWWs = db.DryWarehouse.OrderBy(x => x.Name).ToArray();
                 foreach (var dww in DWWs)
                 {
-                    DTContent.Text += "<tr><td>"+dww.Name+ "</td><td>"+dww.CellsInWidth+ "</td><td>" + dww.CellsInHeight+ "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteDepot\" data-val=\"" + dww.ID + "\">Удалить</a></td></tr>";
+                    DTContent.Text += "<tr><td>"+HttpUtility.HtmlEncode(dww.Name)+ "</td><td>"+dww.CellsInWidth+ "</td><td>" + dww.CellsInHeight+ "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteDepot\" data-val=\"" + dww.ID + "\">Удалить</a></td></tr>";
                 }
                 db.Dispose();
             }

@@ -19,7 +19,7 @@ namespace NORDEVIK.AdminPanel
                 var Flavors = db.IceCreamFlovors.OrderBy(x => x.FlovorName).ToArray();
                 foreach (var flavor in Flavors)
                 {
-                    FlovorTableContent.Text += "<tr><td>" + flavor.FlovorName + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteFlovor\" data-val=\"" + flavor.ID.ToString() + "\">Удалить</a></td></tr>";
+                    FlovorTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(flavor.FlovorName) + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteFlovor\" data-val=\"" + flavor.ID.ToString() + "\">Удалить</a></td></tr>";
                 }
                 db.Dispose();
             }

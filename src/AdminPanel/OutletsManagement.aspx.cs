@@ -20,7 +20,7 @@ namespace NORDEVIK.AdminPanel
                 var trp = db.TradePoints.OrderBy(x => x.TradePointName).ToArray();
                 foreach (var Tr in trp)
                 {
-                    Trp.Text += "<tr><td>" + Tr.TradePointName + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteTradePoint\" data-val=\"" + Tr.ID.ToString() + "\">Удалить</a></td></tr>";
+                    Trp.Text += "<tr><td>" + HttpUtility.HtmlEncode(Tr.TradePointName) + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteTradePoint\" data-val=\"" + Tr.ID.ToString() + "\">Удалить</a></td></tr>";
                 }
                 db.Dispose();
             }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -23,6 +24,10 @@ namespace NORDEVIK.Tests
         {
             return Regex.Match(html, "<td>" + Regex.Escape(name) + "</td>.*?data-(?:val|r)=\"([^\"]+)\"").Groups[1].Value;
         }
+
+        // A stored name with markup is shown as text: the page holds it HTML-encoded, not as markup (returned as a pattern).
+        static string Marked(string prefix) { return "<b>" + Site.Unique(prefix) + "</b>"; }
+        static string Enc(string html, string name) { Assert.DoesNotContain(name, html); return Regex.Escape(WebUtility.HtmlEncode(name)); }
 
         string Depot(bool cold, out string name)
         {
@@ -65,6 +70,11 @@ namespace NORDEVIK.Tests
             Assert.Contains("<td>" + name + "</td><td>3</td><td>2</td><td>4</td>", Html("RefrigeratedWarehouse"));
             var cells = Regex.Matches((string)Call("RefrCellSections", "GetDepotSectionInfo", new { DepotID = id }), "data-pos=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { "0_0", "0_1", "0_2", "1_0", "1_1", "1_2" }, cells);
+
+            name = Marked("rd");
+            Ok(Call("RefrigeratedWarehouse", "CreateNewDepot", new { DepotName = name, CellsInWidth = 1, CellsInHeight = 1, Vcount = 1 }));
+            string page = Html("RefrigeratedWarehouse");
+            Assert.Matches("<td>" + Enc(page, name) + "</td><td>1</td>", page);
         }
 
         [Fact]
@@ -122,6 +132,11 @@ namespace NORDEVIK.Tests
             Assert.Contains("<option value=\"" + id + "\">" + name + "</option>", Html("ContentShelves"));
             var info = D(Call("ContentShelves", "GetDepotSectionInfo", new { DepotID = id }));
             Assert.Equal(4, Regex.Matches((string)info["TableContent"], "data-pos=").Count);
+
+            name = Marked("dw");
+            Ok(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 1, CellsInHeight = 1 }));
+            string page = Html("DryWarehouses");
+            Assert.Matches("<td>" + Enc(page, name) + "</td><td>1</td>", page);
         }
 
         [Fact]
@@ -172,6 +187,11 @@ namespace NORDEVIK.Tests
             Ok(Call("Flavor", "DeleteFlovor", new { RowID = id }));
             Refused(Call("Flavor", "DeleteFlovor", new { RowID = id }));
             Assert.DoesNotContain(flavor, Html("Flavor"));
+
+            flavor = Marked("fl");
+            Ok(Call("Flavor", "CreateNewFlovor", new { FlavorName = flavor }));
+            string page = Html("Flavor");
+            Ok(Call("Flavor", "DeleteFlovor", new { RowID = Find(page, "<td>" + Enc(page, flavor) + "</td>.*?data-val=\"([^\"]+)\"") }));
         }
 
         [Fact]
@@ -183,6 +203,16 @@ namespace NORDEVIK.Tests
             Ok(Call("OutletsManagement", "DeleteTradePoint", new { RowID = id }));
             Refused(Call("OutletsManagement", "DeleteTradePoint", new { RowID = id }));
             Assert.DoesNotContain(tp, Html("OutletsManagement"));
+
+            tp = Marked("tp");
+            Ok(Call("OutletsManagement", "CreateNewTradePoint", new { TradePointName = tp }));
+            foreach (string shelves in new[] { "RefrCellSections", "ContentShelves" })
+            {
+                string html = Html(shelves);
+                Assert.Matches("\" />" + Enc(html, tp) + "</label>", html);
+            }
+            string page = Html("OutletsManagement");
+            Ok(Call("OutletsManagement", "DeleteTradePoint", new { RowID = Find(page, "<td>" + Enc(page, tp) + "</td>.*?data-val=\"([^\"]+)\"") }));
         }
 
         [Fact]
@@ -204,6 +234,21 @@ namespace NORDEVIK.Tests
             Ok(Call("DepotAcces", "DeleteAcces", new { RowID = row }));
             Refused(Call("DepotAcces", "DeleteAcces", new { RowID = row }));
             Assert.DoesNotContain("<td>" + cold + " (Холодный", Html("DepotAcces"));
+        }
+
+        [Fact]
+        public void RoleAndUserNamesWithMarkupAreShownAsText()
+        {
+            string role = Marked("r"), user = Marked("u");
+            Ok(Call("RoleManager", "CreateNewRole", new { RoleName = role, RoleDesc = role }));
+            string page = Html("RoleManager");
+            string roleId = Find(page, "<td>" + Enc(page, role) + "</td><td>" + Enc(page, role) + "</td>.*?data-val=\"([^\"]+)\"");
+            Ok(Call("Users", "CreateNewUser", new { Password = "pw", ConfirmPassword = "pw", UserName = user, RoleID = roleId, DType = 0, FIO = "", Citi = "" }));
+            page = Html("Users");
+            string shown = Find(page, "<td>" + Enc(page, user) + "</td><td>[^<]*</td><td>" + Enc(page, role) + "</td><td><a [^>]*onclick=\"clickDelUser\\('\\\\u003cb\\\\u003e[^>]*data-val=\"([^\"]+)\"");
+            Ok(Call("Users", "DeleteUser", new { UserName = WebUtility.HtmlDecode(shown) }));
+            Assert.DoesNotContain(WebUtility.HtmlEncode(user), Html("Users"));
+            Ok(Call("RoleManager", "DeleteRole", new { RoleID = roleId }));
         }
     }
 }

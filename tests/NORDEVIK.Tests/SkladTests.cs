@@ -30,6 +30,9 @@ namespace NORDEVIK.Tests
         object SaveCell(string depot, string flavor, int count, string tp, string tpName) { return Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = depot, CD = new { CellPosition = "1_0", FlavorName = flavor, CellTypeName = "Не указано", Count = count, CellsTPs = new[] { new { TargetPointName = tpName, TPID = tp } } } }); }
         int CellCount(string depot) { return (int)D(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "1_0" }))["Count"]; }
         static readonly Random r = new Random();
+        // A stored name with markup is shown as text: the page holds it HTML-encoded, not as markup (returned as a pattern).
+        static string Marked(string prefix) { return "<b>" + Site.Unique(prefix) + "</b>"; }
+        static string Enc(string html, string name) { Assert.DoesNotContain(name, html); return Regex.Escape(WebUtility.HtmlEncode(name)); }
         static string Ean13() { string d = ""; int sum = 0; for (int i = 0; i < 12; i++) { int x = r.Next(10); d += x; sum += x * (i % 2 == 0 ? 1 : 3); } return d + (10 - sum % 10) % 10; }
 
         [Fact]
@@ -57,6 +60,11 @@ namespace NORDEVIK.Tests
             Refused(Call("Flavor", "DeleteFlovor", new { RowID = id }));
             Assert.Equal(10, CellCount(depot));
             Assert.Empty((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" }));
+
+            fl = Marked("fl");
+            Ok(Call("Flavor", "CreateNewFlovor", new { FlavorName = fl, Code = "2000002010000" }));
+            string page = Html("Flavor");
+            Ok(Call("Flavor", "DeleteFlovor", new { RowID = Find(page, "<td>" + Enc(page, fl) + "</td>.*?data-val=\"([^\"]+)\"") }));
         }
 
         [Fact]
@@ -108,6 +116,12 @@ namespace NORDEVIK.Tests
 
             Ok(Call("DryWarehouses", "Remove", new { ID = depot }));
             Assert.Equal("Не найден указанный склад", Msg("DryWarehouses", "Remove", new { ID = depot }));
+
+            name = Marked("dw");
+            Ok(Call("DryWarehouses", "CreateNewDepot", new { DepotName = name, CellsInWidth = 1, CellsInHeight = 1 }));
+            string access = Html("CustomerMngDepAc"), page = Html("DryWarehouses");
+            Assert.Matches("\">" + Enc(access, name) + " \\(Теплый склад\\)</option>", access);
+            Ok(Call("DryWarehouses", "Remove", new { ID = Find(page, "<td>" + Enc(page, name) + "</td>.*?data-r=\"([^\"]+)\"") }));
         }
 
         [Fact]
@@ -127,6 +141,11 @@ namespace NORDEVIK.Tests
             Assert.Equal(name + " 5 pc", data["Value"] + " " + data["Count"] + " " + data["EdIzm"]);
             Ok(Call("dwbarcodes", "DeleteBarcode", new { RowID = id }));
             Assert.Equal(HttpStatusCode.NotFound, Status("/sklad/DWCodesImages/" + code2 + ".jpg"));
+
+            name = Marked("bc");
+            Ok(Call("dwbarcodes", "AddNewBarcode", new { Barcode = Ean13(), BarcodeValue = name, DefaultCount = 1, DefaulEdIzm = name }));
+            string page = Html("dwbarcodes");
+            Ok(Call("dwbarcodes", "DeleteBarcode", new { RowID = Find(page, "<td>" + Enc(page, name) + "</td><td>" + Enc(page, name) + "</td>.*?data-r=\"([^\"]+)\"") }));
         }
 
         [Fact]
@@ -152,6 +171,17 @@ namespace NORDEVIK.Tests
             Assert.Equal(tp + "x", Call("OutletsManagement", "Info", new { ID = id }));
             Ok(Call("OutletsManagement", "Remove", new { ID = id }));
             Refused(Call("OutletsManagement", "Remove", new { ID = id }));
+
+            type = Marked("ct"); car = Marked("car"); tp = Marked("tp");
+            Ok(Call("cellsTypesEditor", "CreateNewCellType", new { CellType = type }));
+            string page = Html("cellsTypesEditor");
+            Ok(Call("cellsTypesEditor", "DeleteCellType", new { CellID = Find(page, "<td>" + Enc(page, type) + "</td>.*?data-val=\"([^\"]+)\"") }));
+            Ok(Call("cars", "AddNewCar", new { Marka = car, GosNumber = car }));
+            page = Html("cars");
+            Ok(Call("cars", "DeleteCar", new { RowID = Find(page, "<td>" + Enc(page, car) + "</td><td>" + Enc(page, car) + "</td>.*?data-r=\"([^\"]+)\"") }));
+            Ok(Call("OutletsManagement", "Create", new { Name = tp }));
+            page = Html("RefrCellSections");
+            Ok(Call("OutletsManagement", "Remove", new { ID = Find(page, "value=\"([^\"]+)\" />" + Enc(page, tp) + "</label>") }));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Web;
+using System.Web;
 using System.Web.Services;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
@@ -31,7 +32,7 @@ namespace NORDEVIK.AdminPanel
 
                 foreach (var TP in TradePoints)
                 {
-                    TradePointContainer.Text += "<label><input type=\"checkbox\" class=\"flat tpch\" value=\"" + TP.ID + "\" />" + TP.TradePointName + "</label>";
+                    TradePointContainer.Text += "<label><input type=\"checkbox\" class=\"flat tpch\" value=\"" + TP.ID + "\" />" + HttpUtility.HtmlEncode(TP.TradePointName) + "</label>";
                 }
 
                 var IceCreamFlovors = db.IceCreamFlovors.OrderBy(x => x.FlovorName).ToArray();

@@ -22,7 +22,7 @@ namespace NORDEVIK.AdminPanel
                 var RefDepots = db.RefregeratorDepots.OrderBy(x => x.DepotName).ToArray();
                 foreach (var RefDepotInfo in RefDepots)
                 {
-                    DTContent.Text += "<tr><td>" + RefDepotInfo.DepotName + "</td><td>" + RefDepotInfo.CellsInWidht + "</td><td>" + RefDepotInfo.CellsInHeight + "</td><td>" + RefDepotInfo.VCount + "</td>" +
+                    DTContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(RefDepotInfo.DepotName) + "</td><td>" + RefDepotInfo.CellsInWidht + "</td><td>" + RefDepotInfo.CellsInHeight + "</td><td>" + RefDepotInfo.VCount + "</td>" +
                                       "<td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteDepot\" data-val=\"" +
                                       RefDepotInfo.ID + "\">Удалить</a></td></tr>";
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Web;
 using System.Web.Services;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -17,7 +18,7 @@ namespace NORDEVIK.AdminPanel
                 var Rolesarr = db.aspnet_Roles.OrderBy(x => x.RoleName).ToArray();
                 foreach (var aspNetRoles in Rolesarr)
                 {
-                    RoleTableData.Text += "<tr><td>" + aspNetRoles.RoleName + "</td><td>" + aspNetRoles.Description + "</td><td><a style=\"cursor:pointer\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteRole\" data-val=\"" + aspNetRoles.RoleId.ToString() + "\">Удалить</a></td></tr>";
+                    RoleTableData.Text += "<tr><td>" + HttpUtility.HtmlEncode(aspNetRoles.RoleName) + "</td><td>" + HttpUtility.HtmlEncode(aspNetRoles.Description) + "</td><td><a style=\"cursor:pointer\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteRole\" data-val=\"" + aspNetRoles.RoleId.ToString() + "\">Удалить</a></td></tr>";
                 }
 
                 db.Dispose();

@@ -25,7 +25,7 @@ namespace NORDEVIK.sklad
                 foreach (CellsTypes C in CTypes) { CellTypeSelector.Items.Add(new ListItem(C.Value, C.ID.ToString())); };
                 foreach (TradePoints TP in TPs)
                 {
-                    TradePointContainer.Text += "<label><input type=\"checkbox\" class=\"flat tpch\" value=\"" + TP.ID + "\" />" + TP.TradePointName + "</label>";
+                    TradePointContainer.Text += "<label><input type=\"checkbox\" class=\"flat tpch\" value=\"" + TP.ID + "\" />" + HttpUtility.HtmlEncode(TP.TradePointName) + "</label>";
                 }
                 IceCreamFlovors[] Flovors = DB.IceCreamFlovors.OrderBy(x => x.FlovorName).ToArray();
                 FlavorSelector.Items.Add(new ListItem("Не указано", ""));

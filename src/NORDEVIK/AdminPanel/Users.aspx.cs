@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Web;
 using System.Web.Security;
 using NORDEVIK.appClasses;
 using System.Web.Services;
@@ -30,10 +31,10 @@ namespace NORDEVIK.AdminPanel
 
                         UTableBody.Text += $"" +
                                             $"<tr>" +
-                                                $"<td>{item.UserName}</td>" +
+                                                $"<td>{HttpUtility.HtmlEncode(item.UserName)}</td>" +
                                                 $"<td>{item.LastActivityDate}</td>" +
-                                                $"<td>{RoleDescr}</td>" +
-                                                $"<td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" onclick=\"clickDelUser('" + item.UserName + "')\"  data-val=\"" + item.UserName + "\">Удалить</a></td>" +
+                                                $"<td>{HttpUtility.HtmlEncode(RoleDescr)}</td>" +
+                                                $"<td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" onclick=\"clickDelUser('" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(item.UserName)) + "')\"  data-val=\"" + HttpUtility.HtmlEncode(item.UserName) + "\">Удалить</a></td>" +
                                             $"</tr>";
                     }
 

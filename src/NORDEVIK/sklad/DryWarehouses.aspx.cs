@@ -31,7 +31,7 @@ namespace NORDEVIK.sklad
                     {
                         DTContent.Text +=
                             "<tr><td>" +
-                            dryWarehouse.Name +
+                            HttpUtility.HtmlEncode(dryWarehouse.Name) +
                             "</td><td>" +
                             dryWarehouse.CellsInWidth +
                             "</td><td>" +

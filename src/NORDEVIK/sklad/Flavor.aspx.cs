@@ -32,7 +32,7 @@ namespace NORDEVIK.sklad
                     foreach (IceCreamFlovors ice in dt.IceCreamFlovors.OrderBy(x => x.FlovorName).ToArray())
                     {
                         FlovorTableContent.Text += "<tr>" +
-                            "<td>" + ice.FlovorName + "</td>" +
+                            "<td>" + HttpUtility.HtmlEncode(ice.FlovorName) + "</td>" +
                             "<td>" + ice.FlavorCode + "</td>" +
                             "<td>" + ice.FlavorMass + "</td>" +
                             "<td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteFlovor\" data-val=\""+ice.ID+"\">Удалить</a></td>"

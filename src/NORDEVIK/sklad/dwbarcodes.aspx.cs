@@ -17,9 +17,9 @@ namespace NORDEVIK.sklad
                 foreach (DWBarCodesData lbdt in tdt)
                 {
                     DWBarCodesTableContent.Text += "<tr><td>" +
-                        lbdt.BarcodeValue +
+                        HttpUtility.HtmlEncode(lbdt.BarcodeValue) +
                         "</td><td>" +
-                        lbdt.DefaulEdIzm +
+                        HttpUtility.HtmlEncode(lbdt.DefaulEdIzm) +
                         "</td><td>" +
                         lbdt.DefaultCount +
                         "</td><td><input type=\"text\" class=\"bc\" required=\"required\"  value=\"" + lbdt.Barcode + "\" data-r=\"" + lbdt.ID.ToString() + "\"/></td><td><img class=\"BarImage\" src=\"/sklad/DWCodesImages/" + lbdt.Barcode + ".jpg\" alt=\"\"/></td><td><a style=\"cursor:pointer\" class=\"SaveChg\" data-r=\"" + lbdt.ID + "\">Сохрнить</a>/<a style=\"cursor:pointer\" class=\"DelR\" data-r=\"" + lbdt.ID + "\">Удалить</a></td></tr>";

@@ -33,19 +33,19 @@ namespace NORDEVIK.sklad
                 RefregeratorDepots[] DepotsR = db.RefregeratorDepots.OrderBy(x => x.DepotName).ToArray();
                 foreach (RefregeratorDepots depot in DepotsR)
                 {
-                    DepotSelectorItems.Text += "<option data-v=\"1\" value=\"" + depot.ID.ToString() + "\">" + depot.DepotName + " (Холодильник)</option>";
+                    DepotSelectorItems.Text += "<option data-v=\"1\" value=\"" + depot.ID.ToString() + "\">" + HttpUtility.HtmlEncode(depot.DepotName) + " (Холодильник)</option>";
                 }
 
                 DryWarehouse[] DepotsDW = db.DryWarehouse.OrderBy(x => x.Name).ToArray();
                 foreach (DryWarehouse depot in DepotsDW)
                 {
-                    DepotSelectorItems.Text += "<option data-v=\"0\" value=\"" + depot.ID.ToString() + "\">" + depot.Name + " (Теплый склад)</option>";
+                    DepotSelectorItems.Text += "<option data-v=\"0\" value=\"" + depot.ID.ToString() + "\">" + HttpUtility.HtmlEncode(depot.Name) + " (Теплый склад)</option>";
                 }
 
                 CustomerManagersDepotAccess[] Accesses = db.CustomerManagersDepotAccess.OrderBy(x => x.UserName).ToArray();
                 foreach(CustomerManagersDepotAccess access in Accesses)
                 {
-                    AccesContent.Text += "<tr><td>" + access.UserName + "</td><td>" + access.DepotName + "</td><td><button type=\"button\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" data-r=\""+access.ID+"\" class=\"btn btn-danger remac\">Отказать в доступе</button></td></tr>";
+                    AccesContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(access.UserName) + "</td><td>" + HttpUtility.HtmlEncode(access.DepotName) + "</td><td><button type=\"button\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" data-r=\""+access.ID+"\" class=\"btn btn-danger remac\">Отказать в доступе</button></td></tr>";
                 }
                 db.Dispose();
             }
@@ -64,8 +64,8 @@ namespace NORDEVIK.sklad
                     Result.Add(
                         new String[]
                         {
-                            access.UserName,
-                            access.DepotName,
+                            HttpUtility.HtmlEncode(access.UserName),
+                            HttpUtility.HtmlEncode(access.DepotName),
                             @"<button type=""button""  data-toggle=""modal"" data-target="".bs-example-modal-sm"" data-r=""" + access.ID + @""" class=""btn btn-danger remac"">Отказать в доступе</button>"
                         });
                 }

@@ -40,16 +40,16 @@ namespace NORDEVIK.AdminPanel
                 if (TPINDW == null)
                     foreach (var tp in tradepoints)
                     {
-                        TradePointContainer.Text += "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\""+tp.ID+"\" />"+tp.TradePointName+"</label>";
+                        TradePointContainer.Text += "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\""+tp.ID+"\" />"+HttpUtility.HtmlEncode(tp.TradePointName)+"</label>";
                     }
                 else
                 {
                     foreach (var tp in tradepoints)
                     {
                         if (TPINDW.Where(x => x.TradePointID == tp.ID).Count() > 0)
-                            TradePointContainer.Text += "<label><input type=\"checkbox\" checked  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + tp.TradePointName + "</label>";
+                            TradePointContainer.Text += "<label><input type=\"checkbox\" checked  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + HttpUtility.HtmlEncode(tp.TradePointName) + "</label>";
                            else
-                            TradePointContainer.Text += "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + tp.TradePointName + "</label>";
+                            TradePointContainer.Text += "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + HttpUtility.HtmlEncode(tp.TradePointName) + "</label>";
 
                     }
                 }

@@ -24,7 +24,7 @@ namespace NORDEVIK.sklad
                 foreach (JALSAVEL_CarNumbers MD in Cars)
                 {
 
-                    TSDataRows.Text = TSDataRows.Text + "<tr><td>" + MD.Marka + "</td><td>"+MD.GosNumber+"</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + MD.ID.ToString() + "\" >Удалить</a></td></tr>";                    
+                    TSDataRows.Text = TSDataRows.Text + "<tr><td>" + HttpUtility.HtmlEncode(MD.Marka) + "</td><td>"+HttpUtility.HtmlEncode(MD.GosNumber)+"</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + MD.ID.ToString() + "\" >Удалить</a></td></tr>";                    
                 }
                 
             }

@@ -37,7 +37,7 @@ namespace NORDEVIK.sklad
                 foreach (CellsTypes AK in Acess)
                 {
 
-                    STTable.Text = STTable.Text + "<tr><td>" + AK.Value + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteST\" data-val=\"" + AK.ID+"\">Удалить</a></td></tr>";                    
+                    STTable.Text = STTable.Text + "<tr><td>" + HttpUtility.HtmlEncode(AK.Value) + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteST\" data-val=\"" + AK.ID+"\">Удалить</a></td></tr>";                    
                 }
                 bs.Dispose();
             }
