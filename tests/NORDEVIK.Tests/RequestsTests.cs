@@ -246,11 +246,14 @@ namespace NORDEVIK.Tests
             World w = W.Value;
             const string P = "/sklad/Rcustomer.aspx";
             string phone = "+7" + w.U;
-            var c = new { PhoneNumber = phone, SourceName = "cafe" + w.U, FIO = "fio" + w.U, Adress = "street", CustomerType = 0, Lat = "55.7", Lon = "37.6" };
+            var c = new { PhoneNumber = phone, SourceName = "cafe" + w.U, FIO = "<b>fio" + w.U + "</b>", Adress = "street", CustomerType = 0, Lat = "55.7", Lon = "37.6" };
             Ok(w.D.Call(P, "CreateNewCustomer", c));
             Assert.Equal("Указанный номер был добавлен ранее", Site.Message(w.D.Call(P, "CreateNewCustomer", c)));
             string found = Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = "like", FieldName = "CustomerName", Enabled = true, Params = "cafe" + w.U } } }));
             Assert.Contains(phone, found);
+            Assert.Contains("&lt;b&gt;fio" + w.U + "&lt;/b&gt;", found);
+            Assert.DoesNotContain("<b>fio" + w.U, found);
+            Assert.Contains(phone, Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = "=", FieldName = "Phone", Enabled = true, Params = phone } } })));   // a field the customers don't have is left out
             string id = Find(found, "data-id=\"([0-9a-f-]+)");
             Func<string, string> since = date => Flat(w.D.Call(P, "Filter", new { FilterData = new[] { new { Option = ">=", FieldName = "DateRgistration", Enabled = true, Params = date }, new { Option = "=", FieldName = "CustomerPhoneNumber", Enabled = true, Params = phone } } }));
             Assert.Contains(phone, since(DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd")));
@@ -264,13 +267,14 @@ namespace NORDEVIK.Tests
         {
             World w = W.Value;
             string phone = "+8" + w.U;
-            Ok(w.D.Call("/sklad/Rcustomer.aspx", "CreateNewCustomer", new { PhoneNumber = phone, SourceName = "shop" + w.U, FIO = "f", Adress = "a", CustomerType = 1, Lat = "", Lon = "" }));
+            Ok(w.D.Call("/sklad/Rcustomer.aspx", "CreateNewCustomer", new { PhoneNumber = phone, SourceName = "shop" + w.U, FIO = "<b>f" + w.U + "</b>", Adress = "a", CustomerType = 1, Lat = "", Lon = "" }));
             string customer = Find(Flat(w.D.Call("/sklad/Rcustomer.aspx", "Filter", new { FilterData = new[] { new { Option = "=", FieldName = "CustomerPhoneNumber", Enabled = true, Params = phone } } })), "data-id=\"([0-9a-f-]+)");
             Site rom = Site.NewSession("restorant_order_manager");
             Ok(rom.Call("/rom/default.aspx", "ADDTempData", new { TempData = new[] { new { Count = 1, ID = w.Cell0, DepotType = 1 }, new { Count = 2, ID = w.DryValue, DepotType = 0 } } }));
             Ok(rom.Call("/rom/default.aspx", "CreateRequest", new { CustomerID = customer, DelivDate = DateTime.Now.AddDays(2).ToString("yyyy-MM-dd"), HaveCheck = true, HaveFact = false, TimePeriod = "10-12" }));
             const string P = "/sklad/CustomersRequests.aspx";
             string rq = Find(w.D.Html(P), "data-r=\"([^\"]+)\">shop" + w.U);
+            Assert.Contains(">shop" + w.U + "(&lt;b&gt;f" + w.U + "&lt;/b&gt;)</a>", w.D.Html(P));
             string info = (string)w.D.Call(P, "GetCustomerReuqetsInfo", new { requestID = rq });
             Assert.Contains("<td>" + w.Item + "</td><td>2</td><td>pcs</td>", info);
             string print = w.D.Html("/sklad/CustomerPrintPage.aspx?ID=" + rq);

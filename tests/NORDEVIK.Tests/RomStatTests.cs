@@ -154,7 +154,9 @@ namespace NORDEVIK.Tests
             Assert.True(Site.Done(sklad.Call("/sklad/OutletsManagement.aspx", "Create", new { Name = tpName })));
             var outlet = ((ArrayList)sklad.Call("/sklad/OutletsManagement.aspx", "Show", null)).Cast<ArrayList>().Single(r => (string)r[0] == tpName);
             string tp = Regex.Match((string)outlet[1], "data-id=\"([^\"]+)\"").Groups[1].Value;
-            string cell = RowId(Site.As(Site.NewUser("restorant_order_manager"), "pw").Call(Order, "DepotChange", new { Value = d.Refr + "|1" }) as string, d.Flavor);
+            string romName = Site.NewUser("restorant_order_manager");
+            Assert.True(Site.Done(sklad.Call("/sklad/CustomerMngDepAc.aspx", "CreateAcces", new { DepID = d.Refr, SkladType = 1, UserName = romName })));
+            string cell = RowId(Site.As(romName, "pw").Call(Order, "DepotChange", new { Value = d.Refr + "|1" }) as string, d.Flavor);
             var before = (Dictionary<string, object>)manager.Call(Stat, "GetSparklineData", null);
             int monthBefore = (int)((ArrayList)before["SparklineInYear"])[DateTime.Now.Month - 1];
 
@@ -183,6 +185,52 @@ namespace NORDEVIK.Tests
             Site manager = Site.NewSession("manager");
             Assert.Equal("Укажите правельный диапозон дат", Site.Message(manager.Call(Stat, "GetFlavorData", new { FlavorName = "x", StartDate = "2026-03-01", EndDate = "2026-01-01" })));
             Assert.Equal("Укажите период более месяца", Site.Message(manager.Call(Stat, "GetFlavorData", new { FlavorName = "x", StartDate = "2026-01-01", EndDate = "2026-01-20" })));
+        }
+
+        [Fact]
+        public void AnOrderKeepsToItsManagersDepotsLinesAndStock()
+        {
+            Site admin = Site.Admin(), sklad = Site.NewSession("sklad"), other = Site.NewSession("restorant_order_manager");
+            Depots d = NewDepots(sklad);
+            string romName = Site.Unique("u"), phone = Site.Unique("+7");
+            Assert.True(Site.Done(admin.Call("/AdminPanel/Users.aspx", "CreateNewUser", new { Password = "pw", ConfirmPassword = "pw", UserName = romName, RoleID = Site.RoleId(admin, "restorant_order_manager"), DType = 0, FIO = "<b>" + romName + "</b>", Citi = "" })));
+            Site rom = Site.As(romName, "pw");
+            string cells = (string)((Dictionary<string, object>)admin.Call("/AdminPanel/ContentShelves.aspx", "GetDepotSectionInfo", new { DepotID = d.Dry }))["TableContent"];
+            Assert.True(Site.Done(admin.Call("/AdminPanel/ContentShelves.aspx", "AddToCellData", new { DryWarehouseID = d.Dry, CellID = Regex.Match(cells, "data-pos=\"([^\"]+)\"").Groups[1].Value, Name = "<b>" + d.Item + "</b>", EdIzm = "kg", Count = 1 })));
+            Assert.Equal("", other.Call(Order, "DepotChange", new { Value = d.Dry + "|0" }));   // no access, no stock
+            Assert.True(Site.Done(sklad.Call("/sklad/CustomerMngDepAc.aspx", "CreateAcces", new { DepID = d.Dry, SkladType = 0, UserName = romName })));
+            string dry = (string)rom.Call(Order, "DepotChange", new { Value = d.Dry + "|0" }), dryCell = RowId(dry, "&lt;b&gt;" + d.Item + "&lt;/b&gt;");
+            foreach (string html in new[] { dry, rom.Html(Order) })
+            {
+                Assert.Contains("<td>&lt;b&gt;" + d.Item + "&lt;/b&gt;</td>", html);
+                Assert.DoesNotContain("<b>" + d.Item, html);
+            }
+            string access = Regex.Match(sklad.Html("/sklad/CustomerMngDepAc.aspx"), "<td>" + romName + "</td><td>[^<]*</td><td><button[^>]*data-r=\"([^\"]+)\"").Groups[1].Value;
+            Assert.True(Site.Done(sklad.Call("/sklad/CustomerMngDepAc.aspx", "DeleteAcces", new { RowID = access })));
+            Assert.True(Site.Done(sklad.Call("/sklad/CustomerMngDepAc.aspx", "CreateAcces", new { DepID = d.Refr, SkladType = 1, UserName = romName })));
+            string refrCell = RowId((string)rom.Call(Order, "DepotChange", new { Value = d.Refr + "|1" }), d.Flavor);
+
+            // another manager's lines of the same product, and his changes, leave this manager's lines alone
+            Assert.True(Site.Done(rom.Call(Order, "ADDTempData", new { TempData = new[] { new { ID = refrCell, DepotType = 1, Count = 3 }, new { ID = dryCell, DepotType = 0, Count = 1 } } })));
+            Assert.True(Site.Done(other.Call(Order, "ADDTempData", new { TempData = new[] { new { ID = refrCell, DepotType = 1, Count = 1 } } })));
+            Func<string> refrLine = () => (string)((ArrayList)rom.Call(Order, "ShowTempData", null)).Cast<ArrayList>().Single(r => (string)r[0] == d.Flavor)[1];
+            string refrTemp = Regex.Match(refrLine(), "data-r=\"([^\"]+)\"").Groups[1].Value;
+            Assert.False(Site.Done(other.Call(Order, "SaveTempData", new { Data = new[] { new { ID = refrTemp, Count = 0 } } })));
+            Assert.True(Site.Done(rom.Call(Order, "SaveTempData", new { Data = new[] { new { ID = refrTemp, Count = 50 } } })));
+            Assert.Contains("value=\"10\"", refrLine());   // no more than the stock
+
+            // a filter on a field the customers don't have is left out
+            string customer = NewCustomer(rom, phone);
+            Assert.Contains(((ArrayList)rom.Call(Customers, "Filter", new { FilterData = new[] { new { FieldName = "Phone", Option = "=", Params = phone, Enabled = true } } })).Cast<ArrayList>(), r => (string)r[0] == phone);
+
+            // the request's dry line keeps its warehouse from being removed while the request is open
+            Assert.True(Site.Done(rom.Call(Order, "CreateRequest", new { CustomerID = customer, DelivDate = DateTime.Now.AddDays(3).ToString("yyyy-MM-ddTHH:mm:ss"), HaveCheck = false, HaveFact = false, TimePeriod = "" })));
+            Assert.Equal("Закройте заявки от поставщиков на указанный склад", Site.Message(sklad.Call("/sklad/DryWarehouses.aspx", "Remove", new { ID = d.Dry })));
+            string request = Regex.Match(sklad.Html("/sklad/CustomersRequests.aspx"), "data-r=\"([^\"]+)\">Cafe " + Regex.Escape(phone)).Groups[1].Value;
+            string lines = (string)sklad.Call("/sklad/CustomersRequests.aspx", "GetCustomerReuqetsInfo", new { requestID = request }), print = sklad.Html("/sklad/CustomerPrintPage.aspx?ID=" + request);
+            Assert.Contains("<td>&lt;b&gt;" + d.Item + "&lt;/b&gt;</td><td>1</td>", lines);
+            Assert.Contains("<td>&lt;b&gt;" + d.Item + "&lt;/b&gt;</td><td>1</td>", print);
+            Assert.Contains("<div id=\"MngSender\">&lt;b&gt;" + romName + "&lt;/b&gt;</div>", print);
         }
     }
 }

@@ -81,13 +81,13 @@ namespace NORDEVIK.rom
 
         private void AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
         {
-            TableContentDEPOT.Text += "<tr><td>" + NameValue + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + EdIzm + "</td><td>" + Some + "</td></tr>";
+            TableContentDEPOT.Text += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
         }
 
         private static string _AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
         {
             string s = "";
-            s += "<tr><td>" + NameValue + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + EdIzm + "</td><td>" + Some + "</td></tr>";
+            s += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
             return s;
         }
 
@@ -97,11 +97,11 @@ namespace NORDEVIK.rom
             foreach (var item in Data)
             {
                 RetList.Add(new string[]{
-                    item.CustomerPhoneNumber,
+                    HttpUtility.HtmlEncode(item.CustomerPhoneNumber),
                     Rcustomer.GetName(item.CustomerType),
-                    item.CustomerName,
-                    item.SenderFIO,
-                    item.Adress,
+                    HttpUtility.HtmlEncode(item.CustomerName),
+                    HttpUtility.HtmlEncode(item.SenderFIO),
+                    HttpUtility.HtmlEncode(item.Adress),
                     "<button type=\"Button\" class=\"btn btn-info seluser\"  data-r=\""+item.CustomerID+"\"><i class=\"fa fa-check\"></i></button>"});
             }
             return RetList;
@@ -139,10 +139,10 @@ namespace NORDEVIK.rom
             foreach (var item in Data)
             {
                 RetList.Add(new string[]{                 
-                    item.ProductName,
+                    HttpUtility.HtmlEncode(item.ProductName),
                     "<input type=\"number\" data-r=\""+item.ID+"\" class=\"form-control pcount\" min=\"0\" value=\""+item.Count+"\"></input>",
-                    item.EdIzm,
-                    item.ProductInfo});
+                    HttpUtility.HtmlEncode(item.EdIzm),
+                    HttpUtility.HtmlEncode(item.ProductInfo)});
             }
             return RetList;
         }
@@ -169,6 +169,11 @@ namespace NORDEVIK.rom
             using (NORDEVIKEntities E = new NORDEVIKEntities())
             {
                 Guid depID = Guid.Parse(Param[0]);
+                var ThisName = System.Web.HttpContext.Current.User.Identity.Name;
+                if (E.CustomerManagersDepotAccess.Where(x => x.UserName == ThisName && x.DepotID == depID).Count() == 0)
+                {
+                    return Response;
+                }
                 switch (Param[1])
                 {
                     case "1": var CellItems = E.RefregeratorDepoSectionsInfo.Where(x => x.refDepot == depID && x.Count > 0).OrderBy(x => x.FlavorName).ToList();
@@ -232,7 +237,7 @@ namespace NORDEVIK.rom
                         {
                             case 1: RDS = E.RefregeratorDepoSectionsInfo.Include("RefregeratorDepots").Where(x => x.ID == item.ID).First();
                                 var TempRecord = new CustomerTempRequestData();
-                                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [refProduct]={0}", RDS.ID);
+                                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [refProduct]={0} AND [refManager]={1}", RDS.ID, UserID);
                                 if (item.Count > RDS.Count)
                                 {
                                     item.Count = RDS.Count;
@@ -251,7 +256,7 @@ namespace NORDEVIK.rom
                                 break;
                             case 0: DWarh = E.DryWarehouseCellsDetails.Include("DryWarehouse").Where(x => x.ID == item.ID).First();
                                 var TempRecord1 = new CustomerTempRequestData();
-                                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [refProduct]={0}", DWarh.ID);
+                                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [refProduct]={0} AND [refManager]={1}", DWarh.ID, UserID);
                                 if (item.Count > DWarh.Count)
                                 {
                                     item.Count = (int)DWarh.Count.Value;
@@ -261,7 +266,7 @@ namespace NORDEVIK.rom
                                 TempRecord1.EdIzm = DWarh.EdIzm;
                                 TempRecord1.ID = Guid.NewGuid();
                                 TempRecord1.ProductName = DWarh.Value;
-                                TempRecord1.RefDepot = DWarh.ID;
+                                TempRecord1.RefDepot = DWarh.refDryWareHouse;
                                 TempRecord1.ProductInfo = DWarh.BarCode;
                                 TempRecord1.refManager = UserID;
                                 TempRecord1.refProduct = DWarh.ID;
@@ -297,8 +302,15 @@ namespace NORDEVIK.rom
 
             using (NORDEVIKEntities E = new NORDEVIKEntities())
             {
+                var ThisName = System.Web.HttpContext.Current.User.Identity.Name;
+                var UserID = E.aspnet_Users.Where(x => x.UserName == ThisName).First().UserId;
                 foreach (var item in Data)
                 {
+                    var Temp = E.CustomerTempRequestData.Where(x => x.ID == item.ID && x.refManager == UserID).FirstOrDefault();
+                    if (Temp == null)
+                    {
+                        return new RespData { IsDone = false, Message = "Не найдена указанная запись" };
+                    }
                     if (item.Count <= 0)
                     {
                         E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [ID]={0}", item.ID);
@@ -306,6 +318,11 @@ namespace NORDEVIK.rom
                     else
                     {
                         
+                        double Stock = Temp.DepotType == 0 ? E.RefregeratorDepoSectionsInfo.Where(x => x.ID == Temp.refProduct).Select(x => x.Count).FirstOrDefault() : E.DryWarehouseCellsDetails.Where(x => x.ID == Temp.refProduct).Select(x => x.Count).FirstOrDefault() ?? 0;
+                        if (item.Count > Stock)
+                        {
+                            item.Count = (int)Stock;
+                        }
                         E.Database.ExecuteSqlCommand("UPDATE [dbo].[CustomerTempRequestData]  SET  [Count]={0}   WHERE [ID]={1}", item.Count, item.ID);
                     }
                 }

@@ -37,7 +37,7 @@ namespace NORDEVIK.sklad
                 Adress.InnerText = giveMeRequest.Customers.Adress;
                 DelivDAte.InnerText = giveMeRequest.DelivDate.ToShortDateString();
                 TimeDEliv.InnerText = giveMeRequest.DelivPeriod;
-                MngSender.InnerHtml = giveMeRequest.SendUserFIO;
+                MngSender.InnerHtml = HttpUtility.HtmlEncode(giveMeRequest.SendUserFIO);
                 RDAteTime.InnerText = giveMeRequest.SendDate.ToShortDateString() + " " + giveMeRequest.SendTime.ToString();
                 FiskalCheck.InnerText = ConvertBoolToText(giveMeRequest.HaveCheck);
                 SchetFact.InnerText = ConvertBoolToText(giveMeRequest.HaveFacture);
@@ -47,7 +47,7 @@ namespace NORDEVIK.sklad
 
                 foreach (CustomerRequestsInfo info in giveMeRequest.CustomerRequestsInfo.OrderBy(x=>x.DepotName))
                 {
-                    ContentData.Text += "<tr><td>" + info.ProductName + "</td><td>" + info.Count + "</td><td>" + info.EdIzm + "</td><td>" + info.DepotName + @"</td><td><img src=""/sklad/DWCodesImages/" + info.ProductInfo + @".jpg"" alt=""" + (info.ProductInfo) + @"""/></td></tr>";
+                    ContentData.Text += "<tr><td>" + HttpUtility.HtmlEncode(info.ProductName) + "</td><td>" + info.Count + "</td><td>" + HttpUtility.HtmlEncode(info.EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(info.DepotName) + @"</td><td><img src=""/sklad/DWCodesImages/" + HttpUtility.HtmlEncode(info.ProductInfo) + @".jpg"" alt=""" + HttpUtility.HtmlEncode(info.ProductInfo) + @"""/></td></tr>";
                 }
 
 

@@ -18,8 +18,8 @@ namespace NORDEVIK.sklad
                 foreach (NORDEVIK.CustomersRequests request in db.CustomersRequests.Include("Customers").Where(x=>x.Status=="new" || x.Status=="opened").OrderBy(x=>x.SendDate))
                 {
                     this._RequestsTableData.Text += @"<tr><td><a data-target="".bs-example-modal-sm"" data-toggle=""modal"" class=""infobtn"" data-r="""+request.ID.ToString()+@""">"
-                        + request.Customers.CustomerName + @"(" + request.Customers.SenderFIO + @")</a></td><td>" + request.Customers.CustomerPhoneNumber + @"</td><td>" + request.SendDate.ToShortDateString() + @"</td><td>" + request.DelivDate.ToShortDateString()
-                        + @"</td><td>" + request.DelivPeriod + @"</td><td>" + TemplateMng.InitCheckbox(TemplateMng.LoadTemplate("CheckBox"), request.ID, "schet", "", request.HaveFacture) + @"</td><td>" 
+                        + HttpUtility.HtmlEncode(request.Customers.CustomerName) + @"(" + HttpUtility.HtmlEncode(request.Customers.SenderFIO) + @")</a></td><td>" + HttpUtility.HtmlEncode(request.Customers.CustomerPhoneNumber) + @"</td><td>" + request.SendDate.ToShortDateString() + @"</td><td>" + request.DelivDate.ToShortDateString()
+                        + @"</td><td>" + HttpUtility.HtmlEncode(request.DelivPeriod) + @"</td><td>" + TemplateMng.InitCheckbox(TemplateMng.LoadTemplate("CheckBox"), request.ID, "schet", "", request.HaveFacture) + @"</td><td>" 
                         + TemplateMng.InitCheckbox(TemplateMng.LoadTemplate("CheckBox"), request.ID, "schet", "", request.HaveCheck) + "</td> <td data-s=\"" + request.ID.ToString() +"\">"+ DecodeStatus(request.Status) + @"</td><td><button type=""button"" class=""btn btn-danger btnclose""  data-r="""+request.ID+@"""><b class=""fa fa-close""></b></button>  </td><td><button type=""button"" data-r="""+request.ID+ @""" class=""btn btn-success btnrep""><b class="" fa fa-print""></b> </td><tr>";  
                 }
                 db.Dispose();
@@ -62,7 +62,7 @@ namespace NORDEVIK.sklad
                 db.Database.ExecuteSqlCommand(@"UPDATE [dbo].[CustomersRequests] SET [Status]='opened' WHERE [ID]={0}", requestID);
                 foreach (CustomerRequestsInfo info in coomInfo)
                 {
-                    Result += @"<tr><td>" + info.ProductName + @"</td><td>" + info.Count.ToString() + @"</td><td>" + info.EdIzm + @"</td><td>" + info.DepotName + @"</td><td>" + info.ProductInfo + @"</td></tr>";
+                    Result += @"<tr><td>" + HttpUtility.HtmlEncode(info.ProductName) + @"</td><td>" + info.Count.ToString() + @"</td><td>" + HttpUtility.HtmlEncode(info.EdIzm) + @"</td><td>" + HttpUtility.HtmlEncode(info.DepotName) + @"</td><td>" + HttpUtility.HtmlEncode(info.ProductInfo) + @"</td></tr>";
                 }
                 db.Dispose();
             }

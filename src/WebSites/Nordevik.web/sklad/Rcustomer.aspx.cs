@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.Services;
 using System.Web.UI;
@@ -16,6 +17,8 @@ namespace NORDEVIK.sklad
 {
     public partial class Rcustomer : System.Web.UI.Page
     {
+        private static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "like" };
+
         protected void Page_Load(object sender, EventArgs e)
         {
             using (NORDEVIKEntities ctx = new NORDEVIKEntities())
@@ -26,11 +29,11 @@ namespace NORDEVIK.sklad
                 foreach (Customers itemCust in lstCust)
                 {
                     this.TableData.Text += "<tr>" +
-                                             "<td>" + itemCust.CustomerPhoneNumber + "</td><td>" + 
+                                             "<td>" + HttpUtility.HtmlEncode(itemCust.CustomerPhoneNumber) + "</td><td>" + 
                                              GetName(itemCust.CustomerType)
-                                             + "</td><td>" + itemCust.CustomerName
-                                             + "</td><td>" + itemCust.SenderFIO + "</td><td>" + itemCust.Adress + "</td><td>" + 
-                                             itemCust.latitude + "," + itemCust.Longitude + "</td><td>" + itemCust.DateRgistration.ToString()  + "</td><td>"  + itemCust.LastActivityDate.ToString() +  "</td><td>" +
+                                             + "</td><td>" + HttpUtility.HtmlEncode(itemCust.CustomerName)
+                                             + "</td><td>" + HttpUtility.HtmlEncode(itemCust.SenderFIO) + "</td><td>" + HttpUtility.HtmlEncode(itemCust.Adress) + "</td><td>" + 
+                                             HttpUtility.HtmlEncode(itemCust.latitude) + "," + HttpUtility.HtmlEncode(itemCust.Longitude) + "</td><td>" + itemCust.DateRgistration.ToString()  + "</td><td>"  + itemCust.LastActivityDate.ToString() +  "</td><td>" +
                                              TemplateMng.InitCheckbox(Chek,
                                                                       itemCust.CustomerID, "ch", "", itemCust.IsActive)
                                                                       + "</td><td></td></tr>";
@@ -157,6 +160,9 @@ namespace NORDEVIK.sklad
 
             foreach (var item in FilterData)
             {
+                PropertyInfo field = !item.Enabled || string.IsNullOrEmpty(item.FieldName) ? null : typeof(Customers).GetProperty(item.FieldName.Trim('[', ']'), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (field == null || !AllowedOperators.Contains(item.Option.Trim().ToLower()))
+                    continue;
                 if (item.Enabled)
                 {
                     opt = " AND ";
@@ -167,7 +173,7 @@ namespace NORDEVIK.sklad
                     }
                     val = item.Params.ToString();
                     string paramName = "@p" + sqlParams.Count;
-                    sql += opt + item.FieldName + " " + closed.SwithOption(item.Option, ref val) + " " + paramName;
+                    sql += opt + "[" + field.Name + "] " + closed.SwithOption(item.Option, ref val) + " " + paramName;
                     sqlParams.Add(new Npgsql.NpgsqlParameter(paramName, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = val });
                 }
             }
@@ -189,13 +195,13 @@ namespace NORDEVIK.sklad
                 foreach (Customers item in DataList)
                 {
                     Resp.Add(new string[] { 
-                                                  item.CustomerPhoneNumber, 
+                                                  HttpUtility.HtmlEncode(item.CustomerPhoneNumber), 
                                                   GetName(item.CustomerType),
-                                                  item.CustomerName,
-                                                  item.SenderFIO,
-                                                  item.Adress,
-                                                  item.latitude,
-                                                   item.Longitude,                
+                                                  HttpUtility.HtmlEncode(item.CustomerName),
+                                                  HttpUtility.HtmlEncode(item.SenderFIO),
+                                                  HttpUtility.HtmlEncode(item.Adress),
+                                                  HttpUtility.HtmlEncode(item.latitude),
+                                                   HttpUtility.HtmlEncode(item.Longitude),                
                                                    TemplateMng.FormatDate(item.DateRgistration),
                                                    TemplateMng.FormatDate(item.LastActivityDate),
                                                    TemplateMng.InitCheckbox(Chek,

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.Services;
 using System.Web.UI;
@@ -13,6 +14,8 @@ namespace NORDEVIK.rom
 {
     public partial class Rcustomer : System.Web.UI.Page
     {
+        private static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "like" };
+
                protected void Page_Load(object sender, EventArgs e)
         {
 
@@ -22,7 +25,7 @@ namespace NORDEVIK.rom
                 List<Customers> CSList = bs.Customers.OrderBy(x => x.DateRgistration).Take(100).ToList();
                 foreach (Customers CT in CSList)
                 {                    
-                    TableData.Text = TableData.Text + "<tr><td>" + CT.CustomerPhoneNumber + "</td><td>" + GetName(CT.CustomerType) + "</td><td>" + CT.CustomerName + "</td><td>" + CT.SenderFIO + "</td><td>" + CT.Adress + "</td><td>" + CT.latitude +","+CT.Longitude+ "</td><td>" + CT.DateRgistration.ToString() + "</td><td>" + CT.LastActivityDate.ToString() + "</td><td>" + TemplateMng.InitCheckbox(TpCheck, CT.CustomerID, "ch", "", CT.IsActive) + "</td><td></td></tr>";
+                    TableData.Text = TableData.Text + "<tr><td>" + HttpUtility.HtmlEncode(CT.CustomerPhoneNumber) + "</td><td>" + GetName(CT.CustomerType) + "</td><td>" + HttpUtility.HtmlEncode(CT.CustomerName) + "</td><td>" + HttpUtility.HtmlEncode(CT.SenderFIO) + "</td><td>" + HttpUtility.HtmlEncode(CT.Adress) + "</td><td>" + HttpUtility.HtmlEncode(CT.latitude) +","+HttpUtility.HtmlEncode(CT.Longitude)+ "</td><td>" + CT.DateRgistration.ToString() + "</td><td>" + CT.LastActivityDate.ToString() + "</td><td>" + TemplateMng.InitCheckbox(TpCheck, CT.CustomerID, "ch", "", CT.IsActive) + "</td><td></td></tr>";
                 }
             }
         }
@@ -110,6 +113,9 @@ namespace NORDEVIK.rom
             string tv = "";
             foreach(NORDEVIK.sklad.FilterParams v in FilterData)
             {
+                PropertyInfo Field = !v.Enabled || string.IsNullOrEmpty(v.FieldName) ? null : typeof(Customers).GetProperty(v.FieldName.Trim('[', ']'), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (Field == null || !AllowedOperators.Contains(v.Option.Trim().ToLower()))
+                    continue;
                 prfx = " AND ";
                 if (first && v.Enabled)
                 {
@@ -119,7 +125,7 @@ namespace NORDEVIK.rom
                 if (v.Enabled)
                 {
                     tv = v.Params.ToString();
-                    SQLData = SQLData + prfx + v.FieldName + " " + sklad.closed.SwithOption(v.Option, ref tv) + " @p" + SQLParams.Count;
+                    SQLData = SQLData + prfx + "[" + Field.Name + "] " + sklad.closed.SwithOption(v.Option, ref tv) + " @p" + SQLParams.Count;
                     SQLParams.Add(new Npgsql.NpgsqlParameter("@p" + SQLParams.Count, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = tv });
                 }
             }
@@ -140,13 +146,13 @@ namespace NORDEVIK.rom
                 foreach (Customers CT in DataInfo)
                 {
                     Output.Add(new string[] {
-                        CT.CustomerPhoneNumber,
+                        HttpUtility.HtmlEncode(CT.CustomerPhoneNumber),
                         GetName(CT.CustomerType),
-                        CT.CustomerName,
-                        CT.SenderFIO,
-                        CT.Adress,
-                        CT.latitude,
-                        CT.Longitude,                        
+                        HttpUtility.HtmlEncode(CT.CustomerName),
+                        HttpUtility.HtmlEncode(CT.SenderFIO),
+                        HttpUtility.HtmlEncode(CT.Adress),
+                        HttpUtility.HtmlEncode(CT.latitude),
+                        HttpUtility.HtmlEncode(CT.Longitude),                        
                         TemplateMng.FormatDate( CT.DateRgistration),
                         TemplateMng.FormatDate( CT.LastActivityDate),
                         TemplateMng.InitCheckbox(TpCheck,  CT.CustomerID, "ch", "", CT.IsActive),
