@@ -20,7 +20,10 @@ namespace NORDEVIK.TestAndroid
                 string UserName = "";
                 if (Request["t"] != null)
                 {
-                    Guid uid = Guid.Parse(Request["t"]);
+                    // t is the ticket GetToken issued after the password check (not the user id itself); a wrong or expired one finds no user
+                    Guid uid = Guid.Empty;
+                    try { var ticket = FormsAuthentication.Decrypt(Request["t"]); if (ticket != null && !ticket.Expired) uid = Guid.Parse(ticket.Name); }
+                    catch (Exception) { }
                     using (NORDEVIKEntities D = new NORDEVIKEntities())
                     {
                         var Users = D.aspnet_Users.Where(x => x.UserId == uid).ToList();
@@ -64,7 +67,7 @@ namespace NORDEVIK.TestAndroid
                 var FData = DAL.TradePointsInCell.Include("RefregeratorDepoSectionsInfo").Where(x => x.RefTrafePoint == TpId && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0 && x.RefregeratorDepoSectionsInfo.Count>0).OrderBy(x=>x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
                 foreach (var V in FData)
                 {
-                    FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > <b>" + V.RefregeratorDepoSectionsInfo.FlavorName + "</b><br/><input data-rowid=\"" + V.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\""+V.RefregeratorDepoSectionsInfo.Count+"\"  class=\"flat mv\"  />   </div>";
+                    FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > <b>" + HttpUtility.HtmlEncode(V.RefregeratorDepoSectionsInfo.FlavorName) + "</b><br/><input data-rowid=\"" + V.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\""+V.RefregeratorDepoSectionsInfo.Count+"\"  class=\"flat mv\"  />   </div>";
                 }
 
                 var SkladInfo = DAL.TradepointsinDrywarehouse.Where(x => x.TradePointID == TpId).ToList();
@@ -75,7 +78,7 @@ namespace NORDEVIK.TestAndroid
                     Svalues = DAL.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == SkladID).ToArray();
                     foreach (var V in Svalues)
                     {
-                        ZTableContent.Text = ZTableContent.Text + "<tr><td><b>" + V.Value + "</b></td><td> <input   data-r=\"" + V.ID + "\" type=\"number\" min=\"0\" max=\""+V.Count+"\"  class=\"flat dwc\"  /></td><td>" + V.EdIzm + "</td></tr>";
+                        ZTableContent.Text = ZTableContent.Text + "<tr><td><b>" + HttpUtility.HtmlEncode(V.Value) + "</b></td><td> <input   data-r=\"" + V.ID + "\" type=\"number\" min=\"0\" max=\""+V.Count+"\"  class=\"flat dwc\"  /></td><td>" + HttpUtility.HtmlEncode(V.EdIzm) + "</td></tr>";
                     }
                 }
                 DAL.Dispose();
@@ -87,6 +90,7 @@ namespace NORDEVIK.TestAndroid
         [WebMethod]
         public static RespData CreateNewRequest(string Comment,DrWinRequestData[] DWIR, RDinRequestData[] RDRD, Guid TPID)
         {
+            if (!HttpContext.Current.User.IsInRole("SalesManager")) return new RespData() { IsDone = false, Message = "ACD" };
           
             var params_M = new { TPID = TPID };
 
@@ -104,6 +108,12 @@ namespace NORDEVIK.TestAndroid
                 var username = HttpContext.Current.User.Identity.Name;
                 var Usr = D.aspnet_Users.Where(x => x.UserName == username).First();
                 var TP= D.TradePoints.Where(x => x.ID == params_M.TPID).First();
+                if (RDRD.Where(x => x.Count > 0).GroupBy(x => x.RID).Any(g => D.RefregeratorDepoSectionsInfo.Where(x => x.ID == g.Key).First().Count < g.Sum(x => x.Count))
+                    || DWIR.Where(x => x.Count > 0).GroupBy(x => x.ValueID).Any(g => D.DryWarehouseCellsDetails.Where(x => x.ID == g.Key).First().Count < g.Sum(x => x.Count)))
+                {
+                    D.Dispose();
+                    return new RespData { IsDone = false, Message = "Недостаточно товара на складе" };
+                }
                 var ProductData = from x in RDRD where x.Count>0 select x;
                 Requests rgl_r = new Requests();
                 rgl_r.TPID = TP.ID;
@@ -174,7 +184,8 @@ namespace NORDEVIK.TestAndroid
                     var UserInfo = D.aspnet_Users.Where(x => x.LoweredUserName == Rap.Uname).First();
 
                     ret.IsDone = true;
-                    ret.Message = UserInfo.UserId.ToString();
+                    // a signed, expiring forms ticket of the user id, URL-encoded for default.aspx?t=
+                    ret.Message = HttpUtility.UrlEncode(FormsAuthentication.GetAuthCookie(UserInfo.UserId.ToString(), false).Value);
                     D.Dispose();
                 }
 

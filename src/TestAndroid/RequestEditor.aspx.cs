@@ -32,6 +32,7 @@ namespace NORDEVIK.TestAndroid
             if (!Guid.TryParse(Request.QueryString["rid"],out requestID)) { Response.Redirect("SendedRequests.aspx"); return; }
             using (NORDEVIKEntities idc = new NORDEVIKEntities())
             {     
+                if (!String.Equals(idc.Requests.Where(x => x.ID == requestID).First().SenderUserName, User.Identity.Name, StringComparison.OrdinalIgnoreCase)) { Response.Redirect("SendedRequests.aspx"); return; }
                 var req= idc.DepotValueinRequest.Include("Requests").Where(x=>x.refRequest== requestID).ToArray();
                 var TPID = idc.Requests.Where(x => x.ID == requestID).First().TPID.Value;
                 var UserName = User.Identity.Name;
@@ -45,7 +46,7 @@ namespace NORDEVIK.TestAndroid
                     if (req.Where(x => x.refCellValue == RowId).Count() > 0) {
                        FlavorShowData.Text+=
                         "<div  class=\"FlavorContainer\" > "
-                            + refrigepoint.RefregeratorDepoSectionsInfo.FlavorName
+                            + HttpUtility.HtmlEncode(refrigepoint.RefregeratorDepoSectionsInfo.FlavorName)
                            + "<br/><input data-rowid=\""
                             + refrigepoint.RefregeratorDepoSectionsInfo.ID+"\" type=\"number\" min=\"0\" max=\""
                             + refrigepoint.RefregeratorDepoSectionsInfo.Count +"\"  class=\"flat mv\" value=\""
@@ -56,7 +57,7 @@ namespace NORDEVIK.TestAndroid
                     {
                         FlavorShowData.Text +=
                        "<div  class=\"FlavorContainer\" > "
-                           + refrigepoint.RefregeratorDepoSectionsInfo.FlavorName
+                           + HttpUtility.HtmlEncode(refrigepoint.RefregeratorDepoSectionsInfo.FlavorName)
                           + "<br/><input data-rowid=\""
                            + refrigepoint.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\""
                            + refrigepoint.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\"  />" +
@@ -79,18 +80,18 @@ namespace NORDEVIK.TestAndroid
                         Guid RowId = DryRow.ID;
                         if (Dry_Req.Where(x => x.refCell == RowId).Count() > 0)
                         {
-                            ZTableContent.Text += "<tr><td>" + DryRow.Value +"</td><td> <input   data-r=\""
+                            ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(DryRow.Value) +"</td><td> <input   data-r=\""
                                  + DryRow.ID + "\" type=\"number\" min=\"0\" max=\""
                                  + DryRow.Count + "\"  class=\"flat dwc\" value=\""
                                  + Dry_Req.Where(c => c.refCell == RowId).First().Count.ToString()+ "\" /></td><td>"
-                                +DryRow.EdIzm + "</td></tr>";
+                                +HttpUtility.HtmlEncode(DryRow.EdIzm) + "</td></tr>";
                         }
                         else
                         {
-                            ZTableContent.Text += "<tr><td>" + DryRow.Value + "</td><td> <input   data-r=\""
+                            ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(DryRow.Value) + "</td><td> <input   data-r=\""
                                  + DryRow.ID + "\" type=\"number\" min=\"0\" max=\""
                                  + DryRow.Count + "\"  class=\"flat dwc\"  /></td><td>"
-                                + DryRow.EdIzm + "</td></tr>";
+                                + HttpUtility.HtmlEncode(DryRow.EdIzm) + "</td></tr>";
                         }
                     }
                 }
@@ -99,10 +100,10 @@ namespace NORDEVIK.TestAndroid
                 foreach (var c in comments)
                 {
                     var TemplateControl = DiscusTemplate;
-                    TemplateControl = TemplateControl.Replace("{Sender}", c.Sender);
+                    TemplateControl = TemplateControl.Replace("{Sender}", HttpUtility.HtmlEncode(c.Sender));
                     TemplateControl = TemplateControl.Replace("{Header}", "");
                     TemplateControl = TemplateControl.Replace("{SendDate}", c.SendDate.ToShortDateString() + "<br/>" + c.SendDate.ToShortTimeString());
-                    TemplateControl = TemplateControl.Replace("{Content}", c.CommentText);
+                    TemplateControl = TemplateControl.Replace("{Content}", HttpUtility.HtmlEncode(c.CommentText));
                     DiscusControl.Text += TemplateControl;
                 }
             }
@@ -110,6 +111,7 @@ namespace NORDEVIK.TestAndroid
         [WebMethod]
         public static RespData AddComment(string CommentText,Guid RequestID)
         {
+            if (!HttpContext.Current.User.IsInRole("SalesManager")) return new RespData() { IsDone = false, Message = "ACD" };
             if (CommentText.Length > 500) return new RespData
             {
                 IsDone = false,
@@ -128,6 +130,7 @@ namespace NORDEVIK.TestAndroid
                 var currentUser = idc.aspnet_Users.Where(x => x.UserName == userName).First();
                 var request = idc.Requests.Where(x => x.ID == RequestID).ToList();
                 if (request.Count == 0) { idc.Dispose(); return new RespData { IsDone = false, Message = "Не найдена указанная заявка" }; }
+                if (!String.Equals(request[0].SenderUserName, userName, StringComparison.OrdinalIgnoreCase)) { idc.Dispose(); return new RespData { IsDone = false, Message = "ACD" }; }
                 var id=request[0].TPID.Value;
                 var tradepoint = idc.TradePoints.Where(x => x.ID == id).First();
                 RequestsComments rc = new RequestsComments
@@ -153,6 +156,7 @@ namespace NORDEVIK.TestAndroid
         [WebMethod]
         public static RespData SaveChanges(Guid RqID,DrWinRequestData[] DWIR,RDinRequestData[] RDRD)
         {
+            if (!HttpContext.Current.User.IsInRole("SalesManager")) return new RespData() { IsDone = false, Message = "ACD" };
             #region Проверка входных параметров
             if (DWIR.Where(x=>x.Count>0).Count()==0)
             { if (RDRD.Where(x => x.Count > 0).Count() == 0)
@@ -163,6 +167,7 @@ namespace NORDEVIK.TestAndroid
             {
                 var request = idc.Requests.Where(x => x.ID == RqID).ToList();
                 if (request.Count == 0) { idc.Dispose(); return new RespData { IsDone = false, Message = "Не найдена указанная заявка" }; }
+                if (!String.Equals(request[0].SenderUserName, System.Web.HttpContext.Current.User.Identity.Name, StringComparison.OrdinalIgnoreCase)) { idc.Dispose(); return new RespData { IsDone = false, Message = "ACD" }; }
                 if ((request[0].RequestStatus == "delivery" || request[0].SkladStatus == "delivery")) { idc.Dispose(); return new RespData { IsDone = false, Message = "Указанную заявку запрещено редактировать" }; }
                 var UserName = System.Web.HttpContext.Current.User.Identity.Name;
                 var SalesManeger = idc.aspnet_Users.Where(x => x.UserName == UserName).First();
@@ -178,6 +183,9 @@ namespace NORDEVIK.TestAndroid
                 var myTradePoint = idc.TradePoints.Where(x => x.ID == RefTradePoint).First();
 
                 var Depot_RDRD = RDRD.Where(x => x.Count > 0);
+                if (Depot_RDRD.GroupBy(x => x.RID).Any(g => idc.RefregeratorDepoSectionsInfo.Where(x => x.ID == g.Key).First().Count + idc.DepotValueinRequest.Where(x => x.refRequest == RqID && x.refCellValue == g.Key).ToArray().Sum(x => x.Count) < g.Sum(x => x.Count))
+                    || DWIR.Where(x => x.Count > 0).GroupBy(x => x.ValueID).Any(g => idc.DryWarehouseCellsDetails.Where(x => x.ID == g.Key).First().Count + idc.DWValuesinRequest.Where(x => x.refRequest == RqID && x.refCell == g.Key).ToArray().Sum(x => x.Count) < g.Sum(x => x.Count)))
+                { idc.Dispose(); return new RespData { IsDone = false, Message = "Недостаточно товара на складе" }; }
                 var req = idc.DepotValueinRequest.Where(x => x.refRequest == RqID).ToArray();
                 foreach (var m in req)
                 {

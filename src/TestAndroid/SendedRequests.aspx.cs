@@ -38,8 +38,8 @@ namespace NORDEVIK.TestAndroid
                 foreach (var i in data)
                 {
                     ZTableContent.Text += "<tr><td><a href=\"RequestEditor.aspx?rid=" + i.ID.ToString() + "\">" +
-                                          i.RequestSender + "</td><td>" +
-                                          i.RequestSendDate + "</td><td>" + i.Comment + "</td></tr>";
+                                          HttpUtility.HtmlEncode(i.RequestSender) + "</td><td>" +
+                                          i.RequestSendDate + "</td><td>" + HttpUtility.HtmlEncode(i.Comment) + "</td></tr>";
                 }
                 db.Dispose(); 
 

@@ -41,6 +41,11 @@ namespace NORDEVIK.TradePointsPages
 
             using (NORDEVIKEntities DB = new NORDEVIKEntities())
             {
+                if (!String.Equals(DB.Requests.Where(x => x.ID == requestID).First().SenderUserName, User.Identity.Name, StringComparison.OrdinalIgnoreCase))
+                {
+                    Response.Redirect("SendedRequests.aspx");
+                    return;
+                }
                 Guid RefTadePoint = DB.Requests.Where(x => x.ID == requestID).First().TPID.Value;
 
                 string UserName = User.Identity.Name;
@@ -60,11 +65,11 @@ namespace NORDEVIK.TradePointsPages
                     var cellid = rw.RefregeratorDepoSectionsInfo.ID;
                     if (dataval.Where(x => x.refCellValue == cellid).Count() > 0)
                     {
-                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + rw.RefregeratorDepoSectionsInfo.FlavorName + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\" value=\"" + dataval.Where(x => x.refCellValue == cellid).First().Count.ToString() + "\" />   </div>";
+                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + HttpUtility.HtmlEncode(rw.RefregeratorDepoSectionsInfo.FlavorName) + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\" value=\"" + dataval.Where(x => x.refCellValue == cellid).First().Count.ToString() + "\" />   </div>";
                     }
                     else
                     {
-                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + rw.RefregeratorDepoSectionsInfo.FlavorName + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\"  />   </div>";
+                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + HttpUtility.HtmlEncode(rw.RefregeratorDepoSectionsInfo.FlavorName) + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\"  />   </div>";
                     }
                 }
 
@@ -82,11 +87,11 @@ namespace NORDEVIK.TradePointsPages
                         var cellid = c.ID;
                         if (valin.Where(x => x.refCell == cellid).Count() > 0)
                         {
-                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + c.Value + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\" value=\"" + valin.Where(x => x.refCell == cellid).First().Count.ToString() + "\" /></td><td>" + c.EdIzm + "</td></tr>";
+                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + HttpUtility.HtmlEncode(c.Value) + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\" value=\"" + valin.Where(x => x.refCell == cellid).First().Count.ToString() + "\" /></td><td>" + HttpUtility.HtmlEncode(c.EdIzm) + "</td></tr>";
                         }
                         else
                         {
-                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + c.Value + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\"  /></td><td>" + c.EdIzm + "</td></tr>";
+                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + HttpUtility.HtmlEncode(c.Value) + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\"  /></td><td>" + HttpUtility.HtmlEncode(c.EdIzm) + "</td></tr>";
                         }
                     }
                 }
@@ -97,10 +102,10 @@ namespace NORDEVIK.TradePointsPages
                 foreach (var re in discus)
                 {
                     var nittao = mam;
-                    nittao = nittao.Replace("{Sender}", re.Sender);
+                    nittao = nittao.Replace("{Sender}", HttpUtility.HtmlEncode(re.Sender));
                     nittao = nittao.Replace("{Header}", "");
                     nittao = nittao.Replace("{SendDate}", re.SendDate.ToShortDateString() + "<br/>" + re.SendDate.ToShortTimeString());
-                    nittao = nittao.Replace("{Content}", re.CommentText);
+                    nittao = nittao.Replace("{Content}", HttpUtility.HtmlEncode(re.CommentText));
                     DiscusControl.Text += nittao;
                 }
             }
@@ -109,6 +114,7 @@ namespace NORDEVIK.TradePointsPages
         [System.Web.Services.WebMethod]
         public static RespData AddComment(string CommentText, Guid RequestID)
         {
+            if (!HttpContext.Current.User.IsInRole("SalesManager")) return new RespData() { IsDone = false, Message = "ACD" };
             if (CommentText.Length > 500)
             {
                 return new RespData() { IsDone = false, Message = "Слишком длинное сообщение" };
@@ -125,6 +131,10 @@ namespace NORDEVIK.TradePointsPages
 
                 var user = DB.aspnet_Users.Where(x => x.UserName == userName).First();
 
+                if (!String.Equals(DB.Requests.Where(x => x.ID == RequestID).First().SenderUserName, userName, StringComparison.OrdinalIgnoreCase))
+                {
+                    return new RespData() { IsDone = false, Message = "ACD" };
+                }
                 var id = DB.Requests.Where(x => x.ID == RequestID).First().TPID.Value;
                 var owner = DB.TradePoints.Where(x => x.ID == id).First();
 
@@ -146,6 +156,7 @@ namespace NORDEVIK.TradePointsPages
         [System.Web.Services.WebMethod]
         public static RespData SaveChanges(Guid RqID, DrWinRequestData[] DWIR, RDinRequestData[] RDRD)
         {
+            if (!HttpContext.Current.User.IsInRole("SalesManager")) return new RespData() { IsDone = false, Message = "ACD" };
             if ((DWIR.Where(x => x.Count > 0).Count() == 0) && (RDRD.Where(x => x.Count > 0).Count() == 0))
             {
                 return new RespData() { IsDone = false, Message = "Заявка не отправлена." };
@@ -158,6 +169,12 @@ namespace NORDEVIK.TradePointsPages
                 {
                     DB.Dispose();
                     return new RespData() { IsDone = false, Message = "Не найдена указанная заявка" };
+                }
+
+                if (!String.Equals(rqids[0].SenderUserName, System.Web.HttpContext.Current.User.Identity.Name, StringComparison.OrdinalIgnoreCase))
+                {
+                    DB.Dispose();
+                    return new RespData() { IsDone = false, Message = "ACD" };
                 }
 
                 if ((rqids[0].RequestStatus == "delivery") || (rqids[0].SkladStatus == "delivery"))
@@ -178,6 +195,13 @@ namespace NORDEVIK.TradePointsPages
                 var tpoint = DB.TradePoints.Where(x => x.ID == RefTradePoint).First();
 
                 var rdnew=RDRD.Where(x => x.Count > 0);
+
+                if (rdnew.GroupBy(x => x.RID).Any(g => DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == g.Key).First().Count + DB.DepotValueinRequest.Where(x => x.refRequest == RqID && x.refCellValue == g.Key).ToArray().Sum(x => x.Count) < g.Sum(x => x.Count))
+                    || DWIR.Where(x => x.Count > 0).GroupBy(x => x.ValueID).Any(g => DB.DryWarehouseCellsDetails.Where(x => x.ID == g.Key).First().Count + DB.DWValuesinRequest.Where(x => x.refRequest == RqID && x.refCell == g.Key).ToArray().Sum(x => x.Count) < g.Sum(x => x.Count)))
+                {
+                    DB.Dispose();
+                    return new RespData() { IsDone = false, Message = "Недостаточно товара на складе" };
+                }
 
                 var oolGSoinies = DB.DepotValueinRequest.Where(x => x.refRequest == RqID).ToArray();
                 foreach(var it in oolGSoinies)

@@ -50,7 +50,7 @@ namespace NORDEVIK.TradePointsPages
 
                 foreach (var i in data)
                 {
-                    FlavorShowData.Text += "<div  class=\"FlavorContainer\" > " + i.RefregeratorDepoSectionsInfo.FlavorName +
+                    FlavorShowData.Text += "<div  class=\"FlavorContainer\" > " + HttpUtility.HtmlEncode(i.RefregeratorDepoSectionsInfo.FlavorName) +
                                            @"<br/><input data-rowid=""" + i.RefregeratorDepoSectionsInfo.ID + @""" type=""number"" min=""0"" max=""" + i.RefregeratorDepoSectionsInfo.Count + @""" " +
                                            @" class=""flat mv""  />   </div>";
                 }
@@ -64,7 +64,7 @@ namespace NORDEVIK.TradePointsPages
                     wellsachet = db.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == Sklad).ToArray();
                     foreach (var j in wellsachet)
                     {
-                        ZTableContent.Text += "<tr><td>" + j.Value + @"</td><td> <input   data-r=""" + j.ID + @""" type=""number"" min=""0"" max=""" + j.Count + @"""  class=""flat dwc""  /></td><td>" + j.EdIzm + @"</td></tr>";
+                        ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(j.Value) + @"</td><td> <input   data-r=""" + j.ID + @""" type=""number"" min=""0"" max=""" + j.Count + @"""  class=""flat dwc""  /></td><td>" + HttpUtility.HtmlEncode(j.EdIzm) + @"</td></tr>";
                     }
                 }
                 db.Dispose();
@@ -72,6 +72,7 @@ namespace NORDEVIK.TradePointsPages
         }
         [WebMethod]
         public static RespData CreateNewRequest(string Comment, DrWinRequestData[] DWIR, RDinRequestData[] RDRD,Guid TPID) {
+            if (!HttpContext.Current.User.IsInRole("SalesManager")) return new RespData() { IsDone = false, Message = "ACD" };
 
             if (DWIR.Where(x => x.Count > 0).Count() == 0)
             {
@@ -85,6 +86,11 @@ namespace NORDEVIK.TradePointsPages
                 var uName = HttpContext.Current.User.Identity.Name; 
                 var userAccount = db.aspnet_Users.Where(x => x.UserName == uName).First();
                 var Poin = db.TradePoints.Where(x => x.ID == TPID).First();
+                if (RDRD.Where(x => x.Count > 0).GroupBy(x => x.RID).Any(g => db.RefregeratorDepoSectionsInfo.Where(x => x.ID == g.Key).First().Count < g.Sum(x => x.Count))
+                    || DWIR.Where(x => x.Count > 0).GroupBy(x => x.ValueID).Any(g => db.DryWarehouseCellsDetails.Where(x => x.ID == g.Key).First().Count < g.Sum(x => x.Count)))
+                {
+                    return new RespData() { IsDone = false, Message = "Недостаточно товара на складе" };
+                }
                 var RefregeratorValues = RDRD.Where(x => x.Count > 0);
                 // создаем новую заявку
                 var NewRequest = new Requests();
