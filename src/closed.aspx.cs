@@ -1,5 +1,6 @@
 using DevData;
 using System;
+using System.Web;
 using System.Web.UI;
 using System.Linq;
 using System.Collections.Generic;
@@ -38,7 +39,7 @@ namespace NORDEVIK.sklad
                 var ReqData = Dbase.RequestsHistory.Where(x=>x.ClosedDate.Year == DateTime.Now.Year).OrderByDescending(x=>x.RequestSendDate).Take(10).ToList();
                 foreach (var rItem in ReqData)
                 {
-                   ZTableContent.Text = ZTableContent.Text+ "<tr><td> <a href=\"showr.aspx?rid="+rItem.ID+"\">"+rItem.RequestSender+"</a></td><td>"+rItem.RequestSendDate.ToString() + "</td><td>"+ rItem.Comment+"</td><td>"+rItem.ClosedDate.ToString()+ "</td><td><a target=\"_blank\" href=\"CellsReport.aspx?ridh=" + rItem.ID.ToString() + "\" class=\"btn btn-danger\">Отчет</button></a></tr>";
+                   ZTableContent.Text = ZTableContent.Text+ "<tr><td> <a href=\"showr.aspx?rid="+rItem.ID+"\">"+HttpUtility.HtmlEncode(rItem.RequestSender)+"</a></td><td>"+rItem.RequestSendDate.ToString() + "</td><td>"+ HttpUtility.HtmlEncode(rItem.Comment)+"</td><td>"+rItem.ClosedDate.ToString()+ "</td><td><a target=\"_blank\" href=\"CellsReport.aspx?ridh=" + rItem.ID.ToString() + "\" class=\"btn btn-danger\">Отчет</button></a></tr>";
                 }
                 Dbase.Dispose();
             }
@@ -88,7 +89,7 @@ namespace NORDEVIK.sklad
 
                 foreach (var rItem in Names)
                 {
-                    Temp.Add(new string[] { "<a href=\"showr.aspx?rid=" + rItem.ID + "\">" + rItem.RequestSender + "</a>", rItem.RequestSendDate.ToString(), rItem.Comment, rItem.ClosedDate.ToString(), "<a target=\"_blank\" href=\"CellsReport.aspx?ridh=" + rItem.ID.ToString() + "\" class=\"btn btn-danger\">Отчет</button></a>" });
+                    Temp.Add(new string[] { "<a href=\"showr.aspx?rid=" + rItem.ID + "\">" + HttpUtility.HtmlEncode(rItem.RequestSender) + "</a>", rItem.RequestSendDate.ToString(), HttpUtility.HtmlEncode(rItem.Comment), rItem.ClosedDate.ToString(), "<a target=\"_blank\" href=\"CellsReport.aspx?ridh=" + rItem.ID.ToString() + "\" class=\"btn btn-danger\">Отчет</button></a>" });
                 }
                 Dbase.Dispose();
                 return Temp;

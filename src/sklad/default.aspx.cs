@@ -117,6 +117,12 @@ namespace NORDEVIK.sklad
             List<Requests> reqs = null;
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
+                var userName = System.Web.HttpContext.Current.User.Identity.Name;
+                if (db.SkladAccess.Where(x => x.userName == userName && x.SkladID == Id).Count() == 0)
+                {
+                    db.Dispose();
+                    return null;
+                }
                 if (Type == 1)
                 {
                     reqs = db.DepotValueinRequest.Include("Requests").Where(x => x.refDepot == Id).OrderByDescending(x => x.Requests.RequestStatus).Select(x => x.Requests).Distinct().ToList();

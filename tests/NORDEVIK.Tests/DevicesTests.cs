@@ -83,6 +83,7 @@ namespace NORDEVIK.Tests
 
             string value = Regex.Match(sklad.Html("/sklad/Skladrequest.aspx?tp=" + d.TpId), "<input\\s+data-r=\"([^\"]+)\"").Groups[1].Value;
             Assert.True(Site.Done(sklad.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c", DWIR = new[] { new { ValueID = value, Count = 2 } }, RDRD = new object[0], TPID = d.TpId })));
+            Assert.True(Site.Done(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = d.Id, SkladType = 0, UserName = user })));
             var list = (IList)sklad.Call("/sklad/default.aspx", "GetRequestsbyDepotID", new { Value = d.Id + "|0" });
             string rq = (string)((Dictionary<string, object>)list[0])["RequestID"];
             Assert.Equal("/sklad/deliveryB.aspx", sklad.Get("/sklad/deliveryB.aspx?rid=" + rq).Item1);

@@ -57,14 +57,15 @@ namespace NORDEVIK.Tests
             return w;
         });
 
-        // Makes a request on /sklad/Skladrequest.aspx; returns its ID, as the depot's request list shows it.
-        static string NewRequest(World w, int refr, int dry)
+        // Makes a request on /sklad/Skladrequest.aspx (its comment and dry item as given, else the world's); returns its
+        // ID, as the depot's request list shows it.
+        static string NewRequest(World w, int refr, int dry, string comment = null, string dryValue = null)
         {
             Func<string> ids = () => J(w.R.Call("/sklad/default.aspx", "GetRequestsbyDepotID", new { Value = w.Rd + "|1" }));
             string before = ids();
-            object answer = w.R.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c" + w.U, TPID = w.Tp,
+            object answer = w.R.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = comment ?? "c" + w.U, TPID = w.Tp,
                 RDRD = new[] { new { RID = w.Cell0, Count = refr }, new { RID = w.Cell1, Count = 1 } },
-                DWIR = dry > 0 ? new[] { new { ValueID = w.DryValue, Count = dry } } : new object[0] });
+                DWIR = dry > 0 ? new[] { new { ValueID = dryValue ?? w.DryValue, Count = dry } } : new object[0] });
             Ok(answer);
             return Regex.Matches(ids(), "\"RequestID\":\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).First(id => !before.Contains(id));
         }
@@ -96,18 +97,27 @@ namespace NORDEVIK.Tests
             string line0 = Find(Refr(w, rq), "value=\"2\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
             string line1 = Find(Refr(w, rq), "value=\"1\"  type=\"number\"  min=\"1\" data-r=\"([^\"]+)\"");
             const string P = "/sklad/ViewRequest.aspx";
+            // D has no access to the depot: neither its request list nor the request is shown to him; no dp: start page
+            Assert.Null(w.D.Call("/sklad/default.aspx", "GetRequestsbyDepotID", new { Value = w.Rd + "|1" }));
+            Assert.Equal("/sklad/default.aspx", w.D.Get(P + "?rid=" + rq + "&dp=" + w.Rd).Item1);
+            Assert.Equal("/sklad/default.aspx", w.R.Get(P + "?rid=" + rq).Item1);
             Refused(w.R.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
             Ok(w.R.Call(P, "AddComment", new { CommentText = "note" + w.U, RequestID = rq }));
+            string tagged = "<b>" + Site.Unique("x") + "</b>";
+            Ok(w.R.Call(P, "AddComment", new { CommentText = tagged, RequestID = rq }));
             Ok(w.R.Call(P, "RemoveFlavor", new { FlID = line1 }));
             Assert.Contains("data-d=\"" + w.Cell1 + "\"", Refr(w, rq));
             Refused(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 0 } } }));
             Ok(w.R.Call(P, "AddToRequest", new { refRequest = rq, RDRD = new[] { new { RID = w.Cell1, Count = 4 } } }));
             Refused(w.R.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
+            Refused(w.R.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line0, Count = -1 } } }));
             Ok(w.R.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line0, Count = 5 } } }));
             string page = Refr(w, rq);
             Assert.Contains("value=\"5\"  type=\"number\"  min=\"1\" data-r=\"" + line0 + "\"", page);
             Assert.Contains("value=\"4\"  type=\"number\"", page);
             Assert.Contains("<p>note" + w.U + "</p>", page);
+            Assert.Contains("<p>" + System.Net.WebUtility.HtmlEncode(tagged) + "</p>", page);
+            Assert.DoesNotContain(tagged, page);
         }
 
         [Fact]
@@ -117,9 +127,15 @@ namespace NORDEVIK.Tests
             string rq = NewRequest(w, 1, 3);
             const string P = "/sklad/raznoe.aspx";
             string line = Find(w.D.Html(P + "?rid=" + rq), "value=\"3\" class=\"num\" data-r=\"([^\"]+)\"");
+            // R has no access to the warehouse; a dp that is no id: start page
+            Assert.Equal("/sklad/default.aspx", w.R.Get(P + "?rid=" + rq + "&dp=" + w.Dw).Item1);
+            Assert.Equal("/sklad/default.aspx", w.D.Get(P + "?rid=" + rq + "&dp=x").Item1);
             Refused(w.D.Call(P, "AddComment", new { CommentText = "", RequestID = rq }));
             Ok(w.D.Call(P, "AddComment", new { CommentText = "dry" + w.U, RequestID = rq }));
+            string tagged = "<b>" + Site.Unique("x") + "</b>";
+            Ok(w.D.Call(P, "AddComment", new { CommentText = tagged, RequestID = rq }));
             Refused(w.D.Call(P, "SaveChanges", new { refRequest = Guid.NewGuid(), Data = new object[0] }));
+            Refused(w.D.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line, Count = -1 } } }));
             Ok(w.D.Call(P, "SaveChanges", new { refRequest = rq, Data = new[] { new { RowID = line, Count = 4 } } }));
             Assert.Contains("value=\"4\" class=\"num\" data-r=\"" + line + "\"", w.D.Html(P + "?rid=" + rq));
             Ok(w.D.Call(P, "Remove", new { RID = line }));
@@ -129,6 +145,8 @@ namespace NORDEVIK.Tests
             string page = w.D.Html(P + "?rid=" + rq);
             Assert.Contains("value=\"6\" class=\"num\"", page);
             Assert.Contains("<p>dry" + w.U + "</p>", page);
+            Assert.Contains("<p>" + System.Net.WebUtility.HtmlEncode(tagged) + "</p>", page);
+            Assert.DoesNotContain(tagged, page);
         }
 
         // A line raised above the stock that the raise leaves takes just the difference from its cell.
@@ -238,6 +256,29 @@ namespace NORDEVIK.Tests
             Assert.Contains(refrOnly, closed);
             Assert.Contains("dry stop", w.D.Html("/sklad/CellsReport.aspx?ridh=" + both));
             Assert.Contains("refr stop", w.D.Html("/sklad/CellsReport.aspx?ridh=" + refrOnly));
+        }
+
+        // Markup in a request's comment or in a dry item's name is shown as text on every page that shows the request,
+        // open and closed.
+        [Fact]
+        public void RequestTextIsShownAsText()
+        {
+            World w = W.Value;
+            string x = Site.Unique("m"), tagged = "<b>" + x + "</b>", shown = "&lt;b&gt;" + x + "&lt;/b&gt;";
+            string cell = Find(Flat(w.D.Call("/sklad/content.aspx", "GetDepotSectionInfo", new { DepotID = w.Dw })), "data-pos=\"([0-9a-f-]+)");
+            Ok(w.D.Call("/sklad/content.aspx", "AddToCellData", new { DryWarehouseID = w.Dw, CellID = cell, Name = tagged, EdIzm = "pcs", Count = 5, Barcode = "" }));
+            string value = Find(w.R.Html("/sklad/Skladrequest.aspx?tp=" + w.Tp), x + "\\S*?</td><td>\\s*<input\\s+data-r=\"([^\"]+)\"");
+            string rq = NewRequest(w, 1, 1, tagged, value);
+            Action<string> asText = page => { Assert.Contains(shown, page); Assert.DoesNotContain(tagged, page); };
+            // read while open, checked once closed (deliveryB keeps other requests out while this one is in delivery)
+            string[] open = { w.R.Html("/sklad/FullReportRequests.aspx"), w.R.Html("/sklad/CellsReport.aspx?rid=" + rq), w.D.Html("/sklad/raznoe.aspx?rid=" + rq), w.D.Html("/sklad/deliveryB.aspx?rid=" + rq) };
+            Ok(w.R.Call("/sklad/deliveryA.aspx", "PCloseRequest", new { RequestID = rq, Comment = "stop" }));
+            Ok(w.D.Call("/sklad/deliveryB.aspx", "PCloseRequest", new { Message = "stop", RequestID = rq }));
+            foreach (string page in open) asText(page);
+            asText(w.D.Html("/sklad/closed.aspx"));
+            asText(Flat(w.D.Call("/sklad/closed.aspx", "Filter", new { Data = new[] { new { Option = "like", FieldName = "Comment", Enabled = true, Params = x } } })));
+            asText(w.D.Html("/sklad/showr.aspx?rid=" + rq));
+            asText(w.D.Html("/sklad/CellsReport.aspx?ridh=" + rq));
         }
 
         [Fact]

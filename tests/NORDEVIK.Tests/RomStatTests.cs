@@ -148,7 +148,8 @@ namespace NORDEVIK.Tests
         [Fact]
         public void StatCountsClosedRequestsAndAFlavorsCounts()
         {
-            Site sklad = Site.NewSession("sklad"), manager = Site.NewSession("manager");
+            string skladUser = Site.NewUser("sklad");
+            Site sklad = Site.As(skladUser, "pw"), manager = Site.NewSession("manager");
             Depots d = NewDepots(sklad);
             string tpName = Site.Unique("tp");
             Assert.True(Site.Done(sklad.Call("/sklad/OutletsManagement.aspx", "Create", new { Name = tpName })));
@@ -159,6 +160,7 @@ namespace NORDEVIK.Tests
             int monthBefore = (int)((ArrayList)before["SparklineInYear"])[DateTime.Now.Month - 1];
 
             Assert.True(Site.Done(sklad.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c", DWIR = new object[0], RDRD = new[] { new { RID = cell, Count = 4 } }, TPID = tp })));
+            Assert.True(Site.Done(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = d.Refr, SkladType = 1, UserName = skladUser })));
             var requests = (ArrayList)sklad.Call("/sklad/default.aspx", "GetRequestsbyDepotID", new { Value = d.Refr + "|1" });
             string request = (string)((Dictionary<string, object>)requests.Cast<object>().Single())["RequestID"];
             Assert.True(Site.Done(sklad.Call("/sklad/deliveryA.aspx", "CloseRequest", new { RequestID = request, Comment = "done", DID = d.Refr })));

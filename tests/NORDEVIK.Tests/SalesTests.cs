@@ -95,6 +95,7 @@ namespace NORDEVIK.Tests
             Site wh = Site.As(sklad, "pw");
             Assert.Contains(st.Rd + "|1", wh.Html("/sklad/default.aspx"));
             Assert.True(Site.Done(wh.Call("/sklad/default.aspx", "GetNewRequests", null)));
+            Assert.True(Site.Done(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = st.Dw, SkladType = 0, UserName = sklad })));
             foreach (string depot in new[] { st.Rd + "|1", st.Dw + "|0" })
             {
                 var items = (ArrayList)wh.Call("/sklad/default.aspx", "GetRequestsbyDepotID", new { Value = depot });

@@ -46,10 +46,11 @@ namespace NORDEVIK.Tests
             Ok(sk.Call("/sklad/Skladrequest.aspx", "CreateNewRequest", new { Comment = "c", DWIR = new object[0], RDRD = new[] { new { RID = cell, Count = 3 } }, TPID = tp }));
             Assert.Equal(7, CellCount(depot));
 
-            Assert.Equal("new", D(Assert.Single((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" })))["Status"]);
+            Assert.Null(Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" }));
             Assert.Equal("ErSACD", Msg("default", "GetNewRequests", null));
             Ok(Site.Admin().Call("/AdminPanel/DepotAcces.aspx", "CreateAcces", new { DepID = depot, SkladType = 1, UserName = user }));
             Ok(Call("default", "GetNewRequests", null));
+            Assert.Equal("new", D(Assert.Single((ArrayList)Call("default", "GetRequestsbyDepotID", new { Value = depot + "|1" })))["Status"]);
             Assert.Contains("<option value=\"" + depot + "|1\">" + name, Html("default"));
 
             string id = Find(Html("Flavor"), fl + "</td>.*?data-val=\"([^\"]+)\"");

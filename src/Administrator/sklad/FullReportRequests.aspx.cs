@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 
 namespace NORDEVIK.sklad
@@ -46,16 +47,16 @@ namespace NORDEVIK.sklad
                     foreach (var Request in Requests)
                     {
                         Buffer = CurrentTemplate;
-                        Buffer = Buffer.Replace("{Sender}", Request.RequestSender);
+                        Buffer = Buffer.Replace("{Sender}", HttpUtility.HtmlEncode(Request.RequestSender));
                         Buffer = Buffer.Replace("{SendDate}", Request.RequestSendDate.ToString());
-                        Buffer = Buffer.Replace("{SenderUserName}", Request.SenderUserName);
+                        Buffer = Buffer.Replace("{SenderUserName}", HttpUtility.HtmlEncode(Request.SenderUserName));
                         Buffer = Buffer.Replace("{RequestStatus}", EncriptRequestStatus(Request.RequestStatus));
                         Buffer = Buffer.Replace("{SkladStatus}", EncriptRequestStatus(Request.SkladStatus));
-                        Buffer = Buffer.Replace("{Text}", Request.Comment);
+                        Buffer = Buffer.Replace("{Text}", HttpUtility.HtmlEncode(Request.Comment));
                         EncriptData = "";
                         foreach (var dv in Request.DepotValueinRequest)
                         {
-                            EncriptData += "<tr><td>" + dv.FlavorName + "</td><td>" + dv.Count + "</td><td>" + GetRequestItemStatus(dv.Status) + "</td><td>" + Refregirators.Where(x => x.ID == dv.refDepot).First().DepotName + "</td></tr>";
+                            EncriptData += "<tr><td>" + HttpUtility.HtmlEncode(dv.FlavorName) + "</td><td>" + dv.Count + "</td><td>" + GetRequestItemStatus(dv.Status) + "</td><td>" + HttpUtility.HtmlEncode(Refregirators.Where(x => x.ID == dv.refDepot).First().DepotName) + "</td></tr>";
                         }
                         Buffer = Buffer.Replace("{MorojnoeContent}", EncriptData);
 
@@ -65,16 +66,16 @@ namespace NORDEVIK.sklad
                         {
                             FinalRow = SkaldTemplate;
                             DryWarehouseName = DryWarehouses.Where(x => x.ID == DWID).First().Name;
-                            FinalRow = FinalRow.Replace("{SkladName}", DryWarehouseName);
+                            FinalRow = FinalRow.Replace("{SkladName}", HttpUtility.HtmlEncode(DryWarehouseName));
                             foreach (var x in Request.DWValuesinRequest.Where(x => x.refDryWarehouse == DWID).ToArray())
                             {
                                 if (x.Barcode == null)
                                 {
-                                    SkaldContent += "<tr><td>" + x.Value + "</td><td>" + x.Count.ToString() + "</td><td>" + x.edIzm + "</td><td></td><td>" + DryWarehouseName + "</td></tr>";
+                                    SkaldContent += "<tr><td>" + HttpUtility.HtmlEncode(x.Value) + "</td><td>" + x.Count.ToString() + "</td><td>" + HttpUtility.HtmlEncode(x.edIzm) + "</td><td></td><td>" + HttpUtility.HtmlEncode(DryWarehouseName) + "</td></tr>";
                                 }
                                 else
                                 {
-                                    SkaldContent += "<tr><td>" + x.Value + "</td><td>" + x.Count.ToString() + "</td><td>" + x.edIzm + "</td><td><img src=\"/sklad/DWCodesImages/" + x.Barcode + ".jpg\"</td><td>" + DryWarehouseName + "</td></tr>";
+                                    SkaldContent += "<tr><td>" + HttpUtility.HtmlEncode(x.Value) + "</td><td>" + x.Count.ToString() + "</td><td>" + HttpUtility.HtmlEncode(x.edIzm) + "</td><td><img src=\"/sklad/DWCodesImages/" + HttpUtility.HtmlEncode(x.Barcode) + ".jpg\"</td><td>" + HttpUtility.HtmlEncode(DryWarehouseName) + "</td></tr>";
                                 }
                             }
                             FinalRow = FinalRow.Replace("{RaznoeContent}", SkaldContent);
@@ -94,7 +95,7 @@ namespace NORDEVIK.sklad
                     var Requests = db.Requests.OrderBy(x => x.RequestSendDate).ToList();
                     foreach (var Rp in TradePoints)
                     {
-                        TableRow += "<tr><td>" + Rp.TradePointName + "</td><td>" + Requests.Where(x => (x.RequestSendDate.Date == DateTime.Now.Date) && x.TPID == Rp.ID).Count().ToString() + "</td><td>" + Requests.Where(x => x.TPID == Rp.ID).Count().ToString() + "</td></tr>";
+                        TableRow += "<tr><td>" + HttpUtility.HtmlEncode(Rp.TradePointName) + "</td><td>" + Requests.Where(x => (x.RequestSendDate.Date == DateTime.Now.Date) && x.TPID == Rp.ID).Count().ToString() + "</td><td>" + Requests.Where(x => x.TPID == Rp.ID).Count().ToString() + "</td></tr>";
                     }
                     CurrentTemplate = CurrentTemplate.Replace("{Content}", TableRow);
                     ContentData.Text = CurrentTemplate;

@@ -33,12 +33,12 @@ namespace NORDEVIK.sklad
                 MorojoneRequestsHistory[] fd= entitys.MorojoneRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
                 foreach (var item in fd)
                 {
-                    FlavorShowData.Text += "<tr><td>"+item.FlavorName+"</td><td>"+item.Count+"</td></tr>";
+                    FlavorShowData.Text += "<tr><td>"+HttpUtility.HtmlEncode(item.FlavorName)+"</td><td>"+item.Count+"</td></tr>";
                 }
                 RaznoeRequestsHistory[] fdw = entitys.RaznoeRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
                 foreach (var item in fdw)
                 {
-                    ZTableContent.Text += "<tr><td>"+item.Value+"</td><td> "+item.Count+"</td><td>"+item.edIzm+"</td></tr>";
+                    ZTableContent.Text += "<tr><td>"+HttpUtility.HtmlEncode(item.Value)+"</td><td> "+item.Count+"</td><td>"+HttpUtility.HtmlEncode(item.edIzm)+"</td></tr>";
                 }
 
                 RequestsHistoryComments[] msg = entitys.RequestsHistoryComments.Where(x => x.refRequest == rqid).OrderBy(x=>x.SendDate).ToArray();
@@ -46,10 +46,10 @@ namespace NORDEVIK.sklad
                 foreach (var item in msg)
                 {
                     string html = PatternDisCmt;
-                    html = html.Replace("{Sender}", item.Sender);
+                    html = html.Replace("{Sender}", HttpUtility.HtmlEncode(item.Sender));
                     html = html.Replace("{Header}", "");
                     html = html.Replace("{SendDate}",item.SendDate.ToShortDateString()+"<br/>"+item.SendDate.ToShortTimeString());
-                    html = html.Replace("{Content}", item.CommentText);
+                    html = html.Replace("{Content}", HttpUtility.HtmlEncode(item.CommentText));
                     DiscusControl.Text += html;
                 }
                 entitys.Dispose();

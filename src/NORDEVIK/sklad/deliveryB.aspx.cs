@@ -53,7 +53,7 @@ namespace NORDEVIK.sklad
                 RQID.Text = "<div id=\"RQID\" data-r=\"" + rv.ID + "\" style=\"display:none\"></div>";
                 foreach(DWValuesinRequest dr in rv.DWValuesinRequest)
                 {
-                    ZTableContent.Text += "<tr><td>" + dr.Value + "</td><td>" + dr.Count + "</td><td>" + dr.edIzm + "</td><td><a class=\"vd\" data-r=\"" + dr.ID + "\">" + DescStatus(dr.Status) + "</a></td></tr>";
+                    ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(dr.Value) + "</td><td>" + dr.Count + "</td><td>" + HttpUtility.HtmlEncode(dr.edIzm) + "</td><td><a class=\"vd\" data-r=\"" + dr.ID + "\">" + DescStatus(dr.Status) + "</a></td></tr>";
 
                 }
                 con.Dispose();

@@ -33,9 +33,9 @@ namespace NORDEVIK.sklad
                     {
                         ZTableContent.Text
                             += "<tr>" +
-                            "<td>" + r.RequestSender + "</td>" +
+                            "<td>" + HttpUtility.HtmlEncode(r.RequestSender) + "</td>" +
                             "<td>" + r.RequestSendDate + "</td>" +
-                            "<td>" + r.Comment + "</td>" +
+                            "<td>" + HttpUtility.HtmlEncode(r.Comment) + "</td>" +
                             "<td><button type=\"button\" data-r=\"" + r.ID + "\" class=\"btn btn-danger rep\">Отчет</button></td>" +
                             "</td><td>" +
                             "<button type=\"button\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" data-r=\"" + r.ID + "\" class=\"btn btn-danger cls\">Принудительно закрыть</button></td>" +

@@ -24,13 +24,13 @@ namespace NORDEVIK.sklad
                 {
                     string UserName = User.Identity.Name;
                     var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
-                    if (SkladAccCount.Count == 0 && Request["dp"] == null)
+                    Guid DepId;
+                    if (!Guid.TryParse(Request["dp"], out DepId) || SkladAccCount.Where(x => x.SkladID == DepId).Count() == 0)
                     {
                         ctx.Dispose();
                         Response.Redirect("default.aspx");
                         return;
                     }
-                    Guid DepId = Guid.Parse(Request["dp"]);
                     var rq = ctx.Requests.Where(x => x.ID == rqid).ToList();
                     if (rq.Count == 0)
                     {
@@ -54,24 +54,24 @@ namespace NORDEVIK.sklad
                     foreach(DepotValueinRequest dr in Present)
                     {
                         var ss=ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dr.refCellValue).First();
-                        FlavorShowData.Text += "<tr><td>"+dr.FlavorName+"</td><td><input class=\"num\" value=\""+dr.Count+"\"  type=\"number\"  min=\"1\" data-r=\""+dr.ID+"\" max=\""+ss.Count+"\"/> </td><td><input type=\"button\" value=\"Удалить\"  data-r=\""+dr.ID+"\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"delRec btn  btn-danger\"/> </td></tr>";
+                        FlavorShowData.Text += "<tr><td>"+HttpUtility.HtmlEncode(dr.FlavorName)+"</td><td><input class=\"num\" value=\""+dr.Count+"\"  type=\"number\"  min=\"1\" data-r=\""+dr.ID+"\" max=\""+ss.Count+"\"/> </td><td><input type=\"button\" value=\"Удалить\"  data-r=\""+dr.ID+"\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"delRec btn  btn-danger\"/> </td></tr>";
                     }
 
                     foreach (var tp in TPontToUpDate)
                     {
                         if (tp.RefregeratorDepoSectionsInfo.refDepot != DepId) continue;
                         if (Present.Where(x=>x.refCellValue==tp.RefregeratorDepoSectionsInfo.ID).Count()<=0)
-                        FlavorRows.Text+="<tr><td>"+tp.RefregeratorDepoSectionsInfo.FlavorName+"</td><td><input data-d=\""+tp.RefregeratorDepoSectionsInfo.ID+ "\" max=\"" + tp.RefregeratorDepoSectionsInfo.Count + "\" min=\"0\" class=\"addFlavor\" type=\"number\"/></td><td>" + sType+ "</td></tr>";
+                        FlavorRows.Text+="<tr><td>"+HttpUtility.HtmlEncode(tp.RefregeratorDepoSectionsInfo.FlavorName)+"</td><td><input data-d=\""+tp.RefregeratorDepoSectionsInfo.ID+ "\" max=\"" + tp.RefregeratorDepoSectionsInfo.Count + "\" min=\"0\" class=\"addFlavor\" type=\"number\"/></td><td>" + HttpUtility.HtmlEncode(sType)+ "</td></tr>";
                     }
                     var Comments = ctx.RequestsComments.Where(x => x.refRequest == rqid && x.SkladID==DepId).OrderBy(x=>x.SendDate).ToArray();
                     var Dm = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
                     foreach (var dm in Comments)
                     {
                         var dtr = Dm;
-                        dtr = dtr.Replace("{Sender}", dm.Sender);
+                        dtr = dtr.Replace("{Sender}", HttpUtility.HtmlEncode(dm.Sender));
                         dtr = dtr.Replace("{Header}", "");
                         dtr = dtr.Replace("{SendDate}", dm.SendDate.ToShortDateString() + "<br/>" + dm.SendDate.ToShortTimeString());
-                        dtr = dtr.Replace("{Content}", dm.CommentText);
+                        dtr = dtr.Replace("{Content}", HttpUtility.HtmlEncode(dm.CommentText));
                         DiscusControl.Text += dtr;
                     }
                     ctx.Dispose();
@@ -148,6 +148,11 @@ namespace NORDEVIK.sklad
                 {
                     ctx.Dispose();
                     return new RespData() { IsDone = false, Message = "Отказано в доступе" };
+                }
+                if (Data.Where(x => x.Count < 0).Count() > 0)
+                {
+                    ctx.Dispose();
+                    return new RespData() { IsDone = false, Message = "Количество не может быть отрицательным" };
                 }
                 Guid SkladID = SkladAccCount[0].SkladID;
                 var Sidier = ctx.DepotValueinRequest.Where(x => x.refRequest == refRequest && x.refDepot == SkladID).ToList();

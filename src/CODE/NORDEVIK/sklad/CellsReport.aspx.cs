@@ -82,11 +82,11 @@ namespace NORDEVIK.sklad
                     foreach (DepotValueinRequest MorojnoeItem in ActionRequest[0].DepotValueinRequest)
                     {
                         MorojnoeTable.Text = MorojnoeTable.Text +
-                          "<tr><td>" + MorojnoeItem.FlavorName + "</td><td>" +
+                          "<tr><td>" + HttpUtility.HtmlEncode(MorojnoeItem.FlavorName) + "</td><td>" +
                             MorojnoeItem.Count + "</td><td>" +
                             DescStatus(MorojnoeItem.Status) + "</td><td>" +
 
-                            RefList.Where(x => x.ID == MorojnoeItem.refDepot).First().DepotName + 
+                            HttpUtility.HtmlEncode(RefList.Where(x => x.ID == MorojnoeItem.refDepot).First().DepotName) + 
                         "</td></tr>";
                         
                     }
@@ -102,7 +102,7 @@ namespace NORDEVIK.sklad
                     {
                         BodTemplate = RaznoeTemplate;
 
-                        BodTemplate = BodTemplate.Replace("{SkladName}", DryList.Where(x => x.ID==SkID).First().Name);
+                        BodTemplate = BodTemplate.Replace("{SkladName}", HttpUtility.HtmlEncode(DryList.Where(x => x.ID==SkID).First().Name));
 
                         //заполнение данных
                         foreach (DWValuesinRequest ValItem in ActionRequest[0].DWValuesinRequest.Where(x=>x.refDryWarehouse==SkID))
@@ -112,14 +112,14 @@ namespace NORDEVIK.sklad
                             {
                                 //базовая группи по строке склада, дабы результат не был случайным
                                 Output = Output +
-                           "<tr><td>" + ValItem.Value + "</td><td>" + ValItem.Count + "</td><td>" + ValItem.edIzm + "</td><td></td><td>" + DryList.Where(x => x.ID == ValItem.refDryWarehouse).First().Name +"</td></tr>";
+                           "<tr><td>" + HttpUtility.HtmlEncode(ValItem.Value) + "</td><td>" + ValItem.Count + "</td><td>" + HttpUtility.HtmlEncode(ValItem.edIzm) + "</td><td></td><td>" + HttpUtility.HtmlEncode(DryList.Where(x => x.ID == ValItem.refDryWarehouse).First().Name) +"</td></tr>";
 
                             }
                             else
                             {
                                 //базовая группи по строке склада, дабы результат не был случайным
                                 Output = Output +
-                           "<tr><td>" + ValItem.Value + "</td><td>" + ValItem.Count + "</td><td>" + ValItem.edIzm + "</td><td><img src=\"/sklad/DWCodesImages/" + ValItem.Barcode + ".jpg\"/></td><td>" + DryList.Where(x => x.ID == ValItem.refDryWarehouse).First().Name + "</td></tr>";
+                           "<tr><td>" + HttpUtility.HtmlEncode(ValItem.Value) + "</td><td>" + ValItem.Count + "</td><td>" + HttpUtility.HtmlEncode(ValItem.edIzm) + "</td><td><img src=\"/sklad/DWCodesImages/" + HttpUtility.HtmlEncode(ValItem.Barcode) + ".jpg\"/></td><td>" + HttpUtility.HtmlEncode(DryList.Where(x => x.ID == ValItem.refDryWarehouse).First().Name) + "</td></tr>";
                             }
                         }
 
@@ -167,11 +167,11 @@ namespace NORDEVIK.sklad
                     foreach (MorojoneRequestsHistory MorojnoeItem in ActionRequest[0].MorojoneRequestsHistory)
                     {
                         MorojnoeTable.Text = MorojnoeTable.Text +
-                            "<tr><td>" + MorojnoeItem.FlavorName + "</td><td>" +
+                            "<tr><td>" + HttpUtility.HtmlEncode(MorojnoeItem.FlavorName) + "</td><td>" +
                             MorojnoeItem.Count + "</td><td>" +
                             DescStatus(MorojnoeItem.Status) + "</td><td>" +
 
-                            MorojnoeItem.DepotName + "</td></tr>";
+                            HttpUtility.HtmlEncode(MorojnoeItem.DepotName) + "</td></tr>";
                     }
 
                     //заполнений остатка
@@ -185,19 +185,19 @@ namespace NORDEVIK.sklad
                     foreach (Guid SkID in SkladsIDs)
                     {
                         BodTemplate = RaznoeTemplate;
-                        BodTemplate = BodTemplate.Replace("{SkladName}", ActionRequest[0].RaznoeRequestsHistory.Where(x => x.refDryWarehouse == SkID).First().DryWareHouseName);
+                        BodTemplate = BodTemplate.Replace("{SkladName}", HttpUtility.HtmlEncode(ActionRequest[0].RaznoeRequestsHistory.Where(x => x.refDryWarehouse == SkID).First().DryWareHouseName));
                         foreach (RaznoeRequestsHistory ValItem in ActionRequest[0].RaznoeRequestsHistory.Where(x => x.refDryWarehouse == SkID))
                         {
                             //если не имееет баркода будем вставлять пустое значение
                             if (ValItem.Barcode == null)
                             {
                                 Output = Output +
-                                "<tr><td>" + ValItem.Value + "</td><td>" + ValItem.Count + "</td><td>" + ValItem.edIzm + "</td><td></td><td>" + ValItem.DryWareHouseName + "</td></tr>";
+                                "<tr><td>" + HttpUtility.HtmlEncode(ValItem.Value) + "</td><td>" + ValItem.Count + "</td><td>" + HttpUtility.HtmlEncode(ValItem.edIzm) + "</td><td></td><td>" + HttpUtility.HtmlEncode(ValItem.DryWareHouseName) + "</td></tr>";
                             }
                             else
                             {
                                 Output = Output +
-                                "<tr><td>" + ValItem.Value + "</td><td>" + ValItem.Count + "</td><td>" + ValItem.edIzm + "</td><td><img src=\"/sklad/DWCodesImages/" + ValItem.Barcode + ".jpg\"/></td><td>" + ValItem.DryWareHouseName + "</td></tr>";
+                                "<tr><td>" + HttpUtility.HtmlEncode(ValItem.Value) + "</td><td>" + ValItem.Count + "</td><td>" + HttpUtility.HtmlEncode(ValItem.edIzm) + "</td><td><img src=\"/sklad/DWCodesImages/" + HttpUtility.HtmlEncode(ValItem.Barcode) + ".jpg\"/></td><td>" + HttpUtility.HtmlEncode(ValItem.DryWareHouseName) + "</td></tr>";
                             }
                         }
 

@@ -33,7 +33,7 @@ namespace NORDEVIK.sklad
                 if (Request["dp"] == null) { DepId = lSkladAccess[0].SkladID; }
                 else
                 {
-                    DepId = Guid.Parse(Request["dp"]);
+                    if (!Guid.TryParse(Request["dp"], out DepId) || lSkladAccess.Where(x => x.SkladID == DepId).Count() == 0) { db.Dispose(); Response.Redirect("default.aspx"); return; }
                 }
 
                 List<Requests> CurReq = db.Requests.Where(x => x.ID == rqid).ToList();
@@ -55,12 +55,12 @@ namespace NORDEVIK.sklad
                 foreach (DWValuesinRequest vr in DWVinR)
                 {
                     RaznoeShowData.Text = RaznoeShowData.Text + "<tr>" +
-                        "<td>" + vr.Value + "</td>" + 
+                        "<td>" + HttpUtility.HtmlEncode(vr.Value) + "</td>" + 
                         "<td> <input type=\"number\" min=\"1\" max=\"" + 
                         AllDVal.Where(x=>x.ID==vr.refCell).First().Count + 
                         "\" value=\"" + vr.Count + "\" class=\"num\" data-r=\"" + vr.ID + "\"></input>" +
                         " </td><td>" 
-                        + vr.edIzm +
+                        + HttpUtility.HtmlEncode(vr.edIzm) +
                         "</td><td>" +
                         "<input type=\"button\" value=\"Удалить\"  data-r=\"" + vr.ID + "\"" +
                         " data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"delRec btn  btn-danger\"/>" +
@@ -68,10 +68,10 @@ namespace NORDEVIK.sklad
                 }
                 foreach (DryWarehouseCellsDetails dvl in AllDVal)
                 {
-                    RaznoeRows.Text = RaznoeRows.Text + "<tr><td>" + dvl.Value + "</td>" + 
+                    RaznoeRows.Text = RaznoeRows.Text + "<tr><td>" + HttpUtility.HtmlEncode(dvl.Value) + "</td>" + 
                         "<td> <input type=\"number\" min=\"0\" max=\"" + dvl.Count +
                         "\" value=\"0\" class=\"addR\" data-r=\"" + dvl.ID + "\"></input>" +
-                        " </td><td>" + dvl.EdIzm + "</td></tr>";
+                        " </td><td>" + HttpUtility.HtmlEncode(dvl.EdIzm) + "</td></tr>";
                 }
 
 
@@ -81,10 +81,10 @@ namespace NORDEVIK.sklad
                 foreach (RequestsComments item in CMMlist)
                 {
                     string tmpComment = css;
-                    tmpComment= tmpComment.Replace("{Sender}", item.Sender);
+                    tmpComment= tmpComment.Replace("{Sender}", HttpUtility.HtmlEncode(item.Sender));
                     tmpComment = tmpComment.Replace("{Header}", "");
                     tmpComment = tmpComment.Replace("{SendDate}", item.SendDate.ToShortDateString() + "<br/>" + item.SendDate.ToShortTimeString());
-                    tmpComment = tmpComment.Replace("{Content}", item.CommentText);
+                    tmpComment = tmpComment.Replace("{Content}", HttpUtility.HtmlEncode(item.CommentText));
                     DiscusControl.Text = DiscusControl.Text + tmpComment;
                 }
                 db.Dispose();
@@ -145,6 +145,7 @@ namespace NORDEVIK.sklad
                 string UserName = HttpContext.Current.User.Identity.Name;
                 List<SkladAccess> lSkladAccess = BD.SkladAccess.Where(x => x.userName == UserName).ToList();
                 if (lSkladAccess.Count == 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Отказано в доступе" }; }
+                if (Data.Where(x => x.Count < 0).Count() > 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Количество не может быть отрицательным" }; }
                 Guid SklID = lSkladAccess[0].SkladID;
                 List<DWValuesinRequest> ltmVl = BD.DWValuesinRequest.Where(x => x.refRequest == refRequest & x.refDryWarehouse == SklID).ToList();
                 if (ltmVl.Count == 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Нет данных для обновления" }; }
