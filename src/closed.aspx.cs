@@ -16,7 +16,7 @@ namespace NORDEVIK.sklad
     {
         protected System.Web.UI.WebControls.Literal ZTableContent;
 
-        private static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "like" };
+        internal static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "like" };
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Web.Services;
+using System.Web;
 
 namespace NORDEVIK.sklad
 {
@@ -52,7 +53,7 @@ namespace NORDEVIK.sklad
                 {
                     foreach (var tp in TradePoints)
                     {
-                        TradePointContainer.Text = TradePointContainer.Text + "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + tp.TradePointName + "</label>";
+                        TradePointContainer.Text = TradePointContainer.Text + "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + HttpUtility.HtmlEncode(tp.TradePointName) + "</label>";
                     }
                 }
                 else
@@ -61,11 +62,11 @@ namespace NORDEVIK.sklad
                     {
                         if (ThisWarehouseTradepoints.Where(x => x.TradePointID == tp.ID).Count() > 0)
                         {
-                            TradePointContainer.Text = TradePointContainer.Text + "<label><input type=\"checkbox\" checked  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + tp.TradePointName + "</label>";
+                            TradePointContainer.Text = TradePointContainer.Text + "<label><input type=\"checkbox\" checked  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + HttpUtility.HtmlEncode(tp.TradePointName) + "</label>";
                         }
                         else
                         {
-                            TradePointContainer.Text = TradePointContainer.Text + "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + tp.TradePointName + "</label>";
+                            TradePointContainer.Text = TradePointContainer.Text + "<label><input type=\"checkbox\"  class=\"flat tpch\" value=\"" + tp.ID + "\" />" + HttpUtility.HtmlEncode(tp.TradePointName) + "</label>";
                         }
                     }
                 }

@@ -25,9 +25,6 @@ namespace NORDEVIK.Tests
             return Regex.Match(html, "<td>" + Regex.Escape(name) + "</td>.*?data-(?:val|r)=\"([^\"]+)\"").Groups[1].Value;
         }
 
-        // A stored name with markup is shown as text: the page holds it HTML-encoded, not as markup (returned as a pattern).
-        static string Marked(string prefix) { return "<b>" + Site.Unique(prefix) + "</b>"; }
-        static string Enc(string html, string name) { Assert.DoesNotContain(name, html); return Regex.Escape(WebUtility.HtmlEncode(name)); }
 
         string Depot(bool cold, out string name)
         {

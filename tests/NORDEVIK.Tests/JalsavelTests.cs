@@ -108,9 +108,10 @@ namespace NORDEVIK.Tests
             Assert.Contains("<tr><td>&lt;b&gt;" + u + "&lt;/b&gt;</td><td>&lt;b&gt;bc" + u + "&lt;/b&gt;</td>", html);
             Assert.DoesNotContain("<b>" + u, html);
             Assert.DoesNotContain("<b>bc" + u, html);
-            foreach (string page in new[] { "manageFlavors.aspx", "SomeProducts.aspx" })
+            Site sklad = Site.NewSession("sklad");
+            foreach (string page in new[] { "/jalsavel/manageFlavors.aspx", "/jalsavel/SomeProducts.aspx", "/sklad/manageFlavors.aspx", "/sklad/mhdupload.aspx" })
             {
-                html = M.Html("/jalsavel/" + page);
+                html = (page.StartsWith("/sklad/") ? sklad : M).Html(page);
                 Assert.Contains("<td>&lt;b&gt;" + u + "&lt;/b&gt;</td>", html);
                 Assert.DoesNotContain("<b>" + u, html);
                 Assert.DoesNotContain("<b>bc" + u, html);

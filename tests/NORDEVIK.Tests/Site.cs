@@ -96,6 +96,9 @@ namespace NORDEVIK.Tests
         public static void Ok(object answer) { Assert.True(Done(answer), Message(answer)); }
         public static void Refused(object answer) { Assert.False(Done(answer)); }
         public static Dictionary<string, object> D(object o) { return (Dictionary<string, object>)o; }
+        // A stored name with markup is shown as text: the page holds it HTML-encoded, not as markup (returned as a pattern).
+        public static string Marked(string prefix) { return "<b>" + Unique(prefix) + "</b>"; }
+        public static string Enc(string html, string name) { Assert.DoesNotContain(name, html); return Regex.Escape(WebUtility.HtmlEncode(name)); }
         public static string Find(string html, string pattern) { Match m = Regex.Match(html, pattern); Assert.True(m.Success, pattern); return m.Groups[1].Value; }
 
         // A user in the given role, made as the admin does it (RoleManager, Users); returns its name, password "pw".

@@ -30,9 +30,6 @@ namespace NORDEVIK.Tests
         object SaveCell(string depot, string flavor, int count, string tp, string tpName) { return Call("RefrCellSections", "SaveCellsInfo", new { RefDepot = depot, CD = new { CellPosition = "1_0", FlavorName = flavor, CellTypeName = "Не указано", Count = count, CellsTPs = new[] { new { TargetPointName = tpName, TPID = tp } } } }); }
         int CellCount(string depot) { return (int)D(Call("RefrCellSections", "GetCellInformation", new { DepotID = depot, CellPosition = "1_0" }))["Count"]; }
         static readonly Random r = new Random();
-        // A stored name with markup is shown as text: the page holds it HTML-encoded, not as markup (returned as a pattern).
-        static string Marked(string prefix) { return "<b>" + Site.Unique(prefix) + "</b>"; }
-        static string Enc(string html, string name) { Assert.DoesNotContain(name, html); return Regex.Escape(WebUtility.HtmlEncode(name)); }
         static string Ean13() { string d = ""; int sum = 0; for (int i = 0; i < 12; i++) { int x = r.Next(10); d += x; sum += x * (i % 2 == 0 ? 1 : 3); } return d + (10 - sum % 10) % 10; }
 
         [Fact]
@@ -181,6 +178,8 @@ namespace NORDEVIK.Tests
             page = Html("cars");
             Ok(Call("cars", "DeleteCar", new { RowID = Find(page, "<td>" + Enc(page, car) + "</td><td>" + Enc(page, car) + "</td>.*?data-r=\"([^\"]+)\"") }));
             Ok(Call("OutletsManagement", "Create", new { Name = tp }));
+            page = Html("content");
+            Assert.Matches("\" />" + Enc(page, tp) + "</label>", page);
             page = Html("RefrCellSections");
             Ok(Call("OutletsManagement", "Remove", new { ID = Find(page, "value=\"([^\"]+)\" />" + Enc(page, tp) + "</label>") }));
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Web.Services;
+using System.Web;
 using System.Web.UI;
 
 namespace NORDEVIK.sklad
@@ -17,7 +18,7 @@ namespace NORDEVIK.sklad
                 var rows = db.JALSAVEL_Flavors.OrderBy(x => x.OrderCode).ToList();
                 foreach (var row in rows)
                 {
-                    FlavorDataRows.Text += "<tr><td>" + row.FlavorName + "</td><td>" + row.Prise + "</td><td>" + row.BaCode + "</td><td><input min=\"0\" type=\"number\" value=\"" + row.OrderCode + "\" data-r=\"" + row.ID + "\" class=\"nmb\"/></td><td><img src=\"/mhdimg/" + row.ImageFileName + "\" alt=\"\" class=\"CatalogImage\"/></td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + row.ID.ToString() + "\" >Удалить</a></td></tr>";
+                    FlavorDataRows.Text += "<tr><td>" + HttpUtility.HtmlEncode(row.FlavorName) + "</td><td>" + row.Prise + "</td><td>" + HttpUtility.HtmlEncode(row.BaCode) + "</td><td><input min=\"0\" type=\"number\" value=\"" + row.OrderCode + "\" data-r=\"" + row.ID + "\" class=\"nmb\"/></td><td><img src=\"/mhdimg/" + row.ImageFileName + "\" alt=\"\" class=\"CatalogImage\"/></td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + row.ID.ToString() + "\" >Удалить</a></td></tr>";
                 }
                 db.Dispose();
             }

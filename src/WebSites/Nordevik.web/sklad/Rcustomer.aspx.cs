@@ -17,8 +17,6 @@ namespace NORDEVIK.sklad
 {
     public partial class Rcustomer : System.Web.UI.Page
     {
-        private static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "like" };
-
         protected void Page_Load(object sender, EventArgs e)
         {
             using (NORDEVIKEntities ctx = new NORDEVIKEntities())
@@ -161,7 +159,7 @@ namespace NORDEVIK.sklad
             foreach (var item in FilterData)
             {
                 PropertyInfo field = !item.Enabled || string.IsNullOrEmpty(item.FieldName) ? null : typeof(Customers).GetProperty(item.FieldName.Trim('[', ']'), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                if (field == null || !AllowedOperators.Contains(item.Option.Trim().ToLower()))
+                if (field == null || !closed.AllowedOperators.Contains(item.Option.Trim().ToLower()))
                     continue;
                 if (item.Enabled)
                 {

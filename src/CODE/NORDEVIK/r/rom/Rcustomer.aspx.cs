@@ -14,8 +14,6 @@ namespace NORDEVIK.rom
 {
     public partial class Rcustomer : System.Web.UI.Page
     {
-        private static readonly string[] AllowedOperators = { "=", "<>", "!=", "<", ">", "<=", ">=", "like" };
-
                protected void Page_Load(object sender, EventArgs e)
         {
 
@@ -114,7 +112,7 @@ namespace NORDEVIK.rom
             foreach(NORDEVIK.sklad.FilterParams v in FilterData)
             {
                 PropertyInfo Field = !v.Enabled || string.IsNullOrEmpty(v.FieldName) ? null : typeof(Customers).GetProperty(v.FieldName.Trim('[', ']'), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                if (Field == null || !AllowedOperators.Contains(v.Option.Trim().ToLower()))
+                if (Field == null || !sklad.closed.AllowedOperators.Contains(v.Option.Trim().ToLower()))
                     continue;
                 prfx = " AND ";
                 if (first && v.Enabled)
