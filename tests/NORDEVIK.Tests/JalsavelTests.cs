@@ -230,6 +230,8 @@ namespace NORDEVIK.Tests
             Assert.Equal(HttpStatusCode.OK, Status("/jalsavel/SliderEditor.aspx"));
             Assert.Contains("/login.aspx", new Site().Get("/jalsavel/cars.aspx").Item1);
             Assert.DoesNotContain("/jalsavel/", Site.NewSession("sklad").Get("/jalsavel/default.aspx").Item1);
+            var post = new HttpRequestMessage(HttpMethod.Post, "/jalsavel/cars.aspx/AddNewCar") { Content = new StringContent("{\"Marka\":\"m\",\"GosNumber\":\"g\"}", System.Text.Encoding.UTF8, "application/json") };
+            Assert.Contains("/login.aspx", new Site().Send(post).RequestMessage.RequestUri.AbsolutePath);
         }
 
         // Nothing in the program writes JALSAVEL_Stat: its sales rows are put there directly. A size no row has shows no totals.
