@@ -61,6 +61,12 @@ namespace NORDEVIK.Tests
             string[] row = Filter(rom, "=", phone).Single();
             Assert.Equal(new[] { phone, "Кафе(Ресторан)", "Cafe " + phone, "Ivanov", "Street 1", "1.5", "2.5" }, row.Take(7));
             Assert.Contains(phone, rom.Html(Customers));
+
+            string name = Site.Marked("c"), other = Site.Unique("+7");
+            Assert.True(Site.Done(rom.Call(Customers, "CreateNewCustomer", new { PhoneNumber = other, SourceName = name, FIO = name, Adress = name, CustomerType = 1, Lat = "", Lon = "" })));
+            string page = rom.Html(Customers);
+            Assert.Matches("<td>" + Site.Enc(page, name) + "</td><td>" + Site.Enc(page, name) + "</td><td>" + Site.Enc(page, name) + "</td>", page);
+            Assert.Equal(System.Net.WebUtility.HtmlEncode(name), Filter(rom, "=", other).Single()[2]);
         }
 
         [Fact]
