@@ -106,10 +106,3 @@ namespace NORDEVIK
         public virtual DbSet<TradepointsinDrywarehouse> TradepointsinDrywarehouse { get; set; }
     }
 }
-
-namespace Entities
-{
-    public class NORDEVIKEntities : NORDEVIK.NORDEVIKEntities
-    {
-    }
-}

@@ -23,7 +23,7 @@ namespace NORDEVIK.sklad
                 Response.Redirect("../login.aspx");
                 return;
             }
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 if (Request["RpTp"] == null)
                 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Services;
 using System.Web.UI;
-using Entities;
 
 namespace NORDEVIK.sklad
 {
@@ -34,7 +33,7 @@ namespace NORDEVIK.sklad
         [WebMethod]
         public static List<string[]> Show()
         {
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 return FillTable(db.TradePoints.OrderBy(x => x.TradePointName).ToList());
             }
@@ -47,7 +46,7 @@ namespace NORDEVIK.sklad
             {
                 return new RespData() { IsDone = false, Message = "Укажите название торговой точки" };
             }
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 
                 db.TradePoints.Add(new TradePoints() { TradePointName = Name, ID = Guid.NewGuid() });
@@ -64,7 +63,7 @@ namespace NORDEVIK.sklad
             {
                 return new RespData() { IsDone = false, Message = "Укажите название торговой точки" };
             }
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 var row = db.TradePoints.Where(x => x.ID == ID).First();
                 row.TradePointName = Name;

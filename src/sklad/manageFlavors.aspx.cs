@@ -13,7 +13,7 @@ namespace NORDEVIK.sklad
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 var rows = db.JALSAVEL_Flavors.OrderBy(x => x.OrderCode).ToList();
                 foreach (var row in rows)
@@ -32,7 +32,7 @@ namespace NORDEVIK.sklad
             }
             try
             {
-                using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+                using (NORDEVIKEntities db = new NORDEVIKEntities())
                 {
                     var Flavor = db.JALSAVEL_Flavors.Where(x => x.ID == RowID).First();
                     Flavor.OrderCode = Index;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
-using Entities;
 
 namespace NORDEVIK.sklad
 {
@@ -19,7 +18,7 @@ namespace NORDEVIK.sklad
             {
                 return;
             }
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 var GosNumbers = db.JALSAVEL_CarNumbers.OrderBy(x => x.GosNumber).ToList();
                 foreach (var item in GosNumbers)
@@ -63,7 +62,7 @@ namespace NORDEVIK.sklad
                 return new RespData() { IsDone = false, Message = "Заполните поля" };
             }
 
-            using (Entities.NORDEVIKEntities db = new Entities.NORDEVIKEntities())
+            using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 //Проверка taktkb автомобиля на машину в дороге
                 var OperatingCar = db.JALSAVEL_OperatingCars.Include("JALSAVEL_VehicleContent").Where(x => x.refGosNumber == carID).ToList();
