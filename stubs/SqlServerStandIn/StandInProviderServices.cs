@@ -24,22 +24,7 @@ namespace SqlServerStandIn
             SetProviderServices("Npgsql", StandInProviderServices.Instance);
             AddInterceptor(new TSqlToPostgres());
             AddDependencyResolver(new SchemaInitializerResolver());
-            SetModelCacheKey(context => new RootContextKey(context.GetType()));
         }
-    }
-
-    // Mono can build EF's model only once per run (its type scan then meets WSServer's WebSocket types, which Mono
-    // lacks): a context derived from another (Entities.NORDEVIKEntities) shares the model of the one it derives from.
-    class RootContextKey : IDbModelCacheKey
-    {
-        readonly Type root;
-        public RootContextKey(Type type)
-        {
-            while (type.BaseType != typeof(DbContext)) type = type.BaseType;
-            root = type;
-        }
-        public override bool Equals(object other) { return other is RootContextKey && ((RootContextKey)other).root == root; }
-        public override int GetHashCode() { return root.GetHashCode(); }
     }
 
     // EF's own initializers look for a migrations configuration among all the program's types, and Mono cannot load
