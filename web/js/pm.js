@@ -73,9 +73,9 @@ document.addEventListener("click", function (e) {
     var hit = e.target.closest(picks[p].getAttribute("data-pick"));
     if (hit) picks[p].value = hit.getAttribute(picks[p].getAttribute("data-attr"));
   }
-  var b = e.target;
-  if (b.tagName !== "BUTTON" || b.closest("div.answer")) return;
-  var fs = b.closest("fieldset[data-method], fieldset[data-go]");
+  var button = e.target;
+  if (button.tagName !== "BUTTON" || button.closest("div.answer")) return;
+  var fs = button.closest("fieldset[data-method], fieldset[data-go]");
   if (!fs) return;
   var data = {}, out = fs.querySelector("pre.answer");
   var els = fs.querySelectorAll("input[name], textarea[name], select[name]");
@@ -89,10 +89,10 @@ document.addEventListener("click", function (e) {
     }
   } catch (err) { out.textContent = "JSON: " + err.message; return; }
   if (fs.hasAttribute("data-go")) { location.href = fs.getAttribute("data-go") + "?" + new URLSearchParams(data); return; }
-  var x = new XMLHttpRequest();
-  x.open("POST", location.pathname + "/" + fs.getAttribute("data-method"));
-  x.setRequestHeader("Content-Type", "application/json; charset=utf-8");
-  x.onload = function () { pmShow(fs, x.status, x.responseText); };
-  x.onerror = function () { out.textContent = "error"; };
-  x.send(JSON.stringify(data));
+  var xhr = new XMLHttpRequest();
+  xhr.open("POST", location.pathname + "/" + fs.getAttribute("data-method"));
+  xhr.setRequestHeader("Content-Type", "application/json; charset=utf-8");
+  xhr.onload = function () { pmShow(fs, xhr.status, xhr.responseText); };
+  xhr.onerror = function () { out.textContent = "error"; };
+  xhr.send(JSON.stringify(data));
 });
