@@ -104,7 +104,7 @@ namespace SqlServerStandIn
             using (NpgsqlConnection c = new NpgsqlConnection(connection.ConnectionString))
             {
                 c.Open();
-                NpgsqlTransaction all = c.BeginTransaction();
+                NpgsqlTransaction transaction = c.BeginTransaction();
                 Execute(c, "CREATE SCHEMA IF NOT EXISTS \"dbo\"");
                 // EF compares bools with ints ("Extent1"."IsActive" = 1): operators for (boolean, integer) and (integer, boolean).
                 foreach (string op in new[] { "=", "<>" })
@@ -118,7 +118,7 @@ namespace SqlServerStandIn
                 }
                 Execute(c, script);
                 FirstAdmin.Create(c);
-                all.Commit();
+                transaction.Commit();
             }
         }
 

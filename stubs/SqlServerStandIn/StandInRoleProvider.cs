@@ -42,14 +42,14 @@ namespace SqlServerStandIn
             return list.ToArray();
         }
 
-        const string App = "SELECT \"ApplicationId\" FROM \"dbo\".\"aspnet_Applications\" WHERE \"LoweredApplicationName\" = @app";
+        const string AppIdQuery = "SELECT \"ApplicationId\" FROM \"dbo\".\"aspnet_Applications\" WHERE \"LoweredApplicationName\" = @app";
 
         public override bool IsUserInRole(string username, string roleName)
         {
             using (var conn = Open())
                 return Cmd(conn, "SELECT 1 FROM \"dbo\".\"aspnet_UsersInRoles\" ur " +
                     "JOIN \"dbo\".\"aspnet_Users\" u ON u.\"UserId\" = ur.\"UserId\" JOIN \"dbo\".\"aspnet_Roles\" r ON r.\"RoleId\" = ur.\"RoleId\" " +
-                    "WHERE u.\"ApplicationId\" = (" + App + ") AND r.\"ApplicationId\" = u.\"ApplicationId\" AND u.\"LoweredUserName\" = @u AND r.\"LoweredRoleName\" = @r",
+                    "WHERE u.\"ApplicationId\" = (" + AppIdQuery + ") AND r.\"ApplicationId\" = u.\"ApplicationId\" AND u.\"LoweredUserName\" = @u AND r.\"LoweredRoleName\" = @r",
                     "u", (username ?? "").ToLowerInvariant(), "r", (roleName ?? "").ToLowerInvariant()).ExecuteScalar() != null;
         }
 
@@ -58,7 +58,7 @@ namespace SqlServerStandIn
             using (var conn = Open())
                 return Strings(Cmd(conn, "SELECT r.\"RoleName\" FROM \"dbo\".\"aspnet_UsersInRoles\" ur " +
                     "JOIN \"dbo\".\"aspnet_Users\" u ON u.\"UserId\" = ur.\"UserId\" JOIN \"dbo\".\"aspnet_Roles\" r ON r.\"RoleId\" = ur.\"RoleId\" " +
-                    "WHERE u.\"ApplicationId\" = (" + App + ") AND u.\"LoweredUserName\" = @u ORDER BY r.\"RoleName\"",
+                    "WHERE u.\"ApplicationId\" = (" + AppIdQuery + ") AND u.\"LoweredUserName\" = @u ORDER BY r.\"RoleName\"",
                     "u", (username ?? "").ToLowerInvariant()));
         }
 
@@ -67,7 +67,7 @@ namespace SqlServerStandIn
             using (var conn = Open())
                 return Strings(Cmd(conn, "SELECT u.\"UserName\" FROM \"dbo\".\"aspnet_UsersInRoles\" ur " +
                     "JOIN \"dbo\".\"aspnet_Users\" u ON u.\"UserId\" = ur.\"UserId\" JOIN \"dbo\".\"aspnet_Roles\" r ON r.\"RoleId\" = ur.\"RoleId\" " +
-                    "WHERE r.\"ApplicationId\" = (" + App + ") AND r.\"LoweredRoleName\" = @r ORDER BY u.\"UserName\"",
+                    "WHERE r.\"ApplicationId\" = (" + AppIdQuery + ") AND r.\"LoweredRoleName\" = @r ORDER BY u.\"UserName\"",
                     "r", (roleName ?? "").ToLowerInvariant()));
         }
 
@@ -78,12 +78,12 @@ namespace SqlServerStandIn
             {
                 foreach (string roleName in roleNames)
                 {
-                    object roleId = Cmd(conn, "SELECT \"RoleId\" FROM \"dbo\".\"aspnet_Roles\" WHERE \"ApplicationId\" = (" + App + ") AND \"LoweredRoleName\" = @r",
+                    object roleId = Cmd(conn, "SELECT \"RoleId\" FROM \"dbo\".\"aspnet_Roles\" WHERE \"ApplicationId\" = (" + AppIdQuery + ") AND \"LoweredRoleName\" = @r",
                         "r", roleName.ToLowerInvariant()).ExecuteScalar();
                     if (roleId == null) throw new ProviderException("The role '" + roleName + "' was not found.");
                     foreach (string username in usernames)
                     {
-                        object userId = Cmd(conn, "SELECT \"UserId\" FROM \"dbo\".\"aspnet_Users\" WHERE \"ApplicationId\" = (" + App + ") AND \"LoweredUserName\" = @u",
+                        object userId = Cmd(conn, "SELECT \"UserId\" FROM \"dbo\".\"aspnet_Users\" WHERE \"ApplicationId\" = (" + AppIdQuery + ") AND \"LoweredUserName\" = @u",
                             "u", username.ToLowerInvariant()).ExecuteScalar();
                         if (userId == null) throw new ProviderException("The user '" + username + "' was not found.");
                         object present = Cmd(conn, "SELECT 1 FROM \"dbo\".\"aspnet_UsersInRoles\" WHERE \"UserId\" = @u AND \"RoleId\" = @r",
