@@ -26,19 +26,19 @@ namespace NORDEVIK.sklad
             if (Guid.TryParse(Request["tp"], out Tpid) == false) Response.Redirect("SelectTradepoint.aspx");
             using (NORDEVIKEntities entitys = new NORDEVIKEntities())
             {
-                List<TradePointsInCell> msg = entitys.TradePointsInCell.Include("RefregeratorDepoSectionsInfo")
+                List<TradePointsInCell> tpCells = entitys.TradePointsInCell.Include("RefregeratorDepoSectionsInfo")
                     .Where(x => x.RefTrafePoint == Tpid && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0 && x.RefregeratorDepoSectionsInfo.Count>0).OrderBy(x=>x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
                 _TPID.Text = "<div id=\"TPID\" style=\"display:none\" data-r=\""+Tpid+"\"></div>";
             
-                foreach (var item in msg)
+                foreach (var item in tpCells)
                 {
                     FlavorShowData.Text += "<div  class=\"FlavorContainer\" > " + item.RefregeratorDepoSectionsInfo.FlavorName + "<br/><input data-rowid=\""+item.RefregeratorDepoSectionsInfo.ID+"\" type=\"number\" min=\"0\" max=\"" + item.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\" value=\"0\" />   </div>";
                 }
 
 
-                List<TradepointsinDrywarehouse> tp= entitys.TradepointsinDrywarehouse.Where(x => x.TradePointID == Tpid).ToList();
+                List<TradepointsinDrywarehouse> tpWarehouses= entitys.TradepointsinDrywarehouse.Where(x => x.TradePointID == Tpid).ToList();
                 DryWarehouseCellsDetails[] cells=new DryWarehouseCellsDetails[0];
-                    foreach (var item in tp)
+                    foreach (var item in tpWarehouses)
                     { 
                     Guid SkladID=item.refDryWarehouse;
                     cells=entitys.DryWarehouseCellsDetails.Where(x=>x.refDryWareHouse==SkladID).ToArray();
@@ -66,59 +66,59 @@ namespace NORDEVIK.sklad
             {
 
                 string UserName = HttpContext.Current.User.Identity.Name;
-                var SenderName = entitys.aspnet_Users.Where(x => x.UserName == UserName).First();
-                var TPNAME = entitys.TradePoints.Where(x => x.ID == TPID).First();
-                var currentcount = RDRD.Where(x => x.Count > 0);
+                var senderUser = entitys.aspnet_Users.Where(x => x.UserName == UserName).First();
+                var tradePoint = entitys.TradePoints.Where(x => x.ID == TPID).First();
+                var flavorItems = RDRD.Where(x => x.Count > 0);
 
                 Requests newrequest = new Requests();
                 newrequest.Comment = Comment;
                 newrequest.ID = Guid.NewGuid();
                 newrequest.RequestSendDate = DateTime.Now;
-                newrequest.RequestSender = TPNAME.TradePointName + "(" + SenderName.FIO + ")";
+                newrequest.RequestSender = tradePoint.TradePointName + "(" + senderUser.FIO + ")";
                 newrequest.RequestStatus = "new";
                 newrequest.SkladStatus = "new";
                 newrequest.SenderIpAdress = HttpContext.Current.Request.UserHostAddress;
                 newrequest.SenderUserName = UserName;
                 
                 newrequest.TPID = TPID;
-                newrequest.TPNAME = TPNAME.TradePointName;
+                newrequest.TPNAME = tradePoint.TradePointName;
                 entitys.Requests.Add(newrequest);
                 entitys.SaveChanges();
-                foreach (var item in currentcount)
+                foreach (var item in flavorItems)
                 {
-                    var m2 = entitys.RefregeratorDepoSectionsInfo.Where(x => x.ID == item.RID).First();
-                    m2.Count = m2.Count-item.Count;
-                    DepotValueinRequest qweq1 = new DepotValueinRequest();
-                    qweq1.Count = item.Count;
-                    qweq1.FlavorName = m2.FlavorName;
-                    qweq1.ID = Guid.NewGuid();
-                    qweq1.refCellValue = item.RID;
-                    qweq1.refDepot = m2.refDepot;
-                    qweq1.refRequest = newrequest.ID;
-                    qweq1.Status = "-";
-                    entitys.DepotValueinRequest.Add(qweq1);
+                    var section = entitys.RefregeratorDepoSectionsInfo.Where(x => x.ID == item.RID).First();
+                    section.Count = section.Count-item.Count;
+                    DepotValueinRequest depotValue = new DepotValueinRequest();
+                    depotValue.Count = item.Count;
+                    depotValue.FlavorName = section.FlavorName;
+                    depotValue.ID = Guid.NewGuid();
+                    depotValue.refCellValue = item.RID;
+                    depotValue.refDepot = section.refDepot;
+                    depotValue.refRequest = newrequest.ID;
+                    depotValue.Status = "-";
+                    entitys.DepotValueinRequest.Add(depotValue);
                     entitys.SaveChanges();
                 }
-                var m = DWIR.Where(x => x.Count > 0);
+                var dwItems = DWIR.Where(x => x.Count > 0);
 
 
-                foreach (var item in m)
+                foreach (var item in dwItems)
                 {
-                    var m2 = entitys.DryWarehouseCellsDetails.Where(x => x.ID == item.ValueID).First();
-                    m2.Count = m2.Count - item.Count;
-                    DWValuesinRequest qwe1 = new DWValuesinRequest();
-                    qwe1.Count = item.Count;
+                    var cellValue = entitys.DryWarehouseCellsDetails.Where(x => x.ID == item.ValueID).First();
+                    cellValue.Count = cellValue.Count - item.Count;
+                    DWValuesinRequest dwValue = new DWValuesinRequest();
+                    dwValue.Count = item.Count;
            
-                    qwe1.ID = Guid.NewGuid();
-                    qwe1.refCell = item.ValueID;
-                    qwe1.refDryWarehouse = m2.refDryWareHouse;
-                    qwe1.refRequest = newrequest.ID;
-                    qwe1.Value = m2.Value;
-                    qwe1.edIzm = m2.EdIzm;
-                    qwe1.Barcode = m2.BarCode;
-                    qwe1.refCellinfo = m2.refDryWareHouseCellsInfo; 
-                    qwe1.Status = "-";
-                    entitys.DWValuesinRequest.Add(qwe1);
+                    dwValue.ID = Guid.NewGuid();
+                    dwValue.refCell = item.ValueID;
+                    dwValue.refDryWarehouse = cellValue.refDryWareHouse;
+                    dwValue.refRequest = newrequest.ID;
+                    dwValue.Value = cellValue.Value;
+                    dwValue.edIzm = cellValue.EdIzm;
+                    dwValue.Barcode = cellValue.BarCode;
+                    dwValue.refCellinfo = cellValue.refDryWareHouseCellsInfo; 
+                    dwValue.Status = "-";
+                    entitys.DWValuesinRequest.Add(dwValue);
                     entitys.SaveChanges();
                 }
                 entitys.Dispose();
