@@ -25,25 +25,25 @@ namespace NORDEVIK.sklad
             }
             using (var entitys = new NORDEVIKEntities())
             {
-                var m = entitys.RequestsHistory.Where(x => x.ID == rqid).ToList();
-                if (m.Count == 0) { entitys.Dispose(); ; Response.Redirect("default.aspx"); return; }
-                m[0].SkladStatus = "opened";
+                var historyRows = entitys.RequestsHistory.Where(x => x.ID == rqid).ToList();
+                if (historyRows.Count == 0) { entitys.Dispose(); ; Response.Redirect("default.aspx"); return; }
+                historyRows[0].SkladStatus = "opened";
                 entitys.SaveChanges();
                 ParamContainer.Text = "<p style=\"display:none\" id=\"ParamContainer\">" + rqid.ToString() + "</p>";
-                MorojoneRequestsHistory[] fd= entitys.MorojoneRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
-                foreach (var item in fd)
+                MorojoneRequestsHistory[] flavorRows= entitys.MorojoneRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
+                foreach (var item in flavorRows)
                 {
                     FlavorShowData.Text += "<tr><td>"+HttpUtility.HtmlEncode(item.FlavorName)+"</td><td>"+item.Count+"</td></tr>";
                 }
-                RaznoeRequestsHistory[] fdw = entitys.RaznoeRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
-                foreach (var item in fdw)
+                RaznoeRequestsHistory[] raznoeRows = entitys.RaznoeRequestsHistory.Where(x => x.refRequest == rqid).ToArray();
+                foreach (var item in raznoeRows)
                 {
                     ZTableContent.Text += "<tr><td>"+HttpUtility.HtmlEncode(item.Value)+"</td><td> "+item.Count+"</td><td>"+HttpUtility.HtmlEncode(item.edIzm)+"</td></tr>";
                 }
 
-                RequestsHistoryComments[] msg = entitys.RequestsHistoryComments.Where(x => x.refRequest == rqid).OrderBy(x=>x.SendDate).ToArray();
+                RequestsHistoryComments[] comments = entitys.RequestsHistoryComments.Where(x => x.refRequest == rqid).OrderBy(x=>x.SendDate).ToArray();
                 string PatternDisCmt = File.ReadAllText(HttpContext.Current.Server.MapPath(".") + "\\Templates\\DiscusControl.html");
-                foreach (var item in msg)
+                foreach (var item in comments)
                 {
                     string html = PatternDisCmt;
                     html = html.Replace("{Sender}", HttpUtility.HtmlEncode(item.Sender));
