@@ -19,11 +19,11 @@ namespace NORDEVIK.sklad
             if (IsPostBack) { return; }
             using (NORDEVIKEntities EDM = new NORDEVIKEntities())
             {
-                RefregeratorDepots[] m = EDM.RefregeratorDepots.OrderBy(x => x.DepotName).ToArray();
-                foreach (RefregeratorDepots mmm in m)
+                RefregeratorDepots[] depots = EDM.RefregeratorDepots.OrderBy(x => x.DepotName).ToArray();
+                foreach (RefregeratorDepots depot in depots)
                 {
 
-                    DTContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(mmm.DepotName) + "</td><td>" + mmm.CellsInWidht + "</td><td>" + mmm.CellsInHeight + "</td><td>" + mmm.VCount + "</td><td><button type=\"button\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"btn btn-danger DeleteDepot\" data-r=\"" + mmm.ID + "\">Удалить</button></td></tr>";
+                    DTContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(depot.DepotName) + "</td><td>" + depot.CellsInWidht + "</td><td>" + depot.CellsInHeight + "</td><td>" + depot.VCount + "</td><td><button type=\"button\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"btn btn-danger DeleteDepot\" data-r=\"" + depot.ID + "\">Удалить</button></td></tr>";
                 }
                 EDM.Dispose();
             }
@@ -112,20 +112,20 @@ namespace NORDEVIK.sklad
                     return new RespData() { IsDone = false, Message = "Закройте заявки от поставщиков на указанный склад" };
                 }
 
-                List<RefregeratorDepoSectionsInfo> DSI = EDM.RefregeratorDepoSectionsInfo.Where(x => x.refDepot == DepId).ToList();
+                List<RefregeratorDepoSectionsInfo> sections = EDM.RefregeratorDepoSectionsInfo.Where(x => x.refDepot == DepId).ToList();
 
-                foreach (RefregeratorDepoSectionsInfo DSII in DSI)
+                foreach (RefregeratorDepoSectionsInfo section in sections)
                 {
-                    EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", DSII.ID);
+                    EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", section.ID);
                 }
 
                 EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[RefregeratorDepoSectionsInfo] WHERE [refDepot]=@p0", DepId);
               
                 
-                int i = EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[RefregeratorDepots] WHERE [ID]=@p0", DepId);
+                int rowsDeleted = EDM.Database.ExecuteSqlCommand("DELETE FROM [dbo].[RefregeratorDepots] WHERE [ID]=@p0", DepId);
 
                
-                if (i==0)
+                if (rowsDeleted==0)
                 {
                     return new RespData() { IsDone = false, Message = "Не найден указанный склад" };
                 }
