@@ -20,10 +20,10 @@ namespace NORDEVIK.sklad
             if (IsPostBack) { return; }
             using (NORDEVIKEntities EDM = new NORDEVIKEntities())
             {
-                List<RefregeratorDepots> m = EDM.RefregeratorDepots.OrderBy(x=>x.DepotName).ToList();
-                foreach (RefregeratorDepots mmm in m)
+                List<RefregeratorDepots> depots = EDM.RefregeratorDepots.OrderBy(x=>x.DepotName).ToList();
+                foreach (RefregeratorDepots depot in depots)
                 {
-                    refrSelector.Items.Add(new ListItem(mmm.DepotName, mmm.ID.ToString()));
+                    refrSelector.Items.Add(new ListItem(depot.DepotName, depot.ID.ToString()));
                 }
                 EDM.Dispose();
             }
@@ -53,15 +53,15 @@ namespace NORDEVIK.sklad
             {
                 string flCode = GetFlavorId(BarCode);
 
-                List<IceCreamFlovors> m = EDM.IceCreamFlovors.Where(x=>x.FlavorCode==flCode).ToList();
+                List<IceCreamFlovors> flavors = EDM.IceCreamFlovors.Where(x=>x.FlavorCode==flCode).ToList();
 
-                if (m.Count==0)
+                if (flavors.Count==0)
                 {
                     DL.IsDone = false;
                     DL.Message = "Не найден указанный вкус";
                     return DL;
                 }
-                string FlavorName = m[0].FlovorName;
+                string FlavorName = flavors[0].FlovorName;
 
                 int Count = EDM.RefregeratorDepots.Where(x => x.ID == DI).Select(x => x.VCount).First();
 
@@ -89,7 +89,7 @@ namespace NORDEVIK.sklad
                         DL.IsDone = true;
                         DL.Message = "ok";
                         DL.Code = flCode;
-                        DL.FlavorName = m[0].FlovorName;
+                        DL.FlavorName = flavors[0].FlovorName;
                         DL.Mass = GetFlavorMass(BarCode).ToString();
                         DL.RowID = RowId;
                         return DL;

@@ -21,10 +21,10 @@ namespace NORDEVIK.sklad
 
             using (NORDEVIKEntities EDM = new NORDEVIKEntities())
             {
-                TradePoints[] m = EDM.TradePoints.OrderBy(x=>x.TradePointName).ToArray();
-                foreach (TradePoints mm in m)
+                TradePoints[] tradePoints = EDM.TradePoints.OrderBy(x=>x.TradePointName).ToArray();
+                foreach (TradePoints tradePoint in tradePoints)
                 {
-                    TradePointSelector.Items.Add(new ListItem(mm.TradePointName, mm.ID.ToString()));
+                    TradePointSelector.Items.Add(new ListItem(tradePoint.TradePointName, tradePoint.ID.ToString()));
                 }
                 EDM.Dispose();
             }
