@@ -137,7 +137,7 @@ namespace NORDEVIK.sklad
                 finally
                 {
                     if (dt != null)
-                        ((IDisposable)dt).Dispose();
+                        dt.Dispose();
                 }
                 return new RespData() { IsDone=true,Message=""};
             }

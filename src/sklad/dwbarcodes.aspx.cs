@@ -72,7 +72,7 @@ namespace NORDEVIK.sklad
                 finally 
                 {
                     if (dt != null)
-                        ((IDisposable)dt).Dispose();
+                        dt.Dispose();
                 }
                 return new RespData() { IsDone = true, Message = "ok" };
             }
@@ -125,7 +125,7 @@ namespace NORDEVIK.sklad
                 finally
                 {
                     if (dt != null)
-                        ((IDisposable)dt).Dispose();
+                        dt.Dispose();
                 }
                 return new RespData() { IsDone = true, Message = "ok" };
             }
@@ -150,7 +150,7 @@ namespace NORDEVIK.sklad
                 finally
                 {
                     if (dt != null)
-                        ((IDisposable)dt).Dispose();
+                        dt.Dispose();
                 }
                 return new RespData() { IsDone = true, Message = "ok" };
             }

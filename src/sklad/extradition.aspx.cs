@@ -65,7 +65,7 @@ namespace NORDEVIK.sklad
                 finally
                 {
                     if (dt != null)
-                        ((IDisposable)dt).Dispose();
+                        dt.Dispose();
                 }
                 return new RespData() { IsDone = true, Message = "ok" };
             }
