@@ -32,7 +32,7 @@ namespace NORDEVIK.sklad
                 foreach (var item in MFlavors)
                 {
                     md++;
-                    FlavorDataTable.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td><input type=\"number\" min=\"0\" class=\"nm\" data-i=\"" + md + "\" data-r=\"" + item.ID.ToString() + "\"/></td><td><a class=\"snm\" data-i=\"" + md + "\" data-r=\"" + item.ID.ToString() + "\">" + (((double?)item.Size) / 1000).ToString().Replace(",", ".") + "</a></td></tr>";
+                    FlavorDataTable.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td><input type=\"number\" min=\"0\" class=\"nm\" data-i=\"" + md + "\" data-r=\"" + item.ID.ToString() + "\"/></td><td><a class=\"snm\" data-i=\"" + md + "\" data-r=\"" + item.ID.ToString() + "\">" + (item.Size / 1000).ToString().Replace(",", ".") + "</a></td></tr>";
                 }
 
 
