@@ -28,11 +28,11 @@ namespace NORDEVIK.sklad
 
                 var MFlavors = db.JALSAVEL_Flavors.OrderBy(x => x.FlavorName).ToList();
 
-                Int32 md = 1000;
+                Int32 rowIndex = 1000;
                 foreach (var item in MFlavors)
                 {
-                    md++;
-                    FlavorDataTable.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td><input type=\"number\" min=\"0\" class=\"nm\" data-i=\"" + md + "\" data-r=\"" + item.ID.ToString() + "\"/></td><td><a class=\"snm\" data-i=\"" + md + "\" data-r=\"" + item.ID.ToString() + "\">" + (item.Size / 1000).ToString().Replace(",", ".") + "</a></td></tr>";
+                    rowIndex++;
+                    FlavorDataTable.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td><input type=\"number\" min=\"0\" class=\"nm\" data-i=\"" + rowIndex + "\" data-r=\"" + item.ID.ToString() + "\"/></td><td><a class=\"snm\" data-i=\"" + rowIndex + "\" data-r=\"" + item.ID.ToString() + "\">" + (item.Size / 1000).ToString().Replace(",", ".") + "</a></td></tr>";
                 }
 
 
@@ -118,9 +118,9 @@ namespace NORDEVIK.sklad
                 }
                 else
                 {
-                    var OPW = OperatingCar[0].ID;
+                    var operatingCarID = OperatingCar[0].ID;
                     String Sql = "UPDATE [dalridor_nordevik].[dbo].[JALSAVEL_OperatingCars] SET [DriverFIO]={0}, [refUser]={1},  [ShippingDateTime]={2}  WHERE [ID]={3};";
-                    db.Database.ExecuteSqlCommand(Sql, driver[0].FIO ?? "", IDu, DateTime.Now.Ticks, OPW);
+                    db.Database.ExecuteSqlCommand(Sql, driver[0].FIO ?? "", IDu, DateTime.Now.Ticks, operatingCarID);
                     foreach (var i in MData)
                     {
                         CurrentFlavor = Flavors.Where(x => x.ID == i.FlavorID).ToList();
@@ -140,7 +140,7 @@ namespace NORDEVIK.sklad
                                 VContent.FlavorName = CurrentFlavor[0].FlavorName;
                                 VContent.ID = Guid.NewGuid();
                                 VContent.refFlavor = CurrentFlavor[0].ID;
-                                VContent.refOperatingsCars = OPW;
+                                VContent.refOperatingsCars = operatingCarID;
                                 VContent.Tara = (i.Tara == null) ? (Double?)null : (Double)i.Tara;
                                 VContent.Prihod = i.Count;
                                 db.JALSAVEL_VehicleContent.Add(VContent);
