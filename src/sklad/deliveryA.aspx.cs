@@ -228,24 +228,24 @@ namespace NORDEVIK
                             return new RespData() { IsDone = false, Message = "Указан не верный бар-код" }; ;
                         }
 
-                        List<DepotValueinRequest> zdepot = Xrequets.DepotValueinRequest.Where(x => x.FlavorName == flname).ToList();
-                        if (zdepot.Count == 0)
+                        List<DepotValueinRequest> flavorValues = Xrequets.DepotValueinRequest.Where(x => x.FlavorName == flname).ToList();
+                        if (flavorValues.Count == 0)
                         {
                             con.Dispose();
                             return new RespData() { IsDone = false, Message = "Мороженное взято из не верной ячейки" }; ;
                         }
 
-                        List<DepotValueinRequest> zdepot_2 = zdepot.Where(x => x.Count >= 1).ToList();
-                        if (zdepot_2.Count > 0)
+                        List<DepotValueinRequest> flavorValuesLeft = flavorValues.Where(x => x.Count >= 1).ToList();
+                        if (flavorValuesLeft.Count > 0)
                         {
                             FoundBC = true;
-                            if (zdepot_2[0].Count - 1 == 0)
+                            if (flavorValuesLeft[0].Count - 1 == 0)
                             {
-                                con.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET  [Count] = 0 ,[Status] = '+' WHERE [ID]={0}", zdepot_2[0].ID);
+                                con.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET  [Count] = 0 ,[Status] = '+' WHERE [ID]={0}", flavorValuesLeft[0].ID);
                             }
                             else
                             {
-                                con.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET  [Count] = {0}  WHERE [ID]={1}", zdepot_2[0].Count - 1, zdepot_2[0].ID);
+                                con.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[DepotValueinRequest] SET  [Count] = {0}  WHERE [ID]={1}", flavorValuesLeft[0].Count - 1, flavorValuesLeft[0].ID);
                             }
                         }
                     }
@@ -293,13 +293,13 @@ namespace NORDEVIK
             private static string GetFlavorId(string BarCode)
             {
 
-                string m = "";
-                if (BarCode == null || BarCode.Length < 7) return m;
+                string flavorId = "";
+                if (BarCode == null || BarCode.Length < 7) return flavorId;
                 for (int i = 1; i < 7; i++)
                 {
-                    m += BarCode[i];
+                    flavorId += BarCode[i];
                 }
-                return m;
+                return flavorId;
             }
 
 
@@ -316,7 +316,7 @@ namespace NORDEVIK
 
                 DryWarehouse[] dws = con.DryWarehouse.ToArray();
 
-                List<aspnet_Users> zasp = con.aspnet_Users.Where(x => x.UserName == Xrequets.SenderUserName).ToList();
+                List<aspnet_Users> senderUsers = con.aspnet_Users.Where(x => x.UserName == Xrequets.SenderUserName).ToList();
                 string RequestSkladStatusName = TypesMessages.GetMessageByType("RequestClose");
 
                 if (con.RequestsHistory.Where(x => x.ID == Xrequets.ID).Count() == 0)
@@ -401,15 +401,15 @@ namespace NORDEVIK
                         con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[RequestsComments] WHERE [refRequest]={0}", Xrequets.ID);
                         con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[Requests] WHERE [ID]={0}", Xrequets.ID);
 
-                        if (zasp.Count > 0 && RequestSkladStatusName.Length > 0)
+                        if (senderUsers.Count > 0 && RequestSkladStatusName.Length > 0)
                         {
                             TPMessages tpm = new TPMessages();
                             tpm.DateMessage = DateTime.Now;
                             tpm.ID = Guid.NewGuid();
                             tpm.MessageText = RequestSkladStatusName;
                             tpm.Status = 0;
-                            tpm.TokenID = zasp[0].UserId.ToString();
-                            tpm.UserName = zasp[0].UserName;
+                            tpm.TokenID = senderUsers[0].UserId.ToString();
+                            tpm.UserName = senderUsers[0].UserName;
                             con.TPMessages.Add(tpm);
                             con.SaveChanges();
                         }
@@ -468,15 +468,15 @@ namespace NORDEVIK
                     con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[RequestsComments] WHERE [refRequest]={0}", Xrequets.ID);
                     con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[Requests] WHERE [ID]={0}", Xrequets.ID);
 
-                    if (zasp.Count > 0 && RequestSkladStatusName.Length > 0)
+                    if (senderUsers.Count > 0 && RequestSkladStatusName.Length > 0)
                     {
                         TPMessages tpm = new TPMessages();
                         tpm.DateMessage = DateTime.Now;
                         tpm.ID = Guid.NewGuid();
                         tpm.MessageText = RequestSkladStatusName;
                         tpm.Status = 0;
-                        tpm.TokenID = zasp[0].UserId.ToString();
-                        tpm.UserName = zasp[0].UserName;
+                        tpm.TokenID = senderUsers[0].UserId.ToString();
+                        tpm.UserName = senderUsers[0].UserName;
                         con.TPMessages.Add(tpm);
                         con.SaveChanges();
                     }
