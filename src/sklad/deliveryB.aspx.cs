@@ -51,9 +51,9 @@ namespace NORDEVIK.sklad
                 con.SaveChanges();
 
                 RQID.Text = "<div id=\"RQID\" data-r=\"" + rv.ID + "\" style=\"display:none\"></div>";
-                foreach(DWValuesinRequest dr in rv.DWValuesinRequest)
+                foreach(DWValuesinRequest dwvr in rv.DWValuesinRequest)
                 {
-                    ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(dr.Value) + "</td><td>" + dr.Count + "</td><td>" + HttpUtility.HtmlEncode(dr.edIzm) + "</td><td><a class=\"vd\" data-r=\"" + dr.ID + "\">" + DescStatus(dr.Status) + "</a></td></tr>";
+                    ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(dwvr.Value) + "</td><td>" + dwvr.Count + "</td><td>" + HttpUtility.HtmlEncode(dwvr.edIzm) + "</td><td><a class=\"vd\" data-r=\"" + dwvr.ID + "\">" + DescStatus(dwvr.Status) + "</a></td></tr>";
 
                 }
                 con.Dispose();
@@ -109,7 +109,7 @@ namespace NORDEVIK.sklad
                         Requests Xrequets = con.Requests.Where(x => x.ID == RequestID).First();
 
                         List<RefregeratorDepots> Depots = con.RefregeratorDepots.ToList();
-                        DryWarehouse[] Dh = con.DryWarehouse.ToArray();
+                        DryWarehouse[] dws = con.DryWarehouse.ToArray();
 
 
 
@@ -131,55 +131,55 @@ namespace NORDEVIK.sklad
 
                         // копируем DWValuesinRequest
 
-                        List<DWValuesinRequest> drvx = con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
-                        foreach (DWValuesinRequest dr in drvx)
+                        List<DWValuesinRequest> dwvrs = con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
+                        foreach (DWValuesinRequest dwvr in dwvrs)
                         {
-                            RaznoeRequestsHistory dv = new RaznoeRequestsHistory();
-                            dv.Count = dr.Count;
-                            dv.DryWareHouseName = Dh.Where(x => x.ID == dr.refDryWarehouse).First().Name;
-                            dv.edIzm = dr.edIzm;
-                            dv.ID = dr.ID;
-                            dv.refCell = dr.refCell;
-                            dv.refCellinfo = dr.refCellinfo;
-                            dv.refDryWarehouse = dr.refDryWarehouse;
-                            dv.refRequest = dr.refRequest;
-                            dv.Status = dr.Status;
-                            dv.Value = dr.Value;
-                            con.RaznoeRequestsHistory.Add(dv);
+                            RaznoeRequestsHistory rrh = new RaznoeRequestsHistory();
+                            rrh.Count = dwvr.Count;
+                            rrh.DryWareHouseName = dws.Where(x => x.ID == dwvr.refDryWarehouse).First().Name;
+                            rrh.edIzm = dwvr.edIzm;
+                            rrh.ID = dwvr.ID;
+                            rrh.refCell = dwvr.refCell;
+                            rrh.refCellinfo = dwvr.refCellinfo;
+                            rrh.refDryWarehouse = dwvr.refDryWarehouse;
+                            rrh.refRequest = dwvr.refRequest;
+                            rrh.Status = dwvr.Status;
+                            rrh.Value = dwvr.Value;
+                            con.RaznoeRequestsHistory.Add(rrh);
                         }
                         // конец копирования
 
-                        var dwcs = con.RequestsComments.Where(x => x.refRequest == Xrequets.ID);
-                        foreach (RequestsComments dr in dwcs)
+                        var comments = con.RequestsComments.Where(x => x.refRequest == Xrequets.ID);
+                        foreach (RequestsComments rc in comments)
                         {
-                            RequestsHistoryComments dv = new RequestsHistoryComments();
+                            RequestsHistoryComments rhc = new RequestsHistoryComments();
 
-                            dv.CommentText = dr.CommentText;
-                            dv.ID = dr.ID;
-                            dv.refRequest = dr.refRequest;
-                            dv.SendDate = dr.SendDate;
-                            dv.Sender = dr.Sender;
-                            dv.SenderAdress = dr.SenderAdress;
-                            dv.SenderUserName = dr.SenderUserName;
-                            dv.SkladID = dr.SkladID;
-                            dv.SkladType = dr.SkladType;
-                            con.RequestsHistoryComments.Add(dv);
+                            rhc.CommentText = rc.CommentText;
+                            rhc.ID = rc.ID;
+                            rhc.refRequest = rc.refRequest;
+                            rhc.SendDate = rc.SendDate;
+                            rhc.Sender = rc.Sender;
+                            rhc.SenderAdress = rc.SenderAdress;
+                            rhc.SenderUserName = rc.SenderUserName;
+                            rhc.SkladID = rc.SkladID;
+                            rhc.SkladType = rc.SkladType;
+                            con.RequestsHistoryComments.Add(rhc);
 
                         }
                         // копируем DepotValueinRequest
-                        var drvs = con.DepotValueinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
-                        foreach (DepotValueinRequest dr in drvs)
+                        var dvrs = con.DepotValueinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
+                        foreach (DepotValueinRequest dvr in dvrs)
                         {
-                            MorojoneRequestsHistory dv = new MorojoneRequestsHistory();
-                            dv.Count = dr.Count;
-                            dv.DepotName = Depots.Where(x => x.ID == dr.refDepot).First().DepotName;
-                            dv.FlavorName = dr.FlavorName;
-                            dv.ID = dr.ID;
-                            dv.refCellValue = dr.refCellValue;
-                            dv.refDepot = dr.refDepot;
-                            dv.refRequest = dr.refRequest;
-                            dv.Status = dr.Status;
-                            con.MorojoneRequestsHistory.Add(dv);
+                            MorojoneRequestsHistory mrh = new MorojoneRequestsHistory();
+                            mrh.Count = dvr.Count;
+                            mrh.DepotName = Depots.Where(x => x.ID == dvr.refDepot).First().DepotName;
+                            mrh.FlavorName = dvr.FlavorName;
+                            mrh.ID = dvr.ID;
+                            mrh.refCellValue = dvr.refCellValue;
+                            mrh.refDepot = dvr.refDepot;
+                            mrh.refRequest = dvr.refRequest;
+                            mrh.Status = dvr.Status;
+                            con.MorojoneRequestsHistory.Add(mrh);
 
                         }
 
@@ -245,7 +245,7 @@ namespace NORDEVIK.sklad
             con.SaveChanges();
 
             List<RefregeratorDepots> Depots = con.RefregeratorDepots.ToList();
-            DryWarehouse[] Dh = con.DryWarehouse.ToArray();
+            DryWarehouse[] dws = con.DryWarehouse.ToArray();
 
 
 
@@ -271,21 +271,21 @@ namespace NORDEVIK.sklad
                 con.SaveChanges();                
                 // копируем DWValuesinRequest
 
-                List<DWValuesinRequest> drvx = con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
-                foreach (DWValuesinRequest dr in drvx)
+                List<DWValuesinRequest> dwvrs = con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
+                foreach (DWValuesinRequest dwvr in dwvrs)
                 {
-                    RaznoeRequestsHistory dv = new RaznoeRequestsHistory();
-                    dv.Count = dr.Count;
-                    dv.DryWareHouseName = Dh.Where(x => x.ID == dr.refDryWarehouse).First().Name;
-                    dv.edIzm = dr.edIzm;
-                    dv.ID = dr.ID;
-                    dv.refCell = dr.refCell;
-                    dv.refCellinfo = dr.refCellinfo;
-                    dv.refDryWarehouse = dr.refDryWarehouse;
-                    dv.refRequest = dr.refRequest;
-                    dv.Status = dr.Status;
-                    dv.Value = dr.Value;
-                    con.RaznoeRequestsHistory.Add(dv);
+                    RaznoeRequestsHistory rrh = new RaznoeRequestsHistory();
+                    rrh.Count = dwvr.Count;
+                    rrh.DryWareHouseName = dws.Where(x => x.ID == dwvr.refDryWarehouse).First().Name;
+                    rrh.edIzm = dwvr.edIzm;
+                    rrh.ID = dwvr.ID;
+                    rrh.refCell = dwvr.refCell;
+                    rrh.refCellinfo = dwvr.refCellinfo;
+                    rrh.refDryWarehouse = dwvr.refDryWarehouse;
+                    rrh.refRequest = dwvr.refRequest;
+                    rrh.Status = dwvr.Status;
+                    rrh.Value = dwvr.Value;
+                    con.RaznoeRequestsHistory.Add(rrh);
                 }
 
                 con.SaveChanges();                
@@ -297,38 +297,38 @@ namespace NORDEVIK.sklad
                 {
                     con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[MorojoneRequestsHistory] WHERE [refRequest]={0}", Xrequets.ID);
                     // копируем DepotValueinRequest
-                    var drvs = con.DepotValueinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
-                    foreach (DepotValueinRequest dr in drvs)
+                    var dvrs = con.DepotValueinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
+                    foreach (DepotValueinRequest dvr in dvrs)
                     {
-                        MorojoneRequestsHistory dv = new MorojoneRequestsHistory();
-                        dv.Count = dr.Count;
-                        dv.DepotName = Depots.Where(x => x.ID == dr.refDepot).First().DepotName;
-                        dv.FlavorName = dr.FlavorName;
-                        dv.ID = dr.ID;
-                        dv.refCellValue = dr.refCellValue;
-                        dv.refDepot = dr.refDepot;
-                        dv.refRequest = dr.refRequest;
-                        dv.Status = dr.Status;
-                        con.MorojoneRequestsHistory.Add(dv);
+                        MorojoneRequestsHistory mrh = new MorojoneRequestsHistory();
+                        mrh.Count = dvr.Count;
+                        mrh.DepotName = Depots.Where(x => x.ID == dvr.refDepot).First().DepotName;
+                        mrh.FlavorName = dvr.FlavorName;
+                        mrh.ID = dvr.ID;
+                        mrh.refCellValue = dvr.refCellValue;
+                        mrh.refDepot = dvr.refDepot;
+                        mrh.refRequest = dvr.refRequest;
+                        mrh.Status = dvr.Status;
+                        con.MorojoneRequestsHistory.Add(mrh);
                     }
                     con.SaveChanges();
 
                     con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[RequestsHistoryComments] WHERE [refRequest]={0}", Xrequets.ID);
-                    var dwcs = con.RequestsComments.Where(x => x.refRequest == Xrequets.ID);
-                    foreach (RequestsComments dr in dwcs)
+                    var comments = con.RequestsComments.Where(x => x.refRequest == Xrequets.ID);
+                    foreach (RequestsComments rc in comments)
                     {
-                        RequestsHistoryComments dv = new RequestsHistoryComments();
+                        RequestsHistoryComments rhc = new RequestsHistoryComments();
 
-                        dv.CommentText = dr.CommentText;
-                        dv.ID = dr.ID;
-                        dv.refRequest = dr.refRequest;
-                        dv.SendDate = dr.SendDate;
-                        dv.Sender = dr.Sender;
-                        dv.SenderAdress = dr.SenderAdress;
-                        dv.SenderUserName = dr.SenderUserName;
-                        dv.SkladID = dr.SkladID;
-                        dv.SkladType = dr.SkladType;
-                        con.RequestsHistoryComments.Add(dv);
+                        rhc.CommentText = rc.CommentText;
+                        rhc.ID = rc.ID;
+                        rhc.refRequest = rc.refRequest;
+                        rhc.SendDate = rc.SendDate;
+                        rhc.Sender = rc.Sender;
+                        rhc.SenderAdress = rc.SenderAdress;
+                        rhc.SenderUserName = rc.SenderUserName;
+                        rhc.SkladID = rc.SkladID;
+                        rhc.SkladType = rc.SkladType;
+                        con.RequestsHistoryComments.Add(rhc);
                     }
 
                     con.SaveChanges();
@@ -375,44 +375,44 @@ namespace NORDEVIK.sklad
 
                 con.SaveChanges();
                 con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[MorojoneRequestsHistory] WHERE [refRequest]={0}", Xrequets.ID);
-                var drvs = con.DepotValueinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
-                foreach (DepotValueinRequest dr in drvs)
+                var dvrs = con.DepotValueinRequest.Where(x => x.refRequest == Xrequets.ID).ToList();
+                foreach (DepotValueinRequest dvr in dvrs)
                 {
-                    MorojoneRequestsHistory dv = new MorojoneRequestsHistory();
-                    dv.Count = dr.Count;
-                    dv.DepotName = Depots.Where(x => x.ID == dr.refDepot).First().DepotName;
-                    dv.FlavorName = dr.FlavorName;
-                    dv.ID = dr.ID;
-                    dv.refCellValue = dr.refCellValue;
-                    dv.refDepot = dr.refDepot;
-                    dv.refRequest = dr.refRequest;
-                    dv.Status = dr.Status;
-                    con.MorojoneRequestsHistory.Add(dv);
+                    MorojoneRequestsHistory mrh = new MorojoneRequestsHistory();
+                    mrh.Count = dvr.Count;
+                    mrh.DepotName = Depots.Where(x => x.ID == dvr.refDepot).First().DepotName;
+                    mrh.FlavorName = dvr.FlavorName;
+                    mrh.ID = dvr.ID;
+                    mrh.refCellValue = dvr.refCellValue;
+                    mrh.refDepot = dvr.refDepot;
+                    mrh.refRequest = dvr.refRequest;
+                    mrh.Status = dvr.Status;
+                    con.MorojoneRequestsHistory.Add(mrh);
                 }
 
                 con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[RaznoeRequestsHistory] WHERE [refRequest]={0}", Xrequets.ID);
-                foreach (DWValuesinRequest dr in con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList())
-                    con.RaznoeRequestsHistory.Add(new RaznoeRequestsHistory() { Count = dr.Count, DryWareHouseName = Dh.Where(x => x.ID == dr.refDryWarehouse).First().Name, edIzm = dr.edIzm, ID = dr.ID, refCell = dr.refCell,
-                        refCellinfo = dr.refCellinfo, refDryWarehouse = dr.refDryWarehouse, refRequest = dr.refRequest, Status = dr.Status, Value = dr.Value });
+                foreach (DWValuesinRequest dwvr in con.DWValuesinRequest.Where(x => x.refRequest == Xrequets.ID).ToList())
+                    con.RaznoeRequestsHistory.Add(new RaznoeRequestsHistory() { Count = dwvr.Count, DryWareHouseName = dws.Where(x => x.ID == dwvr.refDryWarehouse).First().Name, edIzm = dwvr.edIzm, ID = dwvr.ID, refCell = dwvr.refCell,
+                        refCellinfo = dwvr.refCellinfo, refDryWarehouse = dwvr.refDryWarehouse, refRequest = dwvr.refRequest, Status = dwvr.Status, Value = dwvr.Value });
 
                 con.SaveChanges();
 
                 con.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[RequestsHistoryComments] WHERE [refRequest]={0}", Xrequets.ID);
-                var dwcs = con.RequestsComments.Where(x => x.refRequest == Xrequets.ID);
-                foreach (RequestsComments dr in dwcs)
+                var comments = con.RequestsComments.Where(x => x.refRequest == Xrequets.ID);
+                foreach (RequestsComments rc in comments)
                 {
-                    RequestsHistoryComments dv = new RequestsHistoryComments();
+                    RequestsHistoryComments rhc = new RequestsHistoryComments();
 
-                    dv.CommentText = dr.CommentText;
-                    dv.ID = dr.ID;
-                    dv.refRequest = dr.refRequest;
-                    dv.SendDate = dr.SendDate;
-                    dv.Sender = dr.Sender;
-                    dv.SenderAdress = dr.SenderAdress;
-                    dv.SenderUserName = dr.SenderUserName;
-                    dv.SkladID = dr.SkladID;
-                    dv.SkladType = dr.SkladType;
-                    con.RequestsHistoryComments.Add(dv);
+                    rhc.CommentText = rc.CommentText;
+                    rhc.ID = rc.ID;
+                    rhc.refRequest = rc.refRequest;
+                    rhc.SendDate = rc.SendDate;
+                    rhc.Sender = rc.Sender;
+                    rhc.SenderAdress = rc.SenderAdress;
+                    rhc.SenderUserName = rc.SenderUserName;
+                    rhc.SkladID = rc.SkladID;
+                    rhc.SkladType = rc.SkladType;
+                    con.RequestsHistoryComments.Add(rhc);
                 }
 
                 con.SaveChanges();
