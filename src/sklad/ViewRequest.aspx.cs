@@ -23,9 +23,9 @@ namespace NORDEVIK.sklad
                 using (NORDEVIKEntities ctx = new NORDEVIKEntities())
                 {
                     string UserName = User.Identity.Name;
-                    var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                    var SkladAccesses = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
                     Guid DepId;
-                    if (!Guid.TryParse(Request["dp"], out DepId) || SkladAccCount.Where(x => x.SkladID == DepId).Count() == 0)
+                    if (!Guid.TryParse(Request["dp"], out DepId) || SkladAccesses.Where(x => x.SkladID == DepId).Count() == 0)
                     {
                         ctx.Dispose();
                         Response.Redirect("default.aspx");
@@ -44,35 +44,35 @@ namespace NORDEVIK.sklad
                         ctx.SaveChanges();
                     }
                     var refdepo = ctx.RefregeratorDepots.ToArray();
-                    string sType = refdepo.Where(x => x.ID == DepId).Select(x=>x.DepotName).First();
+                    string depotName = refdepo.Where(x => x.ID == DepId).Select(x=>x.DepotName).First();
                     Guid tpID = rq[0].TPID.Value;
-                    var TPontToUpDate = ctx.TradePointsInCell.Include("RefregeratorDepoSectionsInfo").Where(x => x.RefTrafePoint == tpID && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0 && x.RefregeratorDepoSectionsInfo.Count > 0).OrderBy(x => x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
+                    var tpCells = ctx.TradePointsInCell.Include("RefregeratorDepoSectionsInfo").Where(x => x.RefTrafePoint == tpID && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0 && x.RefregeratorDepoSectionsInfo.Count > 0).OrderBy(x => x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
                     RequestSender.InnerText = rq[0].RequestSender;
                     RequestSendDate.InnerText = rq[0].RequestSendDate.ToString();
                     ParamContainer.Text = "<p style=\"display:none\" data-dp=\"" + DepId + "\" id=\"ParamContainer\">" + rqid.ToString() + "</p>";
                     var Present = ctx.DepotValueinRequest.Where(x => x.refRequest == rqid).ToArray();
-                    foreach(DepotValueinRequest dr in Present)
+                    foreach(DepotValueinRequest dvr in Present)
                     {
-                        var ss=ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dr.refCellValue).First();
-                        FlavorShowData.Text += "<tr><td>"+HttpUtility.HtmlEncode(dr.FlavorName)+"</td><td><input class=\"num\" value=\""+dr.Count+"\"  type=\"number\"  min=\"1\" data-r=\""+dr.ID+"\" max=\""+ss.Count+"\"/> </td><td><input type=\"button\" value=\"Удалить\"  data-r=\""+dr.ID+"\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"delRec btn  btn-danger\"/> </td></tr>";
+                        var section=ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dvr.refCellValue).First();
+                        FlavorShowData.Text += "<tr><td>"+HttpUtility.HtmlEncode(dvr.FlavorName)+"</td><td><input class=\"num\" value=\""+dvr.Count+"\"  type=\"number\"  min=\"1\" data-r=\""+dvr.ID+"\" max=\""+section.Count+"\"/> </td><td><input type=\"button\" value=\"Удалить\"  data-r=\""+dvr.ID+"\" data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"delRec btn  btn-danger\"/> </td></tr>";
                     }
 
-                    foreach (var tp in TPontToUpDate)
+                    foreach (var tp in tpCells)
                     {
                         if (tp.RefregeratorDepoSectionsInfo.refDepot != DepId) continue;
                         if (Present.Where(x=>x.refCellValue==tp.RefregeratorDepoSectionsInfo.ID).Count()<=0)
-                        FlavorRows.Text+="<tr><td>"+HttpUtility.HtmlEncode(tp.RefregeratorDepoSectionsInfo.FlavorName)+"</td><td><input data-d=\""+tp.RefregeratorDepoSectionsInfo.ID+ "\" max=\"" + tp.RefregeratorDepoSectionsInfo.Count + "\" min=\"0\" class=\"addFlavor\" type=\"number\"/></td><td>" + HttpUtility.HtmlEncode(sType)+ "</td></tr>";
+                        FlavorRows.Text+="<tr><td>"+HttpUtility.HtmlEncode(tp.RefregeratorDepoSectionsInfo.FlavorName)+"</td><td><input data-d=\""+tp.RefregeratorDepoSectionsInfo.ID+ "\" max=\"" + tp.RefregeratorDepoSectionsInfo.Count + "\" min=\"0\" class=\"addFlavor\" type=\"number\"/></td><td>" + HttpUtility.HtmlEncode(depotName)+ "</td></tr>";
                     }
                     var Comments = ctx.RequestsComments.Where(x => x.refRequest == rqid && x.SkladID==DepId).OrderBy(x=>x.SendDate).ToArray();
-                    var Dm = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
-                    foreach (var dm in Comments)
+                    var commentTemplate = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
+                    foreach (var comment in Comments)
                     {
-                        var dtr = Dm;
-                        dtr = dtr.Replace("{Sender}", HttpUtility.HtmlEncode(dm.Sender));
-                        dtr = dtr.Replace("{Header}", "");
-                        dtr = dtr.Replace("{SendDate}", dm.SendDate.ToShortDateString() + "<br/>" + dm.SendDate.ToShortTimeString());
-                        dtr = dtr.Replace("{Content}", HttpUtility.HtmlEncode(dm.CommentText));
-                        DiscusControl.Text += dtr;
+                        var commentHtml = commentTemplate;
+                        commentHtml = commentHtml.Replace("{Sender}", HttpUtility.HtmlEncode(comment.Sender));
+                        commentHtml = commentHtml.Replace("{Header}", "");
+                        commentHtml = commentHtml.Replace("{SendDate}", comment.SendDate.ToShortDateString() + "<br/>" + comment.SendDate.ToShortTimeString());
+                        commentHtml = commentHtml.Replace("{Content}", HttpUtility.HtmlEncode(comment.CommentText));
+                        DiscusControl.Text += commentHtml;
                     }
                     ctx.Dispose();
                 }
@@ -88,9 +88,9 @@ namespace NORDEVIK.sklad
                 using (NORDEVIKEntities ctx = new NORDEVIKEntities())
                 {
                     string UserName = System.Web.HttpContext.Current.User.Identity.Name;
-                    var nm = ctx.aspnet_Users.Where(x => x.UserName == UserName).First();
-                    var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
-                    if (SkladAccCount.Count == 0)
+                    var senderUser = ctx.aspnet_Users.Where(x => x.UserName == UserName).First();
+                    var SkladAccesses = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                    if (SkladAccesses.Count == 0)
                     {
                         ctx.Dispose();
                         return new RespData() { IsDone = false, Message = "Отказано в доступе" };
@@ -102,10 +102,10 @@ namespace NORDEVIK.sklad
                         refRequest = RequestID,
                         SendDate = DateTime.Now,
                         Sender = "Склад",
-                        SkladID = SkladAccCount[0].SkladID,
+                        SkladID = SkladAccesses[0].SkladID,
                         SkladType = 1,
                         SenderAdress = System.Web.HttpContext.Current.Request.UserHostAddress,
-                        SenderUserName = nm.UserName
+                        SenderUserName = senderUser.UserName
                     };
                     ctx.RequestsComments.Add(rc);
                     ctx.SaveChanges();
@@ -143,8 +143,8 @@ namespace NORDEVIK.sklad
             using (NORDEVIKEntities ctx = new NORDEVIKEntities())
             {
                 string UserName = System.Web.HttpContext.Current.User.Identity.Name;
-                var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
-                if (SkladAccCount.Count == 0)
+                var SkladAccesses = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                if (SkladAccesses.Count == 0)
                 {
                     ctx.Dispose();
                     return new RespData() { IsDone = false, Message = "Отказано в доступе" };
@@ -154,16 +154,16 @@ namespace NORDEVIK.sklad
                     ctx.Dispose();
                     return new RespData() { IsDone = false, Message = "Количество не может быть отрицательным" };
                 }
-                Guid SkladID = SkladAccCount[0].SkladID;
-                var Sidier = ctx.DepotValueinRequest.Where(x => x.refRequest == refRequest && x.refDepot == SkladID).ToList();
-                if (Sidier.Count == 0)
+                Guid SkladID = SkladAccesses[0].SkladID;
+                var requestValues = ctx.DepotValueinRequest.Where(x => x.refRequest == refRequest && x.refDepot == SkladID).ToList();
+                if (requestValues.Count == 0)
                 {
                     ctx.Dispose();
                     return new RespData() { IsDone = false, Message = "Нет данных для обновления" };
                 }
                 foreach (DataMod i in Data)
                 {
-                    var dvr = Sidier.Where(x => x.ID == i.RowID).First();
+                    var dvr = requestValues.Where(x => x.ID == i.RowID).First();
                     if (i.Count > dvr.Count)
                     {
                         var cel = ctx.RefregeratorDepoSectionsInfo.Where(x => x.ID == dvr.refCellValue).First();
@@ -203,8 +203,8 @@ namespace NORDEVIK.sklad
                 using (NORDEVIKEntities ctx = new NORDEVIKEntities())
                 {
                     string UserName = System.Web.HttpContext.Current.User.Identity.Name;
-                    var SkladAccCount = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
-                    if (SkladAccCount.Count == 0)
+                    var SkladAccesses = ctx.SkladAccess.Where(x => x.userName == UserName).ToList();
+                    if (SkladAccesses.Count == 0)
                     {
                         ctx.Dispose();
                         return new RespData() { IsDone = false, Message = "Отказано в достпуе" };
