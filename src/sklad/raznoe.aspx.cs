@@ -77,15 +77,15 @@ namespace NORDEVIK.sklad
 
 
                 RequestsComments[] CMMlist = db.RequestsComments.Where(x => x.refRequest == rqid && x.SkladID==DepId).OrderBy(x=>x.SendDate).ToArray();
-                string css = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
+                string commentTemplate = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(".")+"\\Templates\\DiscusControl.html");
                 foreach (RequestsComments item in CMMlist)
                 {
-                    string tmpComment = css;
-                    tmpComment= tmpComment.Replace("{Sender}", HttpUtility.HtmlEncode(item.Sender));
-                    tmpComment = tmpComment.Replace("{Header}", "");
-                    tmpComment = tmpComment.Replace("{SendDate}", item.SendDate.ToShortDateString() + "<br/>" + item.SendDate.ToShortTimeString());
-                    tmpComment = tmpComment.Replace("{Content}", HttpUtility.HtmlEncode(item.CommentText));
-                    DiscusControl.Text = DiscusControl.Text + tmpComment;
+                    string commentHtml = commentTemplate;
+                    commentHtml= commentHtml.Replace("{Sender}", HttpUtility.HtmlEncode(item.Sender));
+                    commentHtml = commentHtml.Replace("{Header}", "");
+                    commentHtml = commentHtml.Replace("{SendDate}", item.SendDate.ToShortDateString() + "<br/>" + item.SendDate.ToShortTimeString());
+                    commentHtml = commentHtml.Replace("{Content}", HttpUtility.HtmlEncode(item.CommentText));
+                    DiscusControl.Text = DiscusControl.Text + commentHtml;
                 }
                 db.Dispose();
             }
@@ -113,7 +113,7 @@ namespace NORDEVIK.sklad
             using (NORDEVIKEntities BD = new NORDEVIKEntities())
             {
                 string UserName = HttpContext.Current.User.Identity.Name;
-                aspnet_Users U =  BD.aspnet_Users.Where(x => x.UserName == UserName).First();
+                aspnet_Users senderUser =  BD.aspnet_Users.Where(x => x.UserName == UserName).First();
                 
                 List<SkladAccess> lSkladAccess = BD.SkladAccess.Where(x => x.userName == UserName).ToList();
 
@@ -127,7 +127,7 @@ namespace NORDEVIK.sklad
                 newComment.SkladID = lSkladAccess[0].SkladID;
                 newComment.SkladType = 1;
                 newComment.SenderAdress = HttpContext.Current.Request.UserHostAddress;
-                newComment.SenderUserName = U.UserName;
+                newComment.SenderUserName = senderUser.UserName;
 
                 BD.RequestsComments.Add(newComment);
                 BD.SaveChanges();
@@ -147,12 +147,12 @@ namespace NORDEVIK.sklad
                 if (lSkladAccess.Count == 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Отказано в доступе" }; }
                 if (Data.Where(x => x.Count < 0).Count() > 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Количество не может быть отрицательным" }; }
                 Guid SklID = lSkladAccess[0].SkladID;
-                List<DWValuesinRequest> ltmVl = BD.DWValuesinRequest.Where(x => x.refRequest == refRequest & x.refDryWarehouse == SklID).ToList();
-                if (ltmVl.Count == 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Нет данных для обновления" }; }
+                List<DWValuesinRequest> requestValues = BD.DWValuesinRequest.Where(x => x.refRequest == refRequest & x.refDryWarehouse == SklID).ToList();
+                if (requestValues.Count == 0) { BD.Dispose(); return new RespData() { IsDone = false, Message = "Нет данных для обновления" }; }
 
                 foreach(DataMod mi in Data)
                 {
-                    DWValuesinRequest dvr = ltmVl.Where(x => x.ID == mi.RowID).First();
+                    DWValuesinRequest dvr = requestValues.Where(x => x.ID == mi.RowID).First();
                     if (mi.Count > dvr.Count)
                     {
                         DryWarehouseCellsDetails DCD = BD.DryWarehouseCellsDetails.Where(x => x.ID == dvr.refCell).First();
@@ -202,7 +202,7 @@ namespace NORDEVIK.sklad
             using (NORDEVIKEntities BD = new NORDEVIKEntities())
             {
                 string UserName = HttpContext.Current.User.Identity.Name;
-                aspnet_Users U = BD.aspnet_Users.Where(x => x.UserName == UserName).First();
+                aspnet_Users senderUser = BD.aspnet_Users.Where(x => x.UserName == UserName).First();
 
                 List<SkladAccess> lSkladAccess = BD.SkladAccess.Where(x => x.userName == UserName).ToList();
 
