@@ -48,7 +48,7 @@ namespace NORDEVIK.sklad
         [WebMethod]
         public static List<string[]> Filter(FilterParams[] Data)
         {
-            List<string[]> Temp = new List<string[]>();
+            List<string[]> Result = new List<string[]>();
             string SQLQUERY = "SELECT * FROM [skladban_nordevik].[dbo].[RequestsHistory] WHERE ";
             bool Firest = true;
             string OprRep = "AND";
@@ -77,22 +77,22 @@ namespace NORDEVIK.sklad
                 SQLQUERY += "1=1";
             using (var Dbase = new NORDEVIKEntities())
             {
-                IEnumerable<RequestsHistory> Names = null;
+                IEnumerable<RequestsHistory> HistoryRows = null;
                 if (Data.Length == 0)
                 {
-                    Names = Dbase.RequestsHistory.Where(x => x.ClosedDate.Year == DateTime.Now.Year).OrderByDescending(x => x.RequestSendDate).Take(10).ToList();
+                    HistoryRows = Dbase.RequestsHistory.Where(x => x.ClosedDate.Year == DateTime.Now.Year).OrderByDescending(x => x.RequestSendDate).Take(10).ToList();
                 }
                 else
                 {
-                    Names = Dbase.Database.SqlQuery(typeof(RequestsHistory), SQLQUERY, SqlParams.ToArray()).Cast<RequestsHistory>();
+                    HistoryRows = Dbase.Database.SqlQuery(typeof(RequestsHistory), SQLQUERY, SqlParams.ToArray()).Cast<RequestsHistory>();
                 }
 
-                foreach (var rItem in Names)
+                foreach (var rItem in HistoryRows)
                 {
-                    Temp.Add(new string[] { "<a href=\"showr.aspx?rid=" + rItem.ID + "\">" + HttpUtility.HtmlEncode(rItem.RequestSender) + "</a>", rItem.RequestSendDate.ToString(), HttpUtility.HtmlEncode(rItem.Comment), rItem.ClosedDate.ToString(), "<a target=\"_blank\" href=\"CellsReport.aspx?ridh=" + rItem.ID.ToString() + "\" class=\"btn btn-danger\">Отчет</button></a>" });
+                    Result.Add(new string[] { "<a href=\"showr.aspx?rid=" + rItem.ID + "\">" + HttpUtility.HtmlEncode(rItem.RequestSender) + "</a>", rItem.RequestSendDate.ToString(), HttpUtility.HtmlEncode(rItem.Comment), rItem.ClosedDate.ToString(), "<a target=\"_blank\" href=\"CellsReport.aspx?ridh=" + rItem.ID.ToString() + "\" class=\"btn btn-danger\">Отчет</button></a>" });
                 }
                 Dbase.Dispose();
-                return Temp;
+                return Result;
             }
         }
 
