@@ -151,7 +151,7 @@ namespace NORDEVIK.sklad
             string Chek = TemplateMng.LoadTemplate("CheckBox");
 
             string sql = "SELECT * FROM [skladban_nordevik].[dbo].[Customers] WHERE ";
-            bool isOne = true;
+            bool isFirst = true;
             string opt = "AND";
             string val = "";
             List<object> sqlParams = new List<object>();
@@ -164,9 +164,9 @@ namespace NORDEVIK.sklad
                 if (item.Enabled)
                 {
                     opt = " AND ";
-                    if (isOne)
+                    if (isFirst)
                     {
-                        isOne = false;
+                        isFirst = false;
                         opt = " ";
                     }
                     val = item.Params.ToString();
@@ -181,7 +181,7 @@ namespace NORDEVIK.sklad
 
 
                 IEnumerable<Customers> DataList = null; 
-                if (FilterData.Length == 0 || isOne)
+                if (FilterData.Length == 0 || isFirst)
                 {
                     DataList = ctx.Customers.OrderByDescending(x => x.DateRgistration).Take(100).ToList();
                 }
