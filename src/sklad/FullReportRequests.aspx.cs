@@ -31,7 +31,7 @@ namespace NORDEVIK.sklad
                     var Requests = db.Requests.Include("DepotValueinRequest").Include("DWValuesinRequest").OrderBy(x => x.RequestSendDate).ToList();
 
                     String Buffer = "";
-                    String EncriptData = "";
+                    String MorojnoeContent = "";
 
                     var Refregirators = db.RefregeratorDepots.ToArray();
                     var DryWarehouses = db.DryWarehouse.ToArray();
@@ -50,15 +50,15 @@ namespace NORDEVIK.sklad
                         Buffer = Buffer.Replace("{Sender}", HttpUtility.HtmlEncode(Request.RequestSender));
                         Buffer = Buffer.Replace("{SendDate}", Request.RequestSendDate.ToString());
                         Buffer = Buffer.Replace("{SenderUserName}", HttpUtility.HtmlEncode(Request.SenderUserName));
-                        Buffer = Buffer.Replace("{RequestStatus}", EncriptRequestStatus(Request.RequestStatus));
-                        Buffer = Buffer.Replace("{SkladStatus}", EncriptRequestStatus(Request.SkladStatus));
+                        Buffer = Buffer.Replace("{RequestStatus}", DescRequestStatus(Request.RequestStatus));
+                        Buffer = Buffer.Replace("{SkladStatus}", DescRequestStatus(Request.SkladStatus));
                         Buffer = Buffer.Replace("{Text}", HttpUtility.HtmlEncode(Request.Comment));
-                        EncriptData = "";
+                        MorojnoeContent = "";
                         foreach (var dv in Request.DepotValueinRequest)
                         {
-                            EncriptData += "<tr><td>" + HttpUtility.HtmlEncode(dv.FlavorName) + "</td><td>" + dv.Count + "</td><td>" + GetRequestItemStatus(dv.Status) + "</td><td>" + HttpUtility.HtmlEncode(Refregirators.Where(x => x.ID == dv.refDepot).First().DepotName) + "</td></tr>";
+                            MorojnoeContent += "<tr><td>" + HttpUtility.HtmlEncode(dv.FlavorName) + "</td><td>" + dv.Count + "</td><td>" + GetRequestItemStatus(dv.Status) + "</td><td>" + HttpUtility.HtmlEncode(Refregirators.Where(x => x.ID == dv.refDepot).First().DepotName) + "</td></tr>";
                         }
-                        Buffer = Buffer.Replace("{MorojnoeContent}", EncriptData);
+                        Buffer = Buffer.Replace("{MorojnoeContent}", MorojnoeContent);
 
                         SkaldContent = "";
                         SkladIdents = Request.DWValuesinRequest.Select(x => x.refDryWarehouse).Distinct().ToArray();
@@ -93,9 +93,9 @@ namespace NORDEVIK.sklad
                     String TableRow = "";
                     var TradePoints = db.TradePoints.ToArray();
                     var Requests = db.Requests.OrderBy(x => x.RequestSendDate).ToList();
-                    foreach (var Rp in TradePoints)
+                    foreach (var tp in TradePoints)
                     {
-                        TableRow += "<tr><td>" + HttpUtility.HtmlEncode(Rp.TradePointName) + "</td><td>" + Requests.Where(x => (x.RequestSendDate.Date == DateTime.Now.Date) && x.TPID == Rp.ID).Count().ToString() + "</td><td>" + Requests.Where(x => x.TPID == Rp.ID).Count().ToString() + "</td></tr>";
+                        TableRow += "<tr><td>" + HttpUtility.HtmlEncode(tp.TradePointName) + "</td><td>" + Requests.Where(x => (x.RequestSendDate.Date == DateTime.Now.Date) && x.TPID == tp.ID).Count().ToString() + "</td><td>" + Requests.Where(x => x.TPID == tp.ID).Count().ToString() + "</td></tr>";
                     }
                     CurrentTemplate = CurrentTemplate.Replace("{Content}", TableRow);
                     ContentData.Text = CurrentTemplate;
@@ -121,7 +121,7 @@ namespace NORDEVIK.sklad
             return "";
         }
 
-        private string EncriptRequestStatus(string Status)
+        private string DescRequestStatus(string Status)
         {
             switch (Status.ToLower())
             {
