@@ -39,24 +39,24 @@ namespace NORDEVIK.sklad
                 {
                     Guid FirstDepotInSystem = Depots.First().ID;
                     var depot = new { ID = FirstDepotInSystem };
-                    string GoodOut = "";
-                    string GoodOutRow = "";
+                    string TableContent = "";
+                    string RowCells = "";
                     List<RefregeratorDepoSectionsInfo> Cells = DB.RefregeratorDepoSectionsInfo.Include("TradePointsInCell").Where(x => x.refDepot == depot.ID).OrderBy(x => x.Row).ToList();
                     if (Cells.Count > 0)
                     {
                         var maxrow = Cells.Max(x => x.Row);
                         for (int pos = 0; pos < Cells.Max(x => x.Row) + 1; pos++)
                         {
-                            GoodOut += "<tr>";
-                            GoodOutRow = "";
+                            TableContent += "<tr>";
+                            RowCells = "";
                             RefregeratorDepoSectionsInfo[] rs = Cells.Where(x => x.Row == pos).OrderBy(x => x.Cell).ToArray();
                             foreach (RefregeratorDepoSectionsInfo r in rs)
                             {
-                                GoodOutRow += "<td><a data-pos=\"" + r.Row + "_" + r.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + r.Count + "</span> <i class=\"fa fa-inbox\"></i> " + r.TradePointsInCell.Count + ":" + GetFlavor(r.FlavorName) +"</a></td>";
+                                RowCells += "<td><a data-pos=\"" + r.Row + "_" + r.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + r.Count + "</span> <i class=\"fa fa-inbox\"></i> " + r.TradePointsInCell.Count + ":" + GetFlavor(r.FlavorName) +"</a></td>";
                             }
-                            GoodOut += GoodOutRow + "</tr>";
+                            TableContent += RowCells + "</tr>";
                         }
-                        SectionsPresenter.Text = GoodOut;
+                        SectionsPresenter.Text = TableContent;
                     }
                 }
                 DB.Dispose();
@@ -71,7 +71,7 @@ namespace NORDEVIK.sklad
         [WebMethod]
         public static string GetDepotSectionInfo(Guid DepotID)
         {
-            string GoodOut = "";
+            string TableContent = "";
             using (NORDEVIKEntities DB = new NORDEVIKEntities())
             {
                 RefregeratorDepots[] Depots = DB.RefregeratorDepots.OrderBy(x => x.ID == DepotID).ToArray();
@@ -79,27 +79,27 @@ namespace NORDEVIK.sklad
                 if (Depots.Count() > 0)
                 {
                     Guid FirstDepotInSystem = Depots.First().ID;
-                    string GoodOutRow = "";
+                    string RowCells = "";
                     List<RefregeratorDepoSectionsInfo> Cells = DB.RefregeratorDepoSectionsInfo.Include("TradePointsInCell").Where(x => x.refDepot == DepotID).OrderBy(x => x.Row).ToList();
                     if (Cells.Count > 0)
                     {
                         var maxrow = Cells.Max(x => x.Row);
                         for (int pos = 0; pos < Cells.Max(x => x.Row) + 1; pos++)
                         {
-                            GoodOut += "<tr>";
-                            GoodOutRow = "";
+                            TableContent += "<tr>";
+                            RowCells = "";
                             RefregeratorDepoSectionsInfo[] rs = Cells.Where(x => x.Row == pos).OrderBy(x => x.Cell).ToArray();
                             foreach (RefregeratorDepoSectionsInfo r in rs)
                             {
-                                GoodOutRow += "<td><a data-pos=\"" + r.Row + "_" + r.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + r.Count + "</span> <i class=\"fa fa-inbox\"></i> " + r.TradePointsInCell.Count + ":" + GetFl(r.FlavorName) + "</a></td>";
+                                RowCells += "<td><a data-pos=\"" + r.Row + "_" + r.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + r.Count + "</span> <i class=\"fa fa-inbox\"></i> " + r.TradePointsInCell.Count + ":" + GetFl(r.FlavorName) + "</a></td>";
                             }
-                            GoodOut += GoodOutRow + "</tr>";
+                            TableContent += RowCells + "</tr>";
                         }
                     }
                 }
                 DB.Dispose();
             }
-            return GoodOut;
+            return TableContent;
         }
 
         private static string GetFl(string Value)
