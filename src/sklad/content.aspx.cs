@@ -229,8 +229,8 @@ namespace NORDEVIK.sklad
         {
             using (var Dbase = new NORDEVIKEntities())
             {
-                List<DryWarehouse> W = Dbase.DryWarehouse.Where(x => x.ID == SID).ToList();
-                if (W.Count == 0)
+                List<DryWarehouse> warehouses = Dbase.DryWarehouse.Where(x => x.ID == SID).ToList();
+                if (warehouses.Count == 0)
                 {
                     Dbase.Dispose();
                     return new RespData()
@@ -239,7 +239,7 @@ namespace NORDEVIK.sklad
                         Message = "Не найден указанный склад"
                     };
                 }
-                if (W[0].DeviceID == null)
+                if (warehouses[0].DeviceID == null)
                 {
                     Dbase.Dispose();
                     return new RespData()
@@ -248,13 +248,13 @@ namespace NORDEVIK.sklad
                         Message = "Назначте устройство "
                     };
                 }
-                DevJobs NJ = new DevJobs();
-                NJ.DateAdd = DateTime.Now;
-                NJ.DeviceID = W[0].DeviceID;
-                NJ.ID = Guid.NewGuid();
-                NJ.MessageData = "Test{" + CellInfo + "};";
-                NJ.Status = "New";
-                Dbase.DevJobs.Add(NJ);
+                DevJobs newJob = new DevJobs();
+                newJob.DateAdd = DateTime.Now;
+                newJob.DeviceID = warehouses[0].DeviceID;
+                newJob.ID = Guid.NewGuid();
+                newJob.MessageData = "Test{" + CellInfo + "};";
+                newJob.Status = "New";
+                Dbase.DevJobs.Add(newJob);
                 Dbase.SaveChanges();
                 Dbase.Dispose();
             }
@@ -295,9 +295,9 @@ namespace NORDEVIK.sklad
         {
             using (var Dbase = new NORDEVIKEntities())
             {
-                var R = Dbase.TradepointsinDrywarehouse.Where(x => x.refDryWarehouse == SID).Select(x=>x.TradePointID).ToList();
+                var tradePointIds = Dbase.TradepointsinDrywarehouse.Where(x => x.refDryWarehouse == SID).Select(x=>x.TradePointID).ToList();
                 Dbase.Dispose();
-                return R;
+                return tradePointIds;
             }
 
         }
