@@ -32,12 +32,12 @@ namespace NORDEVIK.sklad
 
             using (NORDEVIKEntities bs = new NORDEVIKEntities())
             {
-                CellsTypes[] Acess = bs.CellsTypes.OrderBy(x=>x.Value).ToArray();
+                CellsTypes[] cellTypes = bs.CellsTypes.OrderBy(x=>x.Value).ToArray();
 
-                foreach (CellsTypes AK in Acess)
+                foreach (CellsTypes cellType in cellTypes)
                 {
 
-                    STTable.Text = STTable.Text + "<tr><td>" + HttpUtility.HtmlEncode(AK.Value) + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteST\" data-val=\"" + AK.ID+"\">Удалить</a></td></tr>";                    
+                    STTable.Text = STTable.Text + "<tr><td>" + HttpUtility.HtmlEncode(cellType.Value) + "</td><td><a data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DeleteST\" data-val=\"" + cellType.ID+"\">Удалить</a></td></tr>";                    
                 }
                 bs.Dispose();
             }
