@@ -21,10 +21,10 @@ namespace NORDEVIK.sklad
             {
                 List<JALSAVEL_CarNumbers> Cars = bs.JALSAVEL_CarNumbers.OrderBy(x => x.Marka).ToList() ;
 
-                foreach (JALSAVEL_CarNumbers MD in Cars)
+                foreach (JALSAVEL_CarNumbers car in Cars)
                 {
 
-                    TSDataRows.Text = TSDataRows.Text + "<tr><td>" + HttpUtility.HtmlEncode(MD.Marka) + "</td><td>"+HttpUtility.HtmlEncode(MD.GosNumber)+"</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + MD.ID.ToString() + "\" >Удалить</a></td></tr>";                    
+                    TSDataRows.Text = TSDataRows.Text + "<tr><td>" + HttpUtility.HtmlEncode(car.Marka) + "</td><td>"+HttpUtility.HtmlEncode(car.GosNumber)+"</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + car.ID.ToString() + "\" >Удалить</a></td></tr>";                    
                 }
                 
             }
