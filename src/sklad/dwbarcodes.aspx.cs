@@ -13,16 +13,16 @@ namespace NORDEVIK.sklad
         {
             using (NORDEVIKEntities dt = new NORDEVIKEntities())
             {
-                List<DWBarCodesData> tdt = dt.DWBarCodesData.OrderBy(x => x.BarcodeValue).ToList();
-                foreach (DWBarCodesData lbdt in tdt)
+                List<DWBarCodesData> barcodes = dt.DWBarCodesData.OrderBy(x => x.BarcodeValue).ToList();
+                foreach (DWBarCodesData row in barcodes)
                 {
                     DWBarCodesTableContent.Text += "<tr><td>" +
-                        HttpUtility.HtmlEncode(lbdt.BarcodeValue) +
+                        HttpUtility.HtmlEncode(row.BarcodeValue) +
                         "</td><td>" +
-                        HttpUtility.HtmlEncode(lbdt.DefaulEdIzm) +
+                        HttpUtility.HtmlEncode(row.DefaulEdIzm) +
                         "</td><td>" +
-                        lbdt.DefaultCount +
-                        "</td><td><input type=\"text\" class=\"bc\" required=\"required\"  value=\"" + lbdt.Barcode + "\" data-r=\"" + lbdt.ID.ToString() + "\"/></td><td><img class=\"BarImage\" src=\"/sklad/DWCodesImages/" + lbdt.Barcode + ".jpg\" alt=\"\"/></td><td><a style=\"cursor:pointer\" class=\"SaveChg\" data-r=\"" + lbdt.ID + "\">Сохрнить</a>/<a style=\"cursor:pointer\" class=\"DelR\" data-r=\"" + lbdt.ID + "\">Удалить</a></td></tr>";
+                        row.DefaultCount +
+                        "</td><td><input type=\"text\" class=\"bc\" required=\"required\"  value=\"" + row.Barcode + "\" data-r=\"" + row.ID.ToString() + "\"/></td><td><img class=\"BarImage\" src=\"/sklad/DWCodesImages/" + row.Barcode + ".jpg\" alt=\"\"/></td><td><a style=\"cursor:pointer\" class=\"SaveChg\" data-r=\"" + row.ID + "\">Сохрнить</a>/<a style=\"cursor:pointer\" class=\"DelR\" data-r=\"" + row.ID + "\">Удалить</a></td></tr>";
                 }
                 dt.Dispose();
             }
@@ -59,13 +59,13 @@ namespace NORDEVIK.sklad
                         return new RespData() { IsDone = false, Message = "При создании кода произошла ошибка, операция была прервана, данные не сохранены" };
                     }
 
-                    DWBarCodesData ndt = new DWBarCodesData();
-                    ndt.Barcode = Barcode;
-                    ndt.BarcodeValue = BarcodeValue;
-                    ndt.DefaulEdIzm = DefaulEdIzm;
-                    ndt.DefaultCount = DefaultCount;
-                    ndt.ID = Guid.NewGuid();
-                    dt.DWBarCodesData.Add(ndt);
+                    DWBarCodesData barcodeRow = new DWBarCodesData();
+                    barcodeRow.Barcode = Barcode;
+                    barcodeRow.BarcodeValue = BarcodeValue;
+                    barcodeRow.DefaulEdIzm = DefaulEdIzm;
+                    barcodeRow.DefaultCount = DefaultCount;
+                    barcodeRow.ID = Guid.NewGuid();
+                    dt.DWBarCodesData.Add(barcodeRow);
                     dt.SaveChanges();
                     dt.Dispose();
                 }
@@ -95,10 +95,10 @@ namespace NORDEVIK.sklad
                         return new RespData() { IsDone = false, Message = "Указанный код был добавлен ранее" };
                     }
 
-                    DWBarCodesData ndt= dt.DWBarCodesData.Where(x => x.ID == RowID).First();
-                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg"))
+                    DWBarCodesData barcodeRow= dt.DWBarCodesData.Where(x => x.ID == RowID).First();
+                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + barcodeRow.Barcode + ".jpg"))
                     {
-                        System.IO.File.Delete(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg");
+                        System.IO.File.Delete(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + barcodeRow.Barcode + ".jpg");
                     }
                     try
                     {
@@ -118,7 +118,7 @@ namespace NORDEVIK.sklad
                         return new RespData() { IsDone = false, Message = "При создании кода произошла ошибка, операция была прервана, данные не сохранены" };
                     }
 
-                    ndt.Barcode = Code;
+                    barcodeRow.Barcode = Code;
                     dt.SaveChanges();
                     dt.Dispose();
                 }
@@ -138,12 +138,12 @@ namespace NORDEVIK.sklad
             {
                 try
                 {
-                    DWBarCodesData ndt = dt.DWBarCodesData.Where(x => x.ID == RowID).First();
-                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg"))
+                    DWBarCodesData barcodeRow = dt.DWBarCodesData.Where(x => x.ID == RowID).First();
+                    if (System.IO.File.Exists(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + barcodeRow.Barcode + ".jpg"))
                     {
-                        System.IO.File.Delete(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + ndt.Barcode + ".jpg");
+                        System.IO.File.Delete(HttpContext.Current.Server.MapPath(".") + "\\DWCodesImages\\" + barcodeRow.Barcode + ".jpg");
                     }
-                    dt.DWBarCodesData.Remove(ndt);
+                    dt.DWBarCodesData.Remove(barcodeRow);
                     dt.SaveChanges();
                     dt.Dispose();
                 }
