@@ -28,8 +28,8 @@ namespace NORDEVIK.sklad
             {
                 using (NORDEVIKEntities endt = new NORDEVIKEntities())
                 {
-                    List<Requests> endtd = endt.Requests.Where(x => x.RequestStatus == "extradition").ToList();
-                    foreach (Requests r in endtd)
+                    List<Requests> requests = endt.Requests.Where(x => x.RequestStatus == "extradition").ToList();
+                    foreach (Requests r in requests)
                     {
                         ZTableContent.Text
                             += "<tr>" +
