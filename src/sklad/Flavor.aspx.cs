@@ -71,13 +71,13 @@ namespace NORDEVIK.sklad
                 using (NORDEVIKEntities dt = new NORDEVIKEntities())
                 {
 
-                    IceCreamFlovors icn = new IceCreamFlovors();
-                    icn.FlovorName = FlavorName;
-                    icn.ID = Guid.NewGuid();
-                    icn.FlavorCode = GetFlavorId(Code);
-                    icn.FullCode = Code;
-                    icn.FlavorMass = GetFlavorMass(Code);
-                    dt.IceCreamFlovors.Add(icn);
+                    IceCreamFlovors newFlavor = new IceCreamFlovors();
+                    newFlavor.FlovorName = FlavorName;
+                    newFlavor.ID = Guid.NewGuid();
+                    newFlavor.FlavorCode = GetFlavorId(Code);
+                    newFlavor.FullCode = Code;
+                    newFlavor.FlavorMass = GetFlavorMass(Code);
+                    dt.IceCreamFlovors.Add(newFlavor);
                     dt.SaveChanges();
                     dt.Dispose();
                 }
@@ -113,22 +113,22 @@ namespace NORDEVIK.sklad
             {
                 try
                 {
-                    List<IceCreamFlovors> tds = dt.IceCreamFlovors.Where(x => x.ID == RowID).ToList();
-                    if (tds.Count==0)
+                    List<IceCreamFlovors> flavors = dt.IceCreamFlovors.Where(x => x.ID == RowID).ToList();
+                    if (flavors.Count==0)
                     {
                         return new RespData() { IsDone = false, Message = "Не найдена указанная строка" };
                     }
-                    string FlName = tds[0].FlovorName;
+                    string FlName = flavors[0].FlovorName;
 
-                    dt.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[RefregeratorDepoSectionsInfo]  SET [FlavorName] =@p0 WHERE [FlavorName]=@p1;", tds.First().FlovorName, tds.First().FlovorName);
+                    dt.Database.ExecuteSqlCommand("UPDATE [skladban_nordevik].[dbo].[RefregeratorDepoSectionsInfo]  SET [FlavorName] =@p0 WHERE [FlavorName]=@p1;", flavors.First().FlovorName, flavors.First().FlovorName);
                     dt.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[IceCreamFlovors] WHERE[ID]=@p0", RowID);
 
-                    List<DepotValueinRequest> td = dt.DepotValueinRequest.Where(x => x.FlavorName == FlName).ToList();
-                    RefregeratorDepoSectionsInfo rfds =null;
-                    foreach(DepotValueinRequest dv in td)
+                    List<DepotValueinRequest> flavorValues = dt.DepotValueinRequest.Where(x => x.FlavorName == FlName).ToList();
+                    RefregeratorDepoSectionsInfo section =null;
+                    foreach(DepotValueinRequest dv in flavorValues)
                     {
-                        rfds = dt.RefregeratorDepoSectionsInfo.Where(x => x.ID == dv.refCellValue).First();
-                        rfds.Count = rfds.Count+dv.Count;
+                        section = dt.RefregeratorDepoSectionsInfo.Where(x => x.ID == dv.refCellValue).First();
+                        section.Count = section.Count+dv.Count;
                         dt.SaveChanges();
                     }
                     dt.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DepotValueinRequest] WHERE [FlavorName]=@p0", FlName);
