@@ -142,8 +142,8 @@ namespace NORDEVIK.sklad
         {
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
-                var oo = db.Database.ExecuteSqlCommand(@"DELETE FROM [skladban_nordevik].[dbo].[CustomerManagersDepotAccess] WHERE [ID]={0}", RowID);
-                if (oo == 0)
+                var rowsDeleted = db.Database.ExecuteSqlCommand(@"DELETE FROM [skladban_nordevik].[dbo].[CustomerManagersDepotAccess] WHERE [ID]={0}", RowID);
+                if (rowsDeleted == 0)
                 {
                     db.Dispose();
                     return new RespData
