@@ -58,9 +58,9 @@ namespace NORDEVIK.sklad
             string Result = "";
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
-                CustomerRequestsInfo[] coomInfo = db.CustomerRequestsInfo.Where(x => x.refRequests == requestID).OrderBy(x => x.DepotName).ToArray();
+                CustomerRequestsInfo[] requestInfos = db.CustomerRequestsInfo.Where(x => x.refRequests == requestID).OrderBy(x => x.DepotName).ToArray();
                 db.Database.ExecuteSqlCommand(@"UPDATE [dbo].[CustomersRequests] SET [Status]='opened' WHERE [ID]={0}", requestID);
-                foreach (CustomerRequestsInfo info in coomInfo)
+                foreach (CustomerRequestsInfo info in requestInfos)
                 {
                     Result += @"<tr><td>" + HttpUtility.HtmlEncode(info.ProductName) + @"</td><td>" + info.Count.ToString() + @"</td><td>" + HttpUtility.HtmlEncode(info.EdIzm) + @"</td><td>" + HttpUtility.HtmlEncode(info.DepotName) + @"</td><td>" + HttpUtility.HtmlEncode(info.ProductInfo) + @"</td></tr>";
                 }
