@@ -31,21 +31,21 @@ namespace NORDEVIK.sklad
             Guid ID = Guid.Parse(Request["ID"]);
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
-                NORDEVIK.CustomersRequests giveMeRequest = db.CustomersRequests.Include("Customers").Include("CustomerRequestsInfo").Where(x => x.ID == ID).First();
-                Sender.InnerText = giveMeRequest.Customers.CustomerName;
-                PhoneNumber.InnerText = giveMeRequest.Customers.CustomerPhoneNumber;
-                Adress.InnerText = giveMeRequest.Customers.Adress;
-                DelivDAte.InnerText = giveMeRequest.DelivDate.ToShortDateString();
-                TimeDEliv.InnerText = giveMeRequest.DelivPeriod;
-                MngSender.InnerHtml = HttpUtility.HtmlEncode(giveMeRequest.SendUserFIO);
-                RDAteTime.InnerText = giveMeRequest.SendDate.ToShortDateString() + " " + giveMeRequest.SendTime.ToString();
-                FiskalCheck.InnerText = ConvertBoolToText(giveMeRequest.HaveCheck);
-                SchetFact.InnerText = ConvertBoolToText(giveMeRequest.HaveFacture);
-                Status.InnerText = CustomersRequests.DecodeStatus(giveMeRequest.Status);
+                NORDEVIK.CustomersRequests request = db.CustomersRequests.Include("Customers").Include("CustomerRequestsInfo").Where(x => x.ID == ID).First();
+                Sender.InnerText = request.Customers.CustomerName;
+                PhoneNumber.InnerText = request.Customers.CustomerPhoneNumber;
+                Adress.InnerText = request.Customers.Adress;
+                DelivDAte.InnerText = request.DelivDate.ToShortDateString();
+                TimeDEliv.InnerText = request.DelivPeriod;
+                MngSender.InnerHtml = HttpUtility.HtmlEncode(request.SendUserFIO);
+                RDAteTime.InnerText = request.SendDate.ToShortDateString() + " " + request.SendTime.ToString();
+                FiskalCheck.InnerText = ConvertBoolToText(request.HaveCheck);
+                SchetFact.InnerText = ConvertBoolToText(request.HaveFacture);
+                Status.InnerText = CustomersRequests.DecodeStatus(request.Status);
 
 
 
-                foreach (CustomerRequestsInfo info in giveMeRequest.CustomerRequestsInfo.OrderBy(x=>x.DepotName))
+                foreach (CustomerRequestsInfo info in request.CustomerRequestsInfo.OrderBy(x=>x.DepotName))
                 {
                     ContentData.Text += "<tr><td>" + HttpUtility.HtmlEncode(info.ProductName) + "</td><td>" + info.Count + "</td><td>" + HttpUtility.HtmlEncode(info.EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(info.DepotName) + @"</td><td><img src=""/sklad/DWCodesImages/" + HttpUtility.HtmlEncode(info.ProductInfo) + @".jpg"" alt=""" + HttpUtility.HtmlEncode(info.ProductInfo) + @"""/></td></tr>";
                 }
