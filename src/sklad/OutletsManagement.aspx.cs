@@ -20,12 +20,12 @@ namespace NORDEVIK.sklad
             List<string[]> Output = new List<string[]>();
             string RemoveTemplate = appClasses.TemplateMng.LoadTemplate("RemoveRoundButton");
             string EditTemplate = appClasses.TemplateMng.LoadTemplate("EditButtonRound");
-            string eB = ""; string rB = "";
+            string EditButton = ""; string RemoveButton = "";
             foreach (var x in Data)
             {
-                appClasses.TemplateMng.InitTableButtons(x.ID, "EditRow", EditTemplate, ref eB);
-                appClasses.TemplateMng.InitTableButtons(x.ID, "RemoveRow", RemoveTemplate, ref rB);
-                Output.Add(new string[] { x.TradePointName, eB, rB });
+                appClasses.TemplateMng.InitTableButtons(x.ID, "EditRow", EditTemplate, ref EditButton);
+                appClasses.TemplateMng.InitTableButtons(x.ID, "RemoveRow", RemoveTemplate, ref RemoveButton);
+                Output.Add(new string[] { x.TradePointName, EditButton, RemoveButton });
             }
             return Output;
         }
