@@ -28,8 +28,8 @@ namespace NORDEVIK.sklad
             {
                 using (NORDEVIKEntities endt = new NORDEVIKEntities())
                 {
-                    List<Requests> endtd = endt.Requests.Where(x => x.RequestStatus == "extradition").ToList();
-                    foreach (Requests r in endtd)
+                    List<Requests> requests = endt.Requests.Where(x => x.RequestStatus == "extradition").ToList();
+                    foreach (Requests r in requests)
                     {
                         ZTableContent.Text
                             += "<tr>" +
@@ -65,7 +65,7 @@ namespace NORDEVIK.sklad
                 finally
                 {
                     if (dt != null)
-                        ((IDisposable)dt).Dispose();
+                        dt.Dispose();
                 }
                 return new RespData() { IsDone = true, Message = "ok" };
             }
