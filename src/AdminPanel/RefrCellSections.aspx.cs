@@ -63,8 +63,8 @@ namespace NORDEVIK.AdminPanel
                             table += "<tr>";
                             row_buttons = "";
 
-                            var sc = rds.Where(x => x.Row == row).OrderBy(x => x.Cell).ToArray();
-                            foreach (var refregeratorDepoSectionsInfo in sc)
+                            var rowSections = rds.Where(x => x.Row == row).OrderBy(x => x.Cell).ToArray();
+                            foreach (var refregeratorDepoSectionsInfo in rowSections)
                             {
                                 row_buttons += "<td><a data-pos=\"" + refregeratorDepoSectionsInfo.Row + "_" + refregeratorDepoSectionsInfo.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + refregeratorDepoSectionsInfo.Count + "</span> <i class=\"fa fa-inbox\"></i> " + refregeratorDepoSectionsInfo.TradePointsInCell.Count + ":" + FlavorSetYesNo(refregeratorDepoSectionsInfo.FlavorName) + "</a></td>";
                             }
@@ -109,8 +109,8 @@ namespace NORDEVIK.AdminPanel
                             table += "<tr>";
                             row_buttons = "";
 
-                            var sc = rds.Where(x => x.Row == row).OrderBy(x => x.Cell).ToArray();
-                            foreach (var refregeratorDepoSectionsInfo in sc)
+                            var rowSections = rds.Where(x => x.Row == row).OrderBy(x => x.Cell).ToArray();
+                            foreach (var refregeratorDepoSectionsInfo in rowSections)
                             {
                                 row_buttons += "<td><a data-pos=\"" + refregeratorDepoSectionsInfo.Row + "_" + refregeratorDepoSectionsInfo.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + refregeratorDepoSectionsInfo.Count + "</span> <i class=\"fa fa-inbox\"></i> " + refregeratorDepoSectionsInfo.TradePointsInCell.Count + ":" + FlavorSetYesNo(refregeratorDepoSectionsInfo.FlavorName) + "</a></td>";
                             }
@@ -156,28 +156,28 @@ namespace NORDEVIK.AdminPanel
                 var posX = int.Parse(CD.CellPosition.Split('_')[0]);
                 var posY = int.Parse(CD.CellPosition.Split('_')[1]);
 
-                var param = db.RefregeratorDepoSectionsInfo.Where(x => x.refDepot == RefDepot && x.Row == posX && x.Cell == posY).First();
+                var section = db.RefregeratorDepoSectionsInfo.Where(x => x.refDepot == RefDepot && x.Row == posX && x.Cell == posY).First();
 
-                param.FlavorName = CD.FlavorName;
-                param.Row = posX;
-                param.Cell = posY;
-                param.refDepot = RefDepot;
-                param.Count = CD.Count;
-                param.CellType = CD.CellTypeName;
+                section.FlavorName = CD.FlavorName;
+                section.Row = posX;
+                section.Cell = posY;
+                section.refDepot = RefDepot;
+                section.Count = CD.Count;
+                section.CellType = CD.CellTypeName;
                 db.SaveChanges();
 
                 if (CD.CellsTPs == null)
                 {
-                    db.Database.ExecuteSqlCommand("DELETE FROM [NORDEVIK].[dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", param.ID);
+                    db.Database.ExecuteSqlCommand("DELETE FROM [NORDEVIK].[dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", section.ID);
                 }
                 else
                 {
-                    db.Database.ExecuteSqlCommand("DELETE FROM [NORDEVIK].[dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", param.ID);
+                    db.Database.ExecuteSqlCommand("DELETE FROM [NORDEVIK].[dbo].[TradePointsInCell] WHERE [refRefregeratorDepoSectionsInfo]=@p0", section.ID);
                     foreach (var cellsTP in CD.CellsTPs)
                     {
                         var newTP = new NORDEVIK.TradePointsInCell();
                         newTP.ID = Guid.NewGuid();
-                        newTP.refRefregeratorDepoSectionsInfo = param.ID;
+                        newTP.refRefregeratorDepoSectionsInfo = section.ID;
                         newTP.RefTrafePoint = Guid.Parse(cellsTP.TPID);
                         newTP.TradePointName = cellsTP.TargetPointName;
                         db.TradePointsInCell.Add(newTP);
