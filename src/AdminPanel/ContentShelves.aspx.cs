@@ -31,9 +31,9 @@ namespace NORDEVIK.AdminPanel
 
                 if (depots.Length > 0)
                 {
-                    Guid tpid = depots[0].ID;
+                    Guid firstDepotID = depots[0].ID;
 
-                    TPINDW = db.TradepointsinDrywarehouse.Where(x => x.refDryWarehouse == tpid).ToArray();
+                    TPINDW = db.TradepointsinDrywarehouse.Where(x => x.refDryWarehouse == firstDepotID).ToArray();
                 }
 
 
@@ -56,11 +56,11 @@ namespace NORDEVIK.AdminPanel
 
                 if (depots.Count() > 0)
                 {
-                    var TD = new { ID = depots.First().ID };
+                    var firstDepot = new { ID = depots.First().ID };
 
                     string row = "", td = "";
 
-                    var sections = db.DryWarehouseCellsInfo.Include("DryWarehouseCellsDetails").Where(x => x.refDryWareHouse == TD.ID).OrderBy(x=>x.Row).ToList();
+                    var sections = db.DryWarehouseCellsInfo.Include("DryWarehouseCellsDetails").Where(x => x.refDryWareHouse == firstDepot.ID).OrderBy(x=>x.Row).ToList();
 
                     if (sections.Count > 0)
                     {
