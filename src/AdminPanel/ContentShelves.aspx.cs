@@ -65,8 +65,6 @@ namespace NORDEVIK.AdminPanel
                     if (sections.Count > 0)
                     {
 
-                        var maxSections = sections.Max(x => x.Row);
-
                         for (int i = 0; i < sections.Max(x => x.Row) + 1; i++)
                         {
 
@@ -160,8 +158,6 @@ namespace NORDEVIK.AdminPanel
 
                     if (sections.Count > 0)
                     {
-
-                        var maxSections = sections.Max(x => x.Row);
 
                         for (int i = 0; i < sections.Max(x => x.Row) + 1; i++)
                         {
