@@ -29,27 +29,27 @@ namespace NORDEVIK.AdminPanel
             using (NORDEVIK.NORDEVIKEntities db = new NORDEVIKEntities())
             {
                 var coldUnits = db.RefregeratorDepots.OrderBy(x => x.DepotName).ToArray();
-                foreach (var col in coldUnits)
+                foreach (var depot in coldUnits)
                 {
-                    this.DepotSelectorItems.Text += "<option data-v=\"1\" value=\"" + col.ID + "\">" + col.DepotName + " (Холодный склад)</option>";
+                    this.DepotSelectorItems.Text += "<option data-v=\"1\" value=\"" + depot.ID + "\">" + depot.DepotName + " (Холодный склад)</option>";
                 }
 
                 var dryUnits = db.DryWarehouse.OrderBy(x => x.Name).ToArray();
-                foreach (var col in dryUnits)
+                foreach (var depot in dryUnits)
                 {
-                    this.DepotSelectorItems.Text += "<option data-v=\"0\" value=\"" + col.ID + "\">" + col.Name + " (Теплый склад)</option>";
+                    this.DepotSelectorItems.Text += "<option data-v=\"0\" value=\"" + depot.ID + "\">" + depot.Name + " (Теплый склад)</option>";
                 }
 
                 var accesses = db.SkladAccess.OrderBy(x => x.userName).ToArray();
 
-                string stext = "";
+                string skladTypeText = "";
                 foreach (var ac in accesses)
                 {
                     if (ac.SkladType == 1)
-                        stext = " (Холодный склад)";
+                        skladTypeText = " (Холодный склад)";
                     if (ac.SkladType == 0)
-                        stext = " (Теплый склад)";
-                    this.AccesContent.Text += "<tr><td>" + ac.userName + "</td><td>" + ac.SkladName + stext + "</td><td><a  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" data-r=\"" + ac.ID + "\" class=\"remac\">Отказать в доступе</a></td></tr>";
+                        skladTypeText = " (Теплый склад)";
+                    this.AccesContent.Text += "<tr><td>" + ac.userName + "</td><td>" + ac.SkladName + skladTypeText + "</td><td><a  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" data-r=\"" + ac.ID + "\" class=\"remac\">Отказать в доступе</a></td></tr>";
                 }
 
 
