@@ -66,7 +66,7 @@ namespace NORDEVIK.AdminPanel
                             var rowSections = rds.Where(x => x.Row == row).OrderBy(x => x.Cell).ToArray();
                             foreach (var refregeratorDepoSectionsInfo in rowSections)
                             {
-                                row_buttons += "<td><a data-pos=\"" + refregeratorDepoSectionsInfo.Row + "_" + refregeratorDepoSectionsInfo.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + refregeratorDepoSectionsInfo.Count + "</span> <i class=\"fa fa-inbox\"></i> " + refregeratorDepoSectionsInfo.TradePointsInCell.Count + ":" + FlavorSetYesNo(refregeratorDepoSectionsInfo.FlavorName) + "</a></td>";
+                                row_buttons += "<td><a data-pos=\"" + refregeratorDepoSectionsInfo.Row + "_" + refregeratorDepoSectionsInfo.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + refregeratorDepoSectionsInfo.Count + "</span> <i class=\"fa fa-inbox\"></i> " + refregeratorDepoSectionsInfo.TradePointsInCell.Count + ":" + GetFlavor(refregeratorDepoSectionsInfo.FlavorName) + "</a></td>";
                             }
 
                             table += row_buttons + "</tr>";
@@ -79,6 +79,13 @@ namespace NORDEVIK.AdminPanel
         }
 
 
+
+        private string GetFlavor(string Value)
+        {
+            if (Value.Length > 0)
+                return "Да";
+            return "Нет";
+        }
 
         private static string FlavorSetYesNo(string Value)
         {
