@@ -31,9 +31,9 @@ namespace NORDEVIK.AdminPanel
 
                 if (depots.Length > 0)
                 {
-                    Guid tpid = depots[0].ID;
+                    Guid firstDepotID = depots[0].ID;
 
-                    TPINDW = db.TradepointsinDrywarehouse.Where(x => x.refDryWarehouse == tpid).ToArray();
+                    TPINDW = db.TradepointsinDrywarehouse.Where(x => x.refDryWarehouse == firstDepotID).ToArray();
                 }
 
 
@@ -56,16 +56,14 @@ namespace NORDEVIK.AdminPanel
 
                 if (depots.Count() > 0)
                 {
-                    var TD = new { ID = depots.First().ID };
+                    var firstDepot = new { ID = depots.First().ID };
 
                     string row = "", td = "";
 
-                    var sections = db.DryWarehouseCellsInfo.Include("DryWarehouseCellsDetails").Where(x => x.refDryWareHouse == TD.ID).OrderBy(x=>x.Row).ToList();
+                    var sections = db.DryWarehouseCellsInfo.Include("DryWarehouseCellsDetails").Where(x => x.refDryWareHouse == firstDepot.ID).OrderBy(x=>x.Row).ToList();
 
                     if (sections.Count > 0)
                     {
-
-                        var maxSections = sections.Max(x => x.Row);
 
                         for (int i = 0; i < sections.Max(x => x.Row) + 1; i++)
                         {
@@ -160,8 +158,6 @@ namespace NORDEVIK.AdminPanel
 
                     if (sections.Count > 0)
                     {
-
-                        var maxSections = sections.Max(x => x.Row);
 
                         for (int i = 0; i < sections.Max(x => x.Row) + 1; i++)
                         {
