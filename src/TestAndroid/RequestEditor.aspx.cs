@@ -67,9 +67,9 @@ namespace NORDEVIK.TestAndroid
                 }
                 //Склад сухофрукты
                 var Dry_Req = idc.DWValuesinRequest.Where(x => x.refRequest == requestID).ToArray();
-                var tadeIn = idc.TradepointsinDrywarehouse.Where(x=>x.TradePointID== TPID).ToList();
+                var SkladInfo = idc.TradepointsinDrywarehouse.Where(x=>x.TradePointID== TPID).ToList();
                 DryWarehouseCellsDetails[] allDryData = new DryWarehouseCellsDetails[0] ;
-                foreach (var i in tadeIn)
+                foreach (var i in SkladInfo)
                 {
                  
                     Guid SkladID= i.refDryWarehouse;
@@ -213,11 +213,11 @@ namespace NORDEVIK.TestAndroid
                     idc.DepotValueinRequest.Add(dir);
                     idc.SaveChanges();
                 }
-                var DY_req = idc.DWValuesinRequest.Where(x => x.refRequest == RqID).ToArray();
-                foreach (var raznoe in DY_req)
+                var Dry_Req = idc.DWValuesinRequest.Where(x => x.refRequest == RqID).ToArray();
+                foreach (var dryValue in Dry_Req)
                 {
-                    var RowDry = idc.DryWarehouseCellsDetails.Where(x => x.ID == raznoe.refCell).First();
-                    RowDry.Count = RowDry.Count + raznoe.Count;
+                    var RowDry = idc.DryWarehouseCellsDetails.Where(x => x.ID == dryValue.refCell).First();
+                    RowDry.Count = RowDry.Count + dryValue.Count;
                     idc.SaveChanges();
                 }
                 idc.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DWValuesinRequest] WHERE [refRequest]={0}", RqID);

@@ -58,14 +58,14 @@ namespace NORDEVIK.TradePointsPages
                                         && x.RefregeratorDepoSectionsInfo.FlavorName.Length > 0
                                         && x.RefregeratorDepoSectionsInfo.Count > 0).OrderBy(x => x.RefregeratorDepoSectionsInfo.FlavorName).ToList();
 
-                var dataval = DB.DepotValueinRequest.Where(x => x.refRequest == requestID).ToArray();
+                var req = DB.DepotValueinRequest.Where(x => x.refRequest == requestID).ToArray();
 
                 foreach (var rw in cells)
                 {
                     var cellid = rw.RefregeratorDepoSectionsInfo.ID;
-                    if (dataval.Where(x => x.refCellValue == cellid).Count() > 0)
+                    if (req.Where(x => x.refCellValue == cellid).Count() > 0)
                     {
-                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + HttpUtility.HtmlEncode(rw.RefregeratorDepoSectionsInfo.FlavorName) + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\" value=\"" + dataval.Where(x => x.refCellValue == cellid).First().Count.ToString() + "\" />   </div>";
+                        FlavorShowData.Text = FlavorShowData.Text + "<div  class=\"FlavorContainer\" > " + HttpUtility.HtmlEncode(rw.RefregeratorDepoSectionsInfo.FlavorName) + "<br/><input data-rowid=\"" + rw.RefregeratorDepoSectionsInfo.ID + "\" type=\"number\" min=\"0\" max=\"" + rw.RefregeratorDepoSectionsInfo.Count + "\"  class=\"flat mv\" value=\"" + req.Where(x => x.refCellValue == cellid).First().Count.ToString() + "\" />   </div>";
                     }
                     else
                     {
@@ -73,21 +73,21 @@ namespace NORDEVIK.TradePointsPages
                     }
                 }
 
-                var valin = DB.DWValuesinRequest.Where(x => x.refRequest == requestID).ToArray();
-                var craidry = DB.TradepointsinDrywarehouse.Where(x => x.TradePointID == RefTadePoint).ToList();
+                var Dry_Req = DB.DWValuesinRequest.Where(x => x.refRequest == requestID).ToArray();
+                var SkladInfo = DB.TradepointsinDrywarehouse.Where(x => x.TradePointID == RefTadePoint).ToList();
 
-                DryWarehouseCellsDetails[] craayry = new DryWarehouseCellsDetails[0];
+                DryWarehouseCellsDetails[] allDryData = new DryWarehouseCellsDetails[0];
 
-                foreach (var st in craidry)
+                foreach (var st in SkladInfo)
                 {
                     var SkladID = st.refDryWarehouse;
-                    craayry = DB.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == SkladID).ToArray();
-                    foreach (var c in craayry)
+                    allDryData = DB.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == SkladID).ToArray();
+                    foreach (var c in allDryData)
                     {
                         var cellid = c.ID;
-                        if (valin.Where(x => x.refCell == cellid).Count() > 0)
+                        if (Dry_Req.Where(x => x.refCell == cellid).Count() > 0)
                         {
-                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + HttpUtility.HtmlEncode(c.Value) + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\" value=\"" + valin.Where(x => x.refCell == cellid).First().Count.ToString() + "\" /></td><td>" + HttpUtility.HtmlEncode(c.EdIzm) + "</td></tr>";
+                            ZTableContent.Text = ZTableContent.Text + "<tr><td>" + HttpUtility.HtmlEncode(c.Value) + "</td><td> <input   data-r=\"" + c.ID + "\" type=\"number\" min=\"0\" max=\"" + c.Count + "\"  class=\"flat dwc\" value=\"" + Dry_Req.Where(x => x.refCell == cellid).First().Count.ToString() + "\" /></td><td>" + HttpUtility.HtmlEncode(c.EdIzm) + "</td></tr>";
                         }
                         else
                         {
@@ -98,15 +98,15 @@ namespace NORDEVIK.TradePointsPages
 
                 var discus = DB.RequestsComments.Where(x => x.refRequest == requestID).OrderBy(x => x.SendDate).ToArray();
 
-                string mam = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(".") + "\\Templates\\DiscusControl.html");
+                string DiscusTemplate = System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(".") + "\\Templates\\DiscusControl.html");
                 foreach (var re in discus)
                 {
-                    var nittao = mam;
-                    nittao = nittao.Replace("{Sender}", HttpUtility.HtmlEncode(re.Sender));
-                    nittao = nittao.Replace("{Header}", "");
-                    nittao = nittao.Replace("{SendDate}", re.SendDate.ToShortDateString() + "<br/>" + re.SendDate.ToShortTimeString());
-                    nittao = nittao.Replace("{Content}", HttpUtility.HtmlEncode(re.CommentText));
-                    DiscusControl.Text += nittao;
+                    var TemplateControl = DiscusTemplate;
+                    TemplateControl = TemplateControl.Replace("{Sender}", HttpUtility.HtmlEncode(re.Sender));
+                    TemplateControl = TemplateControl.Replace("{Header}", "");
+                    TemplateControl = TemplateControl.Replace("{SendDate}", re.SendDate.ToShortDateString() + "<br/>" + re.SendDate.ToShortTimeString());
+                    TemplateControl = TemplateControl.Replace("{Content}", HttpUtility.HtmlEncode(re.CommentText));
+                    DiscusControl.Text += TemplateControl;
                 }
             }
         }
@@ -164,20 +164,20 @@ namespace NORDEVIK.TradePointsPages
 
             using (NORDEVIKEntities DB = new NORDEVIKEntities())
             {
-                var rqids = DB.Requests.Where(x => x.ID == RqID).ToList();
-                if (rqids.Count == 0)
+                var request = DB.Requests.Where(x => x.ID == RqID).ToList();
+                if (request.Count == 0)
                 {
                     DB.Dispose();
                     return new RespData() { IsDone = false, Message = "Не найдена указанная заявка" };
                 }
 
-                if (!String.Equals(rqids[0].SenderUserName, System.Web.HttpContext.Current.User.Identity.Name, StringComparison.OrdinalIgnoreCase))
+                if (!String.Equals(request[0].SenderUserName, System.Web.HttpContext.Current.User.Identity.Name, StringComparison.OrdinalIgnoreCase))
                 {
                     DB.Dispose();
                     return new RespData() { IsDone = false, Message = "ACD" };
                 }
 
-                if ((rqids[0].RequestStatus == "delivery") || (rqids[0].SkladStatus == "delivery"))
+                if ((request[0].RequestStatus == "delivery") || (request[0].SkladStatus == "delivery"))
                 {
                     DB.Dispose();
                     return new RespData() { IsDone = false, Message = "Указанную заявку запрещено редактировать" };
@@ -185,13 +185,13 @@ namespace NORDEVIK.TradePointsPages
 
                 string UserName = System.Web.HttpContext.Current.User.Identity.Name;
                 var us = DB.aspnet_Users.Where(x => x.UserName == UserName).First();
-                if (rqids[0].TPID == null)
+                if (request[0].TPID == null)
                 {
                     DB.Dispose();
                     return new RespData() { IsDone = false, Message = "Не указана торговая точка" };
                 }
 
-                Guid RefTradePoint = rqids[0].TPID.Value;
+                Guid RefTradePoint = request[0].TPID.Value;
                 var tpoint = DB.TradePoints.Where(x => x.ID == RefTradePoint).First();
 
                 var rdnew=RDRD.Where(x => x.Count > 0);
@@ -203,29 +203,29 @@ namespace NORDEVIK.TradePointsPages
                     return new RespData() { IsDone = false, Message = "Недостаточно товара на складе" };
                 }
 
-                var oolGSoinies = DB.DepotValueinRequest.Where(x => x.refRequest == RqID).ToArray();
-                foreach(var it in oolGSoinies)
+                var req = DB.DepotValueinRequest.Where(x => x.refRequest == RqID).ToArray();
+                foreach(var it in req)
                 {
-                    RefregeratorDepoSectionsInfo forr = DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == it.refCellValue).First();
-                    forr.Count += it.Count;
+                    RefregeratorDepoSectionsInfo RowDepo = DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == it.refCellValue).First();
+                    RowDepo.Count += it.Count;
                     DB.SaveChanges();
                 }
 
-                oolGSoinies = null;
+                req = null;
 
                 DB.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DepotValueinRequest] WHERE [refRequest]={0}", RqID);
 
                 foreach (var i in rdnew)
                 {
-                    RefregeratorDepoSectionsInfo rrf = DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == i.RID).First();
-                    rrf.Count -= i.Count;
+                    RefregeratorDepoSectionsInfo RowDepo = DB.RefregeratorDepoSectionsInfo.Where(x => x.ID == i.RID).First();
+                    RowDepo.Count -= i.Count;
 
                     DepotValueinRequest newItem = new DepotValueinRequest();
                     newItem.Count = i.Count;
-                    newItem.FlavorName = rrf.FlavorName;
+                    newItem.FlavorName = RowDepo.FlavorName;
                     newItem.ID = Guid.NewGuid();
                     newItem.refCellValue = i.RID;
-                    newItem.refDepot = rrf.refDepot;
+                    newItem.refDepot = RowDepo.refDepot;
                     newItem.refRequest = RqID;
                     newItem.Status = "-";
 
@@ -236,11 +236,11 @@ namespace NORDEVIK.TradePointsPages
 
 
 
-                var gooldd = DB.DWValuesinRequest.Where(x => x.refRequest == RqID).ToArray();
-                foreach (var raznoe in gooldd)
+                var Dry_Req = DB.DWValuesinRequest.Where(x => x.refRequest == RqID).ToArray();
+                foreach (var dryValue in Dry_Req)
                 {
-                    var rrr=DB.DryWarehouseCellsDetails.Where(x => x.ID == raznoe.refCell).First();
-                    rrr.Count +=raznoe.Count;
+                    var RowDry=DB.DryWarehouseCellsDetails.Where(x => x.ID == dryValue.refCell).First();
+                    RowDry.Count +=dryValue.Count;
                     DB.SaveChanges();
                 }
                 DB.Database.ExecuteSqlCommand("DELETE FROM [skladban_nordevik].[dbo].[DWValuesinRequest] WHERE [refRequest]={0}", RqID);
@@ -249,19 +249,19 @@ namespace NORDEVIK.TradePointsPages
                 foreach (var i in dwir)
                 {
 
-                    DryWarehouseCellsDetails cbbg = DB.DryWarehouseCellsDetails.Where(x => x.ID == i.ValueID).First();
-                    cbbg.Count = cbbg.Count - i.Count;
+                    DryWarehouseCellsDetails RowDry = DB.DryWarehouseCellsDetails.Where(x => x.ID == i.ValueID).First();
+                    RowDry.Count = RowDry.Count - i.Count;
 
 
                     DWValuesinRequest dinrq = new DWValuesinRequest();
                     dinrq.Count = i.Count;
                     dinrq.ID = Guid.NewGuid();
                     dinrq.refCell = i.ValueID;
-                    dinrq.refDryWarehouse = cbbg.refDryWareHouse;
+                    dinrq.refDryWarehouse = RowDry.refDryWareHouse;
                     dinrq.refRequest = RqID;
-                    dinrq.Value = cbbg.Value;
-                    dinrq.edIzm = cbbg.EdIzm;
-                    dinrq.refCellinfo = cbbg.refDryWareHouseCellsInfo;
+                    dinrq.Value = RowDry.Value;
+                    dinrq.edIzm = RowDry.EdIzm;
+                    dinrq.refCellinfo = RowDry.refDryWareHouseCellsInfo;
                     dinrq.Status = "-";
 
                     DB.DWValuesinRequest.Add(dinrq);
