@@ -115,18 +115,18 @@ namespace NORDEVIK.TestAndroid
                     return new RespData { IsDone = false, Message = "Недостаточно товара на складе" };
                 }
                 var ProductData = from x in RDRD where x.Count>0 select x;
-                Requests rgl_r = new Requests();
-                rgl_r.TPID = TP.ID;
-                rgl_r.TPNAME = TP.TradePointName;
-                rgl_r.Comment = Comment;
-                rgl_r.ID = Guid.NewGuid();
-                rgl_r.RequestSendDate = DateTime.Now;
-                rgl_r.RequestSender = TP.TradePointName +"("+Usr.FIO+")";
-                rgl_r.RequestStatus = "new";
-                rgl_r.SkladStatus = "new";
-                rgl_r.SenderIpAdress = HttpContext.Current.Request.UserHostAddress;
-                rgl_r.SenderUserName = username;
-                D.Requests.Add(rgl_r);
+                Requests NewRequest = new Requests();
+                NewRequest.TPID = TP.ID;
+                NewRequest.TPNAME = TP.TradePointName;
+                NewRequest.Comment = Comment;
+                NewRequest.ID = Guid.NewGuid();
+                NewRequest.RequestSendDate = DateTime.Now;
+                NewRequest.RequestSender = TP.TradePointName +"("+Usr.FIO+")";
+                NewRequest.RequestStatus = "new";
+                NewRequest.SkladStatus = "new";
+                NewRequest.SenderIpAdress = HttpContext.Current.Request.UserHostAddress;
+                NewRequest.SenderUserName = username;
+                D.Requests.Add(NewRequest);
                 D.SaveChanges();
                 foreach (var i in ProductData)
                 {
@@ -138,15 +138,15 @@ namespace NORDEVIK.TestAndroid
                     DVR.ID = Guid.NewGuid();
                     DVR.refCellValue = i.RID;
                     DVR.refDepot = RDSi.refDepot;
-                    DVR.refRequest = rgl_r.ID;                        
+                    DVR.refRequest = NewRequest.ID;                        
                     DVR.Status = "-";
                     D.DepotValueinRequest.Add(DVR);
                     D.SaveChanges();
                     
                 }
 
-              var  ZSData = from y in DWIR where y.Count > 0  select y;
-                foreach(var i in ZSData){
+              var  DryWarehouseValues = from y in DWIR where y.Count > 0  select y;
+                foreach(var i in DryWarehouseValues){
                     DryWarehouseCellsDetails DWD  = D.DryWarehouseCellsDetails.Where(x => x.ID == i.ValueID).First();
                     DWD.Count = (DWD.Count - i.Count);
                     DWValuesinRequest DVR = new DWValuesinRequest();
@@ -154,7 +154,7 @@ namespace NORDEVIK.TestAndroid
                     DVR.ID = Guid.NewGuid();
                     DVR.refCell = i.ValueID;
                     DVR.refDryWarehouse = DWD.refDryWareHouse;
-                    DVR.refRequest = rgl_r.ID;
+                    DVR.refRequest = NewRequest.ID;
                     DVR.Value = DWD.Value;
                     DVR.edIzm = DWD.EdIzm;
                     DVR.Barcode = DWD.BarCode ;

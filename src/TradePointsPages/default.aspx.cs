@@ -55,14 +55,14 @@ namespace NORDEVIK.TradePointsPages
                                            @" class=""flat mv""  />   </div>";
                 }
 
-                var dwd =
+                var SkladInfo =
                     db.TradepointsinDrywarehouse.Where(x => x.TradePointID == TpId).ToList();
-                var wellsachet = new DryWarehouseCellsDetails[0];
-                foreach (var i in dwd)
+                var Svalues = new DryWarehouseCellsDetails[0];
+                foreach (var i in SkladInfo)
                 {
                     var Sklad = i.refDryWarehouse; 
-                    wellsachet = db.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == Sklad).ToArray();
-                    foreach (var j in wellsachet)
+                    Svalues = db.DryWarehouseCellsDetails.Where(x => x.refDryWareHouse == Sklad).ToArray();
+                    foreach (var j in Svalues)
                     {
                         ZTableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(j.Value) + @"</td><td> <input   data-r=""" + j.ID + @""" type=""number"" min=""0"" max=""" + j.Count + @"""  class=""flat dwc""  /></td><td>" + HttpUtility.HtmlEncode(j.EdIzm) + @"</td></tr>";
                     }
