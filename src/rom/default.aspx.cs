@@ -84,7 +84,7 @@ namespace NORDEVIK.rom
             TableContentDEPOT.Text += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
         }
 
-        private static string _AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
+        private static string DepotTableRowHtml(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
         {
             string s = "";
             s += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
@@ -180,7 +180,7 @@ namespace NORDEVIK.rom
 
                         foreach (var s in CellItems)
                         {
-                            Response += _AddRowInDepotTable(s.ID, Param[1], s.FlavorName, s.Count, s.CellType, "");
+                            Response += DepotTableRowHtml(s.ID, Param[1], s.FlavorName, s.Count, s.CellType, "");
                         }
 
                         break;
@@ -190,7 +190,7 @@ namespace NORDEVIK.rom
 
                         foreach (var s in Items)
                         {
-                            Response += _AddRowInDepotTable(s.ID, Param[1], s.Value, (int)s.Count.Value, s.EdIzm, s.BarCode);
+                            Response += DepotTableRowHtml(s.ID, Param[1], s.Value, (int)s.Count.Value, s.EdIzm, s.BarCode);
                         }
                         break;
                 }
