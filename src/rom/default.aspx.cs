@@ -79,15 +79,15 @@ namespace NORDEVIK.rom
 
         }
 
-        private void AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
+        private void AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string BarCode)
         {
-            TableContentDEPOT.Text += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
+            TableContentDEPOT.Text += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(BarCode) + "</td></tr>";
         }
 
-        private static string DepotTableRowHtml(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
+        private static string DepotTableRowHtml(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string BarCode)
         {
             string s = "";
-            s += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
+            s += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(BarCode) + "</td></tr>";
             return s;
         }
 
