@@ -344,10 +344,10 @@ namespace NORDEVIK.rom
             using (NORDEVIKEntities E = new NORDEVIKEntities())
             {
                 var ThisName = System.Web.HttpContext.Current.User.Identity.Name;
-                var XuserID = E.aspnet_Users.Where(x => x.UserName == ThisName).First();
+                var Manager = E.aspnet_Users.Where(x => x.UserName == ThisName).First();
 
 
-                var TempData = E.CustomerTempRequestData.Where(x => x.refManager == XuserID.UserId).ToList();
+                var TempData = E.CustomerTempRequestData.Where(x => x.refManager == Manager.UserId).ToList();
                 if (TempData.Count == 0)
                 {
                     return new RespData { IsDone = false, Message = "Укажите количество наименования для заказа" };
@@ -365,8 +365,8 @@ namespace NORDEVIK.rom
                 ToSaveH.SendDate = DateTime.Now.Date;
                 ToSaveH.SendFrom = "";
                 ToSaveH.SendTime = DateTime.Now.TimeOfDay;
-                ToSaveH.SendUserFIO = XuserID.FIO;
-                ToSaveH.SenededUserID = XuserID.UserId;
+                ToSaveH.SendUserFIO = Manager.FIO;
+                ToSaveH.SenededUserID = Manager.UserId;
                 ToSaveH.Status = "new";
 
                 E.CustomersRequests.Add(ToSaveH);
@@ -395,7 +395,7 @@ namespace NORDEVIK.rom
 
                 E.SaveChanges();
 
-                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]  WHERE [refManager]={0}", XuserID.UserId);
+                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]  WHERE [refManager]={0}", Manager.UserId);
 
 
                 E.Dispose();
