@@ -255,23 +255,23 @@ namespace NORDEVIK.rom
                                 E.CustomerTempRequestData.Add(TempRecord);
                                 break;
                             case 0: DWarh = E.DryWarehouseCellsDetails.Include("DryWarehouse").Where(x => x.ID == item.ID).First();
-                                var TempRecord1 = new CustomerTempRequestData();
+                                var DryTempRecord = new CustomerTempRequestData();
                                 E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [refProduct]={0} AND [refManager]={1}", DWarh.ID, UserID);
                                 if (item.Count > DWarh.Count)
                                 {
                                     item.Count = (int)DWarh.Count.Value;
                                 }
-                                TempRecord1.Count = item.Count;
-                                TempRecord1.DepotType = 1;
-                                TempRecord1.EdIzm = DWarh.EdIzm;
-                                TempRecord1.ID = Guid.NewGuid();
-                                TempRecord1.ProductName = DWarh.Value;
-                                TempRecord1.RefDepot = DWarh.refDryWareHouse;
-                                TempRecord1.ProductInfo = DWarh.BarCode;
-                                TempRecord1.refManager = UserID;
-                                TempRecord1.refProduct = DWarh.ID;
-                                TempRecord1.DepotName = DWarh.DryWarehouse.Name  +" (склад)";
-                                E.CustomerTempRequestData.Add(TempRecord1);
+                                DryTempRecord.Count = item.Count;
+                                DryTempRecord.DepotType = 1;
+                                DryTempRecord.EdIzm = DWarh.EdIzm;
+                                DryTempRecord.ID = Guid.NewGuid();
+                                DryTempRecord.ProductName = DWarh.Value;
+                                DryTempRecord.RefDepot = DWarh.refDryWareHouse;
+                                DryTempRecord.ProductInfo = DWarh.BarCode;
+                                DryTempRecord.refManager = UserID;
+                                DryTempRecord.refProduct = DWarh.ID;
+                                DryTempRecord.DepotName = DWarh.DryWarehouse.Name  +" (склад)";
+                                E.CustomerTempRequestData.Add(DryTempRecord);
                                 break;
                         }
                     }
