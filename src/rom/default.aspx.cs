@@ -86,9 +86,7 @@ namespace NORDEVIK.rom
 
         private static string DepotTableRowHtml(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string BarCode)
         {
-            string s = "";
-            s += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(BarCode) + "</td></tr>";
-            return s;
+            return "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(BarCode) + "</td></tr>";
         }
 
         private static List<string[]> FillTable(List<Customers> Data)
