@@ -108,7 +108,7 @@ namespace NORDEVIK.rom
             List<object> SQLParams = new List<object>();
             bool first = true;
             string prfx = "AND";
-            string tv = "";
+            string ParamValue = "";
             foreach(NORDEVIK.sklad.FilterParams v in FilterData)
             {
                 PropertyInfo Field = !v.Enabled || string.IsNullOrEmpty(v.FieldName) ? null : typeof(Customers).GetProperty(v.FieldName.Trim('[', ']'), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
@@ -122,9 +122,9 @@ namespace NORDEVIK.rom
                 }
                 if (v.Enabled)
                 {
-                    tv = v.Params.ToString();
-                    SQLData = SQLData + prfx + "[" + Field.Name + "] " + sklad.closed.SwithOption(v.Option, ref tv) + " @p" + SQLParams.Count;
-                    SQLParams.Add(new Npgsql.NpgsqlParameter("@p" + SQLParams.Count, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = tv });
+                    ParamValue = v.Params.ToString();
+                    SQLData = SQLData + prfx + "[" + Field.Name + "] " + sklad.closed.SwithOption(v.Option, ref ParamValue) + " @p" + SQLParams.Count;
+                    SQLParams.Add(new Npgsql.NpgsqlParameter("@p" + SQLParams.Count, NpgsqlTypes.NpgsqlDbType.Unknown) { Value = ParamValue });
                 }
             }
 
