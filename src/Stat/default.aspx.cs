@@ -74,22 +74,22 @@ namespace NORDEVIK.Stat
 
 
 
-                List<RequestsHistory> q1 = ctx.RequestsHistory.Where(x => x.RequestSendDate.Year == DateTime.Now.Year).OrderBy(x => x.RequestSendDate).ToList();
+                List<RequestsHistory> YearRequests = ctx.RequestsHistory.Where(x => x.RequestSendDate.Year == DateTime.Now.Year).OrderBy(x => x.RequestSendDate).ToList();
 
                 for (int j = 1; j < 13; j++)
                 {
-                    sparklineData.SparklineInYear[i] = q1.Where(x => x.RequestSendDate.Month == j).Count();
+                    sparklineData.SparklineInYear[i] = YearRequests.Where(x => x.RequestSendDate.Month == j).Count();
                     i++;
                 }
                 DateTime date = DateTime.Now;
                 var daysInMonth = DateTime.DaysInMonth(date.Year, DateTime.Now.Month);
                 sparklineData.SparklineInMonth = new int[DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)+1];
-                List<RequestsHistory> q2 = q1.Where(x => x.RequestSendDate.Month == DateTime.Now.Month).ToList();
+                List<RequestsHistory> MonthRequests = YearRequests.Where(x => x.RequestSendDate.Month == DateTime.Now.Month).ToList();
 
                 i = 0;
                 for (int j = 1; j < daysInMonth+1; j++)
                 {
-                    sparklineData.SparklineInMonth[i] = q2.Where(x => x.RequestSendDate.Day == j).Count();
+                    sparklineData.SparklineInMonth[i] = MonthRequests.Where(x => x.RequestSendDate.Day == j).Count();
                     i++;
                 }
                                 
