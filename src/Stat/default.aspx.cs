@@ -81,8 +81,7 @@ namespace NORDEVIK.Stat
                     sparklineData.SparklineInYear[i] = YearRequests.Where(x => x.RequestSendDate.Month == j).Count();
                     i++;
                 }
-                DateTime date = DateTime.Now;
-                var daysInMonth = DateTime.DaysInMonth(date.Year, DateTime.Now.Month);
+                var daysInMonth = DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
                 sparklineData.SparklineInMonth = new int[DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)+1];
                 List<RequestsHistory> MonthRequests = YearRequests.Where(x => x.RequestSendDate.Month == DateTime.Now.Month).ToList();
 
