@@ -58,13 +58,13 @@ namespace NORDEVIK.Stat
 
             using (NORDEVIKEntities ctx = new NORDEVIKEntities())
             {
-                int[] Year = ctx.RequestsHistory.Select(x => x.RequestSendDate.Year).Distinct().ToArray();
+                int[] Years = ctx.RequestsHistory.Select(x => x.RequestSendDate.Year).Distinct().ToArray();
 
-                int[] YearCount = new int[Year.Length];
+                int[] YearCount = new int[Years.Length];
                 sparklineData.SparklineInYear = new int[12]; 
                 int i = 0;
 
-                foreach (int year in Year)
+                foreach (int year in Years)
                 {
                     YearCount[i] = ctx.RequestsHistory.Where(x => x.RequestSendDate.Year == year).Count();
                     i++;
