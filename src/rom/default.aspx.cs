@@ -79,16 +79,14 @@ namespace NORDEVIK.rom
 
         }
 
-        private void AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
+        private void AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string BarCode)
         {
-            TableContentDEPOT.Text += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
+            TableContentDEPOT.Text += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input value=\"0\" type=\"number\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(BarCode) + "</td></tr>";
         }
 
-        private static string _AddRowInDepotTable(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string Some)
+        private static string DepotTableRowHtml(Guid rowID, string DepType, string NameValue, int MaxCount, string EdIzm, string BarCode)
         {
-            string s = "";
-            s += "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(Some) + "</td></tr>";
-            return s;
+            return "<tr><td>" + HttpUtility.HtmlEncode(NameValue) + "</td><td><input type=\"number\" value=\"0\" min=\"0\" max=\"" + MaxCount + "\" data-dtype=\"" + DepType + "\" data-r=\"" + rowID + "\" class=\"form-control DepValues\"/></td><td>" + HttpUtility.HtmlEncode(EdIzm) + "</td><td>" + HttpUtility.HtmlEncode(BarCode) + "</td></tr>";
         }
 
         private static List<string[]> FillTable(List<Customers> Data)
@@ -180,7 +178,7 @@ namespace NORDEVIK.rom
 
                         foreach (var s in CellItems)
                         {
-                            Response += _AddRowInDepotTable(s.ID, Param[1], s.FlavorName, s.Count, s.CellType, "");
+                            Response += DepotTableRowHtml(s.ID, Param[1], s.FlavorName, s.Count, s.CellType, "");
                         }
 
                         break;
@@ -190,7 +188,7 @@ namespace NORDEVIK.rom
 
                         foreach (var s in Items)
                         {
-                            Response += _AddRowInDepotTable(s.ID, Param[1], s.Value, (int)s.Count.Value, s.EdIzm, s.BarCode);
+                            Response += DepotTableRowHtml(s.ID, Param[1], s.Value, (int)s.Count.Value, s.EdIzm, s.BarCode);
                         }
                         break;
                 }
@@ -255,23 +253,23 @@ namespace NORDEVIK.rom
                                 E.CustomerTempRequestData.Add(TempRecord);
                                 break;
                             case 0: DWarh = E.DryWarehouseCellsDetails.Include("DryWarehouse").Where(x => x.ID == item.ID).First();
-                                var TempRecord1 = new CustomerTempRequestData();
+                                var DryTempRecord = new CustomerTempRequestData();
                                 E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]      WHERE [refProduct]={0} AND [refManager]={1}", DWarh.ID, UserID);
                                 if (item.Count > DWarh.Count)
                                 {
                                     item.Count = (int)DWarh.Count.Value;
                                 }
-                                TempRecord1.Count = item.Count;
-                                TempRecord1.DepotType = 1;
-                                TempRecord1.EdIzm = DWarh.EdIzm;
-                                TempRecord1.ID = Guid.NewGuid();
-                                TempRecord1.ProductName = DWarh.Value;
-                                TempRecord1.RefDepot = DWarh.refDryWareHouse;
-                                TempRecord1.ProductInfo = DWarh.BarCode;
-                                TempRecord1.refManager = UserID;
-                                TempRecord1.refProduct = DWarh.ID;
-                                TempRecord1.DepotName = DWarh.DryWarehouse.Name  +" (склад)";
-                                E.CustomerTempRequestData.Add(TempRecord1);
+                                DryTempRecord.Count = item.Count;
+                                DryTempRecord.DepotType = 1;
+                                DryTempRecord.EdIzm = DWarh.EdIzm;
+                                DryTempRecord.ID = Guid.NewGuid();
+                                DryTempRecord.ProductName = DWarh.Value;
+                                DryTempRecord.RefDepot = DWarh.refDryWareHouse;
+                                DryTempRecord.ProductInfo = DWarh.BarCode;
+                                DryTempRecord.refManager = UserID;
+                                DryTempRecord.refProduct = DWarh.ID;
+                                DryTempRecord.DepotName = DWarh.DryWarehouse.Name  +" (склад)";
+                                E.CustomerTempRequestData.Add(DryTempRecord);
                                 break;
                         }
                     }
@@ -344,10 +342,10 @@ namespace NORDEVIK.rom
             using (NORDEVIKEntities E = new NORDEVIKEntities())
             {
                 var ThisName = System.Web.HttpContext.Current.User.Identity.Name;
-                var XuserID = E.aspnet_Users.Where(x => x.UserName == ThisName).First();
+                var Manager = E.aspnet_Users.Where(x => x.UserName == ThisName).First();
 
 
-                var TempData = E.CustomerTempRequestData.Where(x => x.refManager == XuserID.UserId).ToList();
+                var TempData = E.CustomerTempRequestData.Where(x => x.refManager == Manager.UserId).ToList();
                 if (TempData.Count == 0)
                 {
                     return new RespData { IsDone = false, Message = "Укажите количество наименования для заказа" };
@@ -365,8 +363,8 @@ namespace NORDEVIK.rom
                 ToSaveH.SendDate = DateTime.Now.Date;
                 ToSaveH.SendFrom = "";
                 ToSaveH.SendTime = DateTime.Now.TimeOfDay;
-                ToSaveH.SendUserFIO = XuserID.FIO;
-                ToSaveH.SenededUserID = XuserID.UserId;
+                ToSaveH.SendUserFIO = Manager.FIO;
+                ToSaveH.SenededUserID = Manager.UserId;
                 ToSaveH.Status = "new";
 
                 E.CustomersRequests.Add(ToSaveH);
@@ -395,7 +393,7 @@ namespace NORDEVIK.rom
 
                 E.SaveChanges();
 
-                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]  WHERE [refManager]={0}", XuserID.UserId);
+                E.Database.ExecuteSqlCommand("DELETE FROM [dbo].[CustomerTempRequestData]  WHERE [refManager]={0}", Manager.UserId);
 
 
                 E.Dispose();
