@@ -24,8 +24,8 @@ namespace NORDEVIK.jalsavel
 
             using (NORDEVIKEntities db = new NORDEVIKEntities())
             {
-                var _Cars = db.JALSAVEL_Dirvers.OrderBy(x => x.FIO).ToList();
-                foreach (var _row in _Cars)
+                var _Drivers = db.JALSAVEL_Dirvers.OrderBy(x => x.FIO).ToList();
+                foreach (var _row in _Drivers)
                 {
                     DriversDataRows.Text += "<tr><td>" + HttpUtility.HtmlEncode(_row.FIO) + "</td><td><a class=\"DelRow\"  data-toggle=\"modal\" data-target=\".bs-example-modal-sm\" class=\"DelRow\" data-r=\"" + _row.ID.ToString() + "\" >Удалить</a></td></tr>";
                 }
