@@ -19,7 +19,7 @@ namespace NORDEVIK.jalsavel
                 var mainRow = list[0];
 
                 var template = System.IO.File.ReadAllText(Server.MapPath(".") + "\\jalsavelTemplates\\switch.html");
-                string id = "";
+                string checkBox = "";
                 foreach (var item in list.Where(x => x.ShowInPage == true))
                 {
                     RSelector.Items.Add(new ListItem() { Text = item.FlavorName, Value = item.ID.ToString() });
@@ -27,18 +27,18 @@ namespace NORDEVIK.jalsavel
 
                 foreach (var item in list.Where(x => x.ShowInPage == false))
                 {
-                    id = " <input type=\"checkbox\" {IsCheck} name=\"hobbies[]\" data-r=\"{IDRow}\"  class=\"flat ch\" />";
-                    id = id.Replace("{IDRow}", item.ID.ToString());
+                    checkBox = " <input type=\"checkbox\" {IsCheck} name=\"hobbies[]\" data-r=\"{IDRow}\"  class=\"flat ch\" />";
+                    checkBox = checkBox.Replace("{IDRow}", item.ID.ToString());
                     //Если этот товар есть среди тех что показывается, то выделяем его
                     if (mainRow.JALSAVEL_SomeProduscts.Where(x => x.reftoSomeFlavor == item.ID).Count() > 0)
                     {
-                        id = id.Replace("{IsCheck}", "checked");
-                        TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td>" + item.Prise + "</td><td>" + id + "</td></tr>";
+                        checkBox = checkBox.Replace("{IsCheck}", "checked");
+                        TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td>" + item.Prise + "</td><td>" + checkBox + "</td></tr>";
                     }
                     else
                     {
-                        id = id.Replace("{IsCheck}", "");
-                        TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td>" + item.Prise + "</td><td>" + id + "</td></tr>";
+                        checkBox = checkBox.Replace("{IsCheck}", "");
+                        TableContent.Text += "<tr><td>" + HttpUtility.HtmlEncode(item.FlavorName) + "</td><td>" + item.Prise + "</td><td>" + checkBox + "</td></tr>";
                     }
                 }
                 DB.Dispose();

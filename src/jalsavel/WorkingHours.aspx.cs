@@ -32,12 +32,12 @@ namespace NORDEVIK.jalsavel
                     }
                     DB.SaveChanges();
                 }
-                string id = "checked";
+                string checkedAttr = "checked";
                 foreach (var item in list)
                 {
-                    if (item.IsWork) id = "checked"; else id = "";
+                    if (item.IsWork) checkedAttr = "checked"; else checkedAttr = "";
                     TableContent.Text += "<tr>" +
-                                            "<td><input  id=\"ch" + item.DayNumber + "\" type=\"checkbox\" " + id + " name=\"hobbies[]\"  class=\"flat \" /><label>" + GetDayNameByNumber(item.DayNumber) + "</label></td>" +
+                                            "<td><input  id=\"ch" + item.DayNumber + "\" type=\"checkbox\" " + checkedAttr + " name=\"hobbies[]\"  class=\"flat \" /><label>" + GetDayNameByNumber(item.DayNumber) + "</label></td>" +
                                             "<td><input required id=\"st" + item.DayNumber + "\" data-f=\"start\"  class=\"time \" type=\"text\" value=\"" + FormatTime(item.StartHour)
                                             + @":" + FormatTime(item.StartMinutes) + "\"/></td>" +
                                             "<td><input id=\"en" + item.DayNumber + "\"   required class=\"time\" type=\"text\" value=\"" + FormatTime(item.EndHour) + @":" + FormatTime(item.EndMinutes) + "\"/></td>" +
