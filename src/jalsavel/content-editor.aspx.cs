@@ -119,13 +119,13 @@ namespace NORDEVIK.jalsavel
                 {
                     
 
-                   var _el = db.JALSAVEL_Flavors.Where(x=>x.ID == Info.ID).First();
-                   _el.BaCode = Info.BarCode;
-                   _el.Description = Info.Desc;
-                   _el.FlavorName = Info.Name;
-                   _el.Size = Info.Size;
-                   _el.Prise = Info.Prise;
-                   _el.OldPrise = Info.OldPrise;
+                   var _Flavor = db.JALSAVEL_Flavors.Where(x=>x.ID == Info.ID).First();
+                   _Flavor.BaCode = Info.BarCode;
+                   _Flavor.Description = Info.Desc;
+                   _Flavor.FlavorName = Info.Name;
+                   _Flavor.Size = Info.Size;
+                   _Flavor.Prise = Info.Prise;
+                   _Flavor.OldPrise = Info.OldPrise;
                    db.SaveChanges();
                    db.Dispose();
                 }

@@ -24,14 +24,14 @@ namespace NORDEVIK.jalsavel
                 var _Bonus = db.JALSAVEL_FirstRequestBonus.ToList();
                 if (_Bonus.Count == 0)
                 {
-                    JALSAVEL_FirstRequestBonus _var = new JALSAVEL_FirstRequestBonus();
-                    _var.ID = Guid.NewGuid();
-                    _var.IsEnabled = false;
-                    _var.refFlavor = Guid.Empty;
-                    _var.Count = 0;
-                    db.JALSAVEL_FirstRequestBonus.Add(_var);
+                    JALSAVEL_FirstRequestBonus _NewBonus = new JALSAVEL_FirstRequestBonus();
+                    _NewBonus.ID = Guid.NewGuid();
+                    _NewBonus.IsEnabled = false;
+                    _NewBonus.refFlavor = Guid.Empty;
+                    _NewBonus.Count = 0;
+                    db.JALSAVEL_FirstRequestBonus.Add(_NewBonus);
                     db.SaveChanges();
-                    _Bonus.Add(_var);
+                    _Bonus.Add(_NewBonus);
                 }
 
 
