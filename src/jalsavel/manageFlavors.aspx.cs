@@ -88,7 +88,7 @@ namespace NORDEVIK.jalsavel
             }
             finally
             {
-                if (DB != null) { ((IDisposable)DB).Dispose(); }
+                if (DB != null) { DB.Dispose(); }
             }
             return new RespData() { IsDone = true, Message = "ok" };
         }
