@@ -43,17 +43,17 @@ namespace NORDEVIK.handlers
 
             String Barcode = context.Request.Params["Barcode"];
 
-            String[] FleNamSplt = file.FileName.Split('.');
+            String[] FileNameParts = file.FileName.Split('.');
 
-            String Extension = FleNamSplt[file.FileName.Split('.').Length - 1].ToLower();
+            String Extension = FileNameParts[file.FileName.Split('.').Length - 1].ToLower();
 
             String FileName = Guid.NewGuid().ToString().Replace("-","") + "." + Extension;
 
-            float fltsize = 0;
+            float parsedSize = 0;
             float? Size = null;
-            if (float.TryParse(context.Request.Params["Size"], out fltsize))
+            if (float.TryParse(context.Request.Params["Size"], out parsedSize))
             {
-                Size = fltsize;
+                Size = parsedSize;
             }
 
             // Проверка расширения
