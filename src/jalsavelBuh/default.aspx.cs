@@ -37,7 +37,7 @@ namespace NORDEVIK.jalsavelBuh
                     HText += "<td>ул" + ((i + 1).ToString()) + ".</td>";
                 }
                 HText += "<td></td>";
-                RawBody = RawBody.Replace("{UlRows}",HText.ToString());
+                RawBody = RawBody.Replace("{UlRows}",HText);
 
                 HText = null;
                 #endregion
@@ -107,9 +107,7 @@ namespace NORDEVIK.jalsavelBuh
                 #endregion
                 
 
-                String BodyTextToAttach = RawBody.Replace("{Content}",BodyTxt);
-
-                TableReport.Text = BodyTextToAttach;
+                TableReport.Text = RawBody.Replace("{Content}",BodyTxt);
 
             }
 
