@@ -84,10 +84,10 @@ namespace NORDEVIK.jalsavelBuh
 
                                 foreach (var adr in Streets)
                                 {
-                                    var TmpData = Opers.Where(x => x.Adress == adr && x.FlavorID == fl.ID).Select(x => x.CountInRequest).ToList();
-                                    if (TmpData.Count() > 0)
+                                    var CountsAtAdress = Opers.Where(x => x.Adress == adr && x.FlavorID == fl.ID).Select(x => x.CountInRequest).ToList();
+                                    if (CountsAtAdress.Count() > 0)
                                     {
-                                        RowText += "<td>" + (TmpData.First().ToString()) + "</td>";
+                                        RowText += "<td>" + (CountsAtAdress.First().ToString()) + "</td>";
                                     }
                                     else
                                     {
