@@ -37,7 +37,7 @@ namespace NORDEVIK.jalsavelBuh
                     HText += "<td>ул" + ((i + 1).ToString()) + ".</td>";
                 }
                 HText += "<td></td>";
-                RawBody = RawBody.Replace("{UlRows}",HText.ToString());
+                RawBody = RawBody.Replace("{UlRows}",HText);
 
                 HText = null;
                 #endregion
@@ -84,10 +84,10 @@ namespace NORDEVIK.jalsavelBuh
 
                                 foreach (var adr in Streets)
                                 {
-                                    var TmpData = Opers.Where(x => x.Adress == adr && x.FlavorID == fl.ID).Select(x => x.CountInRequest).ToList();
-                                    if (TmpData.Count() > 0)
+                                    var CountsAtAdress = Opers.Where(x => x.Adress == adr && x.FlavorID == fl.ID).Select(x => x.CountInRequest).ToList();
+                                    if (CountsAtAdress.Count() > 0)
                                     {
-                                        RowText += "<td>" + (TmpData.First().ToString()) + "</td>";
+                                        RowText += "<td>" + (CountsAtAdress.First().ToString()) + "</td>";
                                     }
                                     else
                                     {
@@ -107,9 +107,7 @@ namespace NORDEVIK.jalsavelBuh
                 #endregion
                 
 
-                String BodyTextToAttach = RawBody.Replace("{Content}",BodyTxt);
-
-                TableReport.Text = BodyTextToAttach;
+                TableReport.Text = RawBody.Replace("{Content}",BodyTxt);
 
             }
 
