@@ -270,16 +270,16 @@ namespace NORDEVIK
         {
             using (NORDEVIKEntities DbContext = new NORDEVIKEntities())
             {
-                List<DevJobs> dev = DbContext.DevJobs.Where(x=>x.ID==RowID).ToList();
+                List<DevJobs> jobs = DbContext.DevJobs.Where(x=>x.ID==RowID).ToList();
 
                 
-                if (dev.Count == 0)
+                if (jobs.Count == 0)
                 {
                     DbContext.Dispose();
                     return;
                 }
 
-                dev[0].Status = "compleate";
+                jobs[0].Status = "compleate";
                 DbContext.SaveChanges();
                 DbContext.Dispose();
 
