@@ -89,7 +89,7 @@ namespace NORDEVIK.handlers
         /// <param name="context"></param>
         private void GetDeliveryInformation(HttpContext context)
         {
-            String DevID = (context.Request["devID"]).ToString();
+            String DevID = context.Request["devID"];
             List<DeliveryDataInformation> Data = new List<DeliveryDataInformation>();
 
             //Выводим на устройство для отображения информаци о ходе выполнения работ.
@@ -166,7 +166,7 @@ namespace NORDEVIK.handlers
         /// <param name="context"></param>
         private void GetDeliveryRequests(HttpContext context)
         {
-            String DevID = (context.Request["devID"]).ToString();
+            String DevID = context.Request["devID"];
             List<DeliveryData> Data = new List<DeliveryData>();
 
             using (NORDEVIKEntities Context = new NORDEVIKEntities())
@@ -255,7 +255,7 @@ namespace NORDEVIK.handlers
         private void GetLimitTime(HttpContext context)
         {
             int LimitTime = 0;
-            String DevID = (context.Request["devID"]).ToString();
+            String DevID = context.Request["devID"];
 
             //Получаем данные для клиента.
             using (NORDEVIKEntities Context = new NORDEVIKEntities())
@@ -282,7 +282,7 @@ namespace NORDEVIK.handlers
             List<DevData.Job> Jobs = null;
             using(NORDEVIKEntities Context = new NORDEVIKEntities())
             { 
-                String DevID = (context.Request["devID"]).ToString();
+                String DevID = context.Request["devID"];
                 List<DevJobs> Query = Context.DevJobs.Where(x => x.DeviceID == DevID && x.Status == "New").OrderBy(x => x.DateAdd).ToList();
                 if (Query.Count > 0)
                 { 
