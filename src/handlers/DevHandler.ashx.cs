@@ -228,12 +228,12 @@ namespace NORDEVIK.handlers
                     {
                         foreach (var item in Query)
                         {
-                            RefregeratorDepoSectionsInfo DWInfo = Context.RefregeratorDepoSectionsInfo.First(x => x.ID == item.refCellValue);
+                            RefregeratorDepoSectionsInfo SectionInfo = Context.RefregeratorDepoSectionsInfo.First(x => x.ID == item.refCellValue);
                             DeliveryData NewData = new DeliveryData();
-                            NewData.Cell = DWInfo.Cell;
+                            NewData.Cell = SectionInfo.Cell;
                             NewData.Count = item.Count;
 
-                            NewData.Row = DWInfo.Row;
+                            NewData.Row = SectionInfo.Row;
                             NewData.RowID = item.ID;
                             NewData.Status = item.Status;
 
