@@ -27,9 +27,7 @@ namespace NORDEVIK.handlers
                 
                 WSServer.WriteToClients("Message from server");
 
-                String raw = "";
-
-                context.Response.Write(raw);
+                context.Response.Write("");
 
                 return;
             }
