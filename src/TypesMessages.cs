@@ -9,8 +9,8 @@ namespace NORDEVIK
     {
         public static string GetMessageByType(string TypeMessage)
         {
-            XElement NS = XElement.Parse(File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath("~") + "\\MessagesTypes.xml"));
-            foreach (XElement E in NS.Elements())
+            XElement Messages = XElement.Parse(File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath("~") + "\\MessagesTypes.xml"));
+            foreach (XElement E in Messages.Elements())
             {
                 if (E.Attribute("Type").Value == TypeMessage)
                 {
