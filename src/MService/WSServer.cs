@@ -138,7 +138,7 @@ namespace NORDEVIK.MService
         {
             if (Clients == null) { return; }
             byte[] result = System.Text.Encoding.UTF8.GetBytes(SendData);
-            ArraySegment<byte> mg = new ArraySegment<byte>(result);
+            ArraySegment<byte> message = new ArraySegment<byte>(result);
             if (Clients.Count == 0) { return; }
             Locker.EnterUpgradeableReadLock();
             try
@@ -149,7 +149,7 @@ namespace NORDEVIK.MService
                 {
                     if (Clients[i].Socket.State == WebSocketState.Open)
                     {
-                        Clients[i].Socket.SendAsync(mg, WebSocketMessageType.Text,
+                        Clients[i].Socket.SendAsync(message, WebSocketMessageType.Text,
                             true, CancellationToken.None).GetAwaiter().GetResult();
                     }
                 }
@@ -177,7 +177,7 @@ namespace NORDEVIK.MService
         {
             if (Clients == null) { return; }
             byte[] result = System.Text.Encoding.UTF8.GetBytes(SendData);
-            ArraySegment<byte> mg = new ArraySegment<byte>(result);
+            ArraySegment<byte> message = new ArraySegment<byte>(result);
             if (Clients.Count == 0) { return; }
             Locker.EnterUpgradeableReadLock();
             try
@@ -192,7 +192,7 @@ namespace NORDEVIK.MService
                         {
                             continue;
                         }
-                        Clients[i].Socket.SendAsync(mg, WebSocketMessageType.Text,
+                        Clients[i].Socket.SendAsync(message, WebSocketMessageType.Text,
                             true, CancellationToken.None).GetAwaiter().GetResult();
                     }
                 }
