@@ -89,7 +89,7 @@ namespace NORDEVIK.handlers
         /// <param name="context"></param>
         private void GetDeliveryInformation(HttpContext context)
         {
-            String DevID = (context.Request["devID"]).ToString();
+            String DevID = context.Request["devID"];
             List<DeliveryDataInformation> Data = new List<DeliveryDataInformation>();
 
             //Выводим на устройство для отображения информаци о ходе выполнения работ.
@@ -166,7 +166,7 @@ namespace NORDEVIK.handlers
         /// <param name="context"></param>
         private void GetDeliveryRequests(HttpContext context)
         {
-            String DevID = (context.Request["devID"]).ToString();
+            String DevID = context.Request["devID"];
             List<DeliveryData> Data = new List<DeliveryData>();
 
             using (NORDEVIKEntities Context = new NORDEVIKEntities())
@@ -228,12 +228,12 @@ namespace NORDEVIK.handlers
                     {
                         foreach (var item in Query)
                         {
-                            RefregeratorDepoSectionsInfo DWInfo = Context.RefregeratorDepoSectionsInfo.First(x => x.ID == item.refCellValue);
+                            RefregeratorDepoSectionsInfo SectionInfo = Context.RefregeratorDepoSectionsInfo.First(x => x.ID == item.refCellValue);
                             DeliveryData NewData = new DeliveryData();
-                            NewData.Cell = DWInfo.Cell;
+                            NewData.Cell = SectionInfo.Cell;
                             NewData.Count = item.Count;
 
-                            NewData.Row = DWInfo.Row;
+                            NewData.Row = SectionInfo.Row;
                             NewData.RowID = item.ID;
                             NewData.Status = item.Status;
 
@@ -255,7 +255,7 @@ namespace NORDEVIK.handlers
         private void GetLimitTime(HttpContext context)
         {
             int LimitTime = 0;
-            String DevID = (context.Request["devID"]).ToString();
+            String DevID = context.Request["devID"];
 
             //Получаем данные для клиента.
             using (NORDEVIKEntities Context = new NORDEVIKEntities())
@@ -282,7 +282,7 @@ namespace NORDEVIK.handlers
             List<DevData.Job> Jobs = null;
             using(NORDEVIKEntities Context = new NORDEVIKEntities())
             { 
-                String DevID = (context.Request["devID"]).ToString();
+                String DevID = context.Request["devID"];
                 List<DevJobs> Query = Context.DevJobs.Where(x => x.DeviceID == DevID && x.Status == "New").OrderBy(x => x.DateAdd).ToList();
                 if (Query.Count > 0)
                 { 
