@@ -91,7 +91,7 @@ namespace NORDEVIK.sklad
                             RefregeratorDepoSectionsInfo[] rs = Cells.Where(x => x.Row == pos).OrderBy(x => x.Cell).ToArray();
                             foreach (RefregeratorDepoSectionsInfo r in rs)
                             {
-                                RowCells += "<td><a data-pos=\"" + r.Row + "_" + r.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + r.Count + "</span> <i class=\"fa fa-inbox\"></i> " + r.TradePointsInCell.Count + ":" + GetFl(r.FlavorName) + "</a></td>";
+                                RowCells += "<td><a data-pos=\"" + r.Row + "_" + r.Cell + "\" data-toggle=\"modal\" data-target=\".md2\" class=\"btn btn-app tp\"><span class=\"badge bg-orange\">" + r.Count + "</span> <i class=\"fa fa-inbox\"></i> " + r.TradePointsInCell.Count + ":" + FlavorSetYesNo(r.FlavorName) + "</a></td>";
                             }
                             TableContent += RowCells + "</tr>";
                         }
@@ -102,7 +102,7 @@ namespace NORDEVIK.sklad
             return TableContent;
         }
 
-        private static string GetFl(string Value)
+        private static string FlavorSetYesNo(string Value)
         {
             if (Value.Length > 0) { return "Да"; } else { return "Нет"; }
         }
